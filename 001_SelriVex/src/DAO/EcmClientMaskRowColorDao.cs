@@ -1,0 +1,16 @@
+using System;
+
+namespace SelriVex.DAO
+{
+    /// <summary>
+    /// Maps an int key to a color string for the rows of a form.
+    /// </summary>
+    public abstract class EcmClientMaskRowColorDao : EcmDao
+    {
+        protected EcmClientMaskRowColorDao()
+        { }
+        public abstract int key { get; set; }
+        public abstract String value { get; set; }
+        public abstract long EcmClientMaskId { get; set; }
+    }
+}

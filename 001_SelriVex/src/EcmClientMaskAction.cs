@@ -1,0 +1,28 @@
+using SelriVex.Tools;
+using SelriVex.WebService;
+using SelriVex.Control;
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Serialization;
+using SelriVex.WebService.WebServiceRequests;
+using SelriVex.DAO;
+
+namespace SelriVex {
+	public partial class EcmClientMaskAction : EcmControl<EcmClientMaskActionDao, EcmClientMaskAction> {
+		/// <summary>
+		/// Exposed to SOAP under the name vcardMappings.
+		/// </summary>
+		[SOAP("vcardMappings")]
+		public List<EcmClientMaskVCardMappingEntry> VCardMappings {
+			// Loaded lazily on first access, then the same list is returned each time.
+			get {
+				if (vcardMappings == null) {
+					// Loaded by this action's row id as the parent; later changes to storage are
+					// not seen until the field is reset.
+					vcardMappings = EcmClientMaskVCardMappingEntry.QueryByParent(Context, DAO.id).ToList();
+				}
+				return vcardMappings;
+			}
+		}
+	}
+}

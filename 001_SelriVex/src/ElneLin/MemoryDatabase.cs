@@ -1,0 +1,11 @@
+using System;
+namespace ElneLin
+{
+    public class MemoryDatabase
+    {
+        [AttributeUsage(AttributeTargets.Class)]
+        public class NoCache : Attribute
+        {
+        }
+    }
+}

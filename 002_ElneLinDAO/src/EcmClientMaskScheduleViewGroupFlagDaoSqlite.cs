@@ -1,0 +1,23 @@
+using SelriVex.DAO;
+using SQLite;
+
+namespace ElneLin.DAO
+{
+    /// <summary>
+    /// Group flag of a schedule view. EcmClientMaskScheduleViewId links it to the owning view row.
+    /// </summary>
+    [DaoImpl]
+    [Table("EcmClientMaskScheduleViewGroupFlagDao")]
+    public class EcmClientMaskScheduleViewGroupFlagDaoSqlite : EcmClientMaskScheduleViewGroupFlagDao
+    {
+        /// <summary>
+        /// Local key, assigned on insert. The server's identifier is kept in remoteId.
+        /// </summary>
+        [PrimaryKey, AutoIncrement]
+        public override long id { get; set; }
+        public override long remoteId { get; set; }
+        public override string label { get; set; }
+        public override string backgroundColor { get; set; }
+        public override long EcmClientMaskScheduleViewId { get; set; }
+    }
+}

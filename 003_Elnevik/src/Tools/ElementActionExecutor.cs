@@ -1,0 +1,194 @@
+using System;
+using System.Threading.Tasks;
+using SelriVex.Control;
+using Xamarin.Forms;
+using Xamarin.Forms.Maps;
+using Elnevik.UI.PopupDialogs;
+using Xamarin.Essentials;
+using SelriVex.Tools;
+using SelriVex.Tools.Logger;
+using Elnevik.Navigation;
+using SelriVex.Actions;
+using SelriVex.Context;
+
+namespace Elnevik.Tools
+{
+    public class ElementActionExecutor
+    {
+        readonly INavigation _navigation;
+        public ElementActionExecutor(INavigation navigation)
+        {
+            _navigation = navigation ?? throw new ArgumentNullException(nameof(navigation));
+        }
+
+        /// <summary>
+        /// Runs a server action on an element, asking for a comment when the action needs one and
+        /// none was given.
+        /// </summary>
+        public async Task<EcmClientAction.ResultState> ExecuteElementActionAsync(EcmClientAction action, string elementId, string commentOverride = null)
+        {
+            // Offline only shows an alert; execution continues afterwards.
+            if (!NetworkUtils.IsOnline)
+            {
+                await _navigation.ShowAlertDialog(Translator.Dic.Save, Translator.Dic.NoInternetConnection, DialogButtonBar.TYPE.OK, "fa-wifi-slash").ConfigureAwait(true);
+            }
+            if (action == null)
+            {
+                throw new ArgumentNullException(nameof(action));
+            }
+            if (string.IsNullOrWhiteSpace(elementId))
+            {
+                throw new ArgumentNullException(nameof(elementId));
+            }
+            string comment = commentOverride;
+            if (action.requiresComment && string.IsNullOrEmpty(commentOverride))
+            {
+                // The comment dialog must open on the UI thread; a cancelled dialog can leave the
+                // comment null.
+                comment = await DaguExtensions.UIE(async () => await _navigation.ShowPopupDialog<string>(new CommentDialog()).ConfigureAwait(false)).ConfigureAwait(false);
+            }
+            EcmClientAction.ResultState result = await action.ExecuteAsync(elementId, comment).ConfigureAwait(false);
+            return result;
+        }
+        /// <summary>
+        /// Dispatches a field action by its Type; an unknown type does nothing.
+        /// </summary>
+        public async Task ExecuteFieldActionAsync(FieldAction action, IMaskFieldController maskFieldController, INavigation navigation, EcmContext ctx)
+        {
+            //****** Action GetQRString ****************************
+            if (action.Type == "QR")
+            {
+                if (maskFieldController == null)
+                {
+                    throw new ArgumentNullException(nameof(maskFieldController), "Field action \"QR\" requires a reference to IMaskFieldController.");
+                }
+                // A QR scan is only applied to an enabled field; an empty scan leaves the value
+                // unchanged.
+                if (maskFieldController.FieldEnabled)
+                {
+                    var qrstring = await QR.StringFromQR();
+                    if (!string.IsNullOrEmpty(qrstring))
+                    {
+                        Device.BeginInvokeOnMainThread(() => maskFieldController.SetFieldValue(qrstring));
+                    }
+                }
+                else
+                {
+                    _navigation.ShowSnackBar(Translator.Dic.FieldIsDisabled);
+                }
+            }
+            else
+            {
+                var stringValue = action.Value?.ToString();
+                // Empty values end every action except HTML, which opens the editor with empty
+                // content.
+                if (string.IsNullOrWhiteSpace(stringValue) && action.Type != "HTML")
+                {
+                    return;
+                }
+                try
+                {
+                    if (action.Type == "HTML")
+                    {
+                        RichEditorPage editorPage = new RichEditorPage(ctx, stringValue);
+                        await navigation.PushAsync(editorPage).ConfigureAwait(false);
+                        // The handler is attached after the push has completed; a null result
+                        // leaves the field unchanged.
+                        editorPage.OnEntrySelected += (onEntrySelectedEvent) =>
+                        {
+                            if (onEntrySelectedEvent != null)
+                            {
+                                maskFieldController.SetFieldValue(onEntrySelectedEvent);
+                            }
+                        };
+                    }
+
+                    if (action.Type == "LINK")
+                    {
+                        if (stringValue != null && !stringValue.StartsWith("http://") && !stringValue.StartsWith("https://"))
+                        {
+                            stringValue = "http://" + stringValue;
+                        }
+                        await Browser.OpenAsync(stringValue, BrowserLaunchMode.SystemPreferred);
+                    }
+
+                    if (action.Type == "PHONE")
+                    {
+                        PhoneDialer.Open(stringValue);
+                    }
+
+                    if (action.Type == "MAIL")
+                    {
+                        await Email.ComposeAsync(new EmailMessage
+                        {
+                            To = { stringValue },
+                            Body = "",
+                            Subject = ""
+                        });
+                    }
+
+                    if (action.Type == "GEOCOORDINATE" || action.Type == "ADDRESS")
+                    {
+                        var geoCoder = DependencyService.Get<SelriVex.Tools.IGeoCoder>();
+                        if (geoCoder == null)
+                        {
+                            Log.Error(LOG_CHANNEL.GPS, "Cannot geocode on Platform: " + Device.RuntimePlatform + " (IGeoCoder not found)");
+                        }
+                        // A value of the form "lat;lon" opens the map directly; e.g. "48.1;11.5"
+                        // gives lat 48.1, lon 11.5 with current culture parsing.
+                        var pos = stringValue.Split(';');
+                        double lat, lon;
+                        if (pos.Length != 2 || !double.TryParse(pos[0], out lat) || !double.TryParse(pos[1], out lon))
+                        {
+                            Position? position = null;
+                            // UWP uses the IGeoCoder service; other platforms use the Forms Maps
+                            // geocoder.
+                            if (Device.RuntimePlatform == Device.UWP)
+                            {
+                                (double latitude, double longitude)? coordinate = await geoCoder.GeoCodeAsync(stringValue);
+                                if (coordinate.HasValue)
+                                {
+                                    position = new Position(coordinate.Value.latitude, coordinate.Value.longitude);
+                                }
+                            }
+                            else
+                            {
+                                var geoCoderStd = new Xamarin.Forms.Maps.Geocoder();
+                                var approximateLocations = await geoCoderStd.GetPositionsForAddressAsync(stringValue);
+                                // The first geocoded position wins; later matches are only logged.
+                                foreach (var location in approximateLocations)
+                                {
+                                    if (!position.HasValue)
+                                    {
+                                        position = location;
+                                    }
+                                    else
+                                    {
+                                        Log.Warn(LOG_CHANNEL.GPS, "Found multiple Address for " + stringValue + " : " + location.Latitude.ToString() + "Lat " + location.Longitude.ToString() + "Long");
+                                    }
+                                }
+                            }
+                            if (!position.HasValue)
+                            {
+                                Log.Error(LOG_CHANNEL.GPS, "GeoCoder hasValue == false : " + stringValue);
+                                return;
+                            }
+                            lat = position.Value.Latitude;
+                            lon = position.Value.Longitude;
+                        }
+
+                        var mapLocation = new Location(lat, lon);
+                        var mapOptions = new MapLaunchOptions { Name = stringValue };
+                        await Xamarin.Essentials.Map.OpenAsync(mapLocation, mapOptions);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    // All failures are only logged under the GPS channel, whatever the action
+                    // type.
+                    Log.Error(LOG_CHANNEL.GPS, Translator.Dic.ActionCanNotPerformed + $" (type: {action.Type}, value:{stringValue} error:" + ex.Message + ")");
+                }
+            }
+        }
+    }
+}
