@@ -72,5 +72,6 @@ namespace SelriVex
         /// The vCard mapping DAO backs EcmClientMaskAction.VCardMappings.
         /// </summary>
         EcmClientMaskVCardMappingEntryDao EcmClientMaskVCardMappingEntryDaoInstance();
+        EcmClientMaskActionDao EcmClientMaskActionDaoInstance();
     }
 }

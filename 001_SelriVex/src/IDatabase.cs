@@ -22,7 +22,7 @@ namespace SelriVex
         /// ExplicitQuery needs new() on T, unlike Query, so it can construct the result objects
         /// itself.
         /// </summary>
-        IEnumerable<T> ExplicitQuery<T>(string query, object[] args) where T: EcmDao, new();
+        IEnumerable<T> ExplicitQuery<T>(string query, params object[] args) where T: EcmDao, new();
         IEnumerable<T> Query<T>(string query, object[] args) where T : EcmDao;
         T QueryById<T>(long id) where T : EcmDao;
         IEnumerable<T> QueryBy<T>(string field, object arg, string orderBy = null) where T : EcmDao;

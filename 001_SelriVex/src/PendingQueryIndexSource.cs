@@ -51,7 +51,7 @@ namespace SelriVex
             {
                 return IndexDefinition.Query(filterGroup, Grouping, Online, offset, count, ApplyOfflineFilters,true, orderBy, token);
             }
-            return IndexDefinition.Query(filterGroup, null, Online, offset, count, ApplyOfflineFilters,false, orderBy, token);
+            return IndexDefinition.Query(filterGroup, (List<EcmFieldDefinition>)null, Online, offset, count, ApplyOfflineFilters,false, orderBy, token);
         }
 
     }

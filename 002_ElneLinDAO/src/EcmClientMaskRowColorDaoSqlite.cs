@@ -4,8 +4,7 @@ using SQLite;
 namespace ElneLin.DAO
 {
     /// <summary>
-    /// Key/value colour entry of a mask. No property carries a key attribute, so SQLite-net treats
-    /// id as an ordinary column.
+    /// Key/value colour entry of a mask.
     /// </summary>
     [DaoImpl]
     [Table("EcmClientMaskRowColorDao")]
@@ -14,6 +13,7 @@ namespace ElneLin.DAO
         public override int key { get; set; }
         public override string value { get; set; }
         public override long EcmClientMaskId { get; set; }
+        [PrimaryKey, AutoIncrement]
         public override long id { get; set; }
     }
 }

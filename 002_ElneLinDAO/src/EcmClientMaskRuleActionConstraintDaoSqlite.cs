@@ -4,7 +4,7 @@ using SQLite;
 namespace ElneLin.DAO
 {
     /// <summary>
-    /// Constraint of a rule action. As in the row colour table, id carries no key attribute here.
+    /// Constraint of a rule action.
     /// </summary>
     [DaoImpl]
     [Table("EcmClientMaskRuleActionConstraintDao")]
@@ -18,6 +18,7 @@ namespace ElneLin.DAO
         public override long constraintTableId { get; set; }
         public override int filterGroup { get; set; }
         public override bool filterEmpty { get; set; }
+        [PrimaryKey, AutoIncrement]
         public override long id { get; set; }
         public override long EcmClientMaskRuleActionId { get; set; }
     }

@@ -1,6 +1,6 @@
 using System;
 using SelriVex.Tools;
-using SelriVex.WebService.WebServiceRequests;
+using static SelriVex.WebService.WebServiceRequests;
 using System.Globalization;
 using SelriVex.WebService;
 
@@ -145,10 +145,10 @@ namespace SelriVex.Context
                     }
                     try
                     {
-                        // When "://" is absent IndexOf gives -1, so begin becomes 2, not 0, and
-                        // the first two characters are dropped.
+                        // When "://" is absent IndexOf gives -1, so begin becomes 2 and is reset
+                        // to 0: the host starts at the first character.
                         var begin = URL.IndexOf("://") + 3;
-                        if (begin < 0)
+                        if (begin < 3)
                             begin = 0;
 
                         var end = URL.IndexOf("/", begin);

@@ -1,6 +1,6 @@
 using SelriVex.Tools;
 using SelriVex.Control;
-using SelriVex.WebService.WebServiceRequests;
+using static SelriVex.WebService.WebServiceRequests;
 using SelriVex.WebService;
 using System.Collections.Generic;
 using SelriVex.Localization;

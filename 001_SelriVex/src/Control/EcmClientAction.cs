@@ -7,9 +7,7 @@ using System.Drawing;
 
 using SelriVex.DAO;
 using SelriVex.Context;
-using SelriVex.Metadata;
 using SelriVex.WebService;
-using SelriVex.Configuration;
 using SelriVex.Actions;
 using SelriVex.Storage;
 using SelriVex.Tools;

@@ -6,9 +6,7 @@ using System.Linq.Expressions;
 
 using SelriVex.DAO;
 using SelriVex.Context;
-using SelriVex.Metadata;
 using SelriVex.WebService;
-using SelriVex.Configuration;
 using SelriVex.Storage;
 using SelriVex.Tools;
 

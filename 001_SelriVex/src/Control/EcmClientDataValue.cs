@@ -3,9 +3,7 @@ using System.Linq.Expressions;
 
 using SelriVex.DAO;
 using SelriVex.Context;
-using SelriVex.Metadata;
 using SelriVex.WebService;
-using SelriVex.Configuration;
 
 
 namespace SelriVex.Control

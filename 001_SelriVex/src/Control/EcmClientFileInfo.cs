@@ -3,7 +3,6 @@ using SelriVex.DAO;
 using SelriVex.Synchronisation;
 using SelriVex.Tools;
 using SelriVex.Tools.Logger;
-using SelriVex.Tools.Logger.Events;
 using SelriVex.WebService;
 using static SelriVex.WebService.WebServiceRequests;
 using System;
@@ -11,7 +10,6 @@ using System.IO;
 using System.Diagnostics;
 using System.Threading;
 using System.Threading.Tasks;
-using SelriVex.Tools.Logger.LogFileWriting;
 using static SelriVex.Control.EcmClientFileInfo;
 using SelriVex.Control;
 

@@ -5,7 +5,7 @@ using SelriVex.Storage;
 using SelriVex.Tools;
 using SelriVex.Tools.Commands;
 using SelriVex.Tools.Logger;
-using SelriVex.WebService.WebServiceRequests;
+using static SelriVex.WebService.WebServiceRequests;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,7 @@
 using SelriVex.DAO;
 using SelriVex.Context;
 using SelriVex.Tools;
-using SelriVex.WebService.WebServiceRequests;
+using static SelriVex.WebService.WebServiceRequests;
 
 namespace SelriVex.Control
 {

@@ -9,20 +9,15 @@ using Android.Graphics;
 #else
 #endif
 
-using SelriVex.Utility.Json;
 
 using SelriVex.Context;
 using SelriVex.DAO;
-using SelriVex.Exceptions;
 using SelriVex.Rules;
-using SelriVex.Rules.Requests;
-using SelriVex.Rules.Structures;
 using SelriVex.Storage;
 using SelriVex.Tools;
 using SelriVex.Tools.Logger;
 using SelriVex.WebService;
-using SelriVex.WebService.WebServiceRequests;
-using SelriVex.WebService.WebServiceRequests.Session;
+using static SelriVex.WebService.WebServiceRequests;
 
 namespace SelriVex.Control {
     public partial class EcmClientMask : EcmControl<EcmClientMaskDao, EcmClientMask>, IPendingQuerySource {
@@ -38,6 +33,7 @@ namespace SelriVex.Control {
         private List<EcmClientMaskField> maskFields;
         private List<EcmClientMaskLabel> maskLabels;
         private List<EcmClientMaskSeparator> maskSeparators;
+        private List<EcmClientMaskAction> maskActions;
         private List<EcmClientMaskColumn> maskColumns;
         [CACHE]
         private List<EcmClientMaskFilterField> filterFields;

@@ -1,5 +1,5 @@
 using SelriVex.DAO;
-using SelriVex.WebService.WebServiceRequests;
+using static SelriVex.WebService.WebServiceRequests;
 
 namespace SelriVex.Control
 {

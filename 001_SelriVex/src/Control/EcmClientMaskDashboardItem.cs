@@ -1,7 +1,7 @@
 using System.Linq;
 using SelriVex.Context;
 using SelriVex.DAO;
-using SelriVex.WebService.WebServiceRequests;
+using static SelriVex.WebService.WebServiceRequests;
 
 namespace SelriVex.Control
 {

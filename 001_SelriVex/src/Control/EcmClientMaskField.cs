@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using SelriVex.Actions;
 using SelriVex.DAO;
-using SelriVex.WebService.WebServiceRequests;
+using static SelriVex.WebService.WebServiceRequests;
 
 namespace SelriVex.Control
 {

@@ -2,7 +2,7 @@ using SelriVex.Context;
 using SelriVex.Tools;
 using SelriVex.Actions;
 using SelriVex.DAO;
-using SelriVex.WebService.WebServiceRequests;
+using static SelriVex.WebService.WebServiceRequests;
 
 namespace SelriVex.Control
 {

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using SelriVex.Context;
 using SelriVex.DAO;
-using SelriVex.WebService.WebServiceRequests;
+using static SelriVex.WebService.WebServiceRequests;
 
 namespace SelriVex.Control
 {

@@ -1,6 +1,6 @@
 using SelriVex.Context;
 using SelriVex.DAO;
-using SelriVex.WebService.WebServiceRequests;
+using static SelriVex.WebService.WebServiceRequests;
 
 namespace SelriVex.Control
 {

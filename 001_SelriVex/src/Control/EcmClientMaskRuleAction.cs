@@ -2,11 +2,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using SelriVex.DAO;
-using SelriVex.Exceptions;
 using SelriVex.Rules;
 using SelriVex.Storage;
 using SelriVex.Tools;
-using SelriVex.WebService.WebServiceRequests;
+using static SelriVex.WebService.WebServiceRequests;
 using static System.String;
 
 namespace SelriVex.Control {
@@ -265,9 +264,7 @@ namespace SelriVex.Control {
             // the current placeholder values. Results are capped at 50 rows.
             async Task<List<Entry>> qno(bool queryOnline) {
                 return await this.SourceTable.Query((placeholderContext == null) ? filterGroup : PlaceholderSolver.SolveDeep(filterGroup, placeholderContext),
-                                                    queryOnline: queryOnline,
-                                                    top: 50,
-                                                    applyOfflineFilters: applyOfflineFitlers);
+                                                    (List<EcmFieldDefinition>)null, queryOnline, 0, 50, applyOfflineFitlers);
             }
 
             // Offline first; the online query runs only when offline finds nothing. An offline

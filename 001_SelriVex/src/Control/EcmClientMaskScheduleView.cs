@@ -1,6 +1,6 @@
 using SelriVex.Context;
 using SelriVex.DAO;
-using SelriVex.WebService.WebServiceRequests;
+using static SelriVex.WebService.WebServiceRequests;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -1,5 +1,5 @@
 using SelriVex.Context;
-using SelriVex.WebService.WebServiceRequests;
+using static SelriVex.WebService.WebServiceRequests;
 
 namespace SelriVex.Control
 {

@@ -1,7 +1,6 @@
 using SelriVex.Context;
 using SelriVex.DAO;
-using SelriVex.WebService.WebServiceRequests;
-using CaltaTix.DAOGen.Attributes;
+using static SelriVex.WebService.WebServiceRequests;
 
 namespace SelriVex.Control
 {

@@ -3,17 +3,14 @@ using SelriVex.DAO;
 using SelriVex.Storage;
 using SelriVex.Tools;
 using SelriVex.Tools.Logger;
-using SelriVex.WebService.WebServiceRequests;
+using static SelriVex.WebService.WebServiceRequests;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Modules.Dordis.DB;
 using System.Threading.Tasks;
 using SelriVex.Rules;
 using SelriVex.Tools.Exceptions;
-using CaltaTix.DAOGen.Attributes;
-using CaltaTix.SQLGen;
 
 namespace SelriVex.Control
 {
@@ -273,8 +270,8 @@ namespace SelriVex.Control
 
                 List<Entry> list = await IndexDefinition.Query(
                     placeholderContext == null ? filterGroup : PlaceholderSolver.SolveDeep(filterGroup, placeholderContext),
-                    null,
-                    queryOnline);
+                    (List<EcmFieldDefinition>)null,
+                    queryOnline, 0, 0, false);
 
                 // Only the insert is locked; two concurrent misses both query, and the first list
                 // to arrive is kept while the second caller still returns its own list.

@@ -2,8 +2,7 @@ using SelriVex.Context;
 using SelriVex.DAO;
 using SelriVex.Rules;
 using SelriVex.Storage;
-using SelriVex.WebService.WebServiceRequests;
-using CaltaTix.DAOGen.Attributes;
+using static SelriVex.WebService.WebServiceRequests;
 
 namespace SelriVex.Control
 {

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using SelriVex.Context;
 using SelriVex.DAO;
-using SelriVex.Logging;
-using SelriVex.MiscUtils;
 using SelriVex.WebService;
-using SelriVex.WebService.WebServiceRequests;
+using static SelriVex.WebService.WebServiceRequests;
 
 namespace SelriVex.Control
 {

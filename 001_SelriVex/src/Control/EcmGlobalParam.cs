@@ -1,9 +1,7 @@
 using SelriVex.Context;
 using SelriVex.DAO;
-using SelriVex.Logging;
-using SelriVex.MiscUtils;
 using SelriVex.WebService;
-using SelriVex.WebService.WebServiceRequests;
+using static SelriVex.WebService.WebServiceRequests;
 
 namespace SelriVex.Control
 {

@@ -466,7 +466,7 @@ namespace SelriVex.Control
                             }
                         }
                     };
-                    entry = indexDef.QueryOffline(filterGroup, null).FirstOrDefault();
+                    entry = indexDef.QueryOffline(filterGroup, null, 0, 0).FirstOrDefault();
                 }
                 // Throws rather than returning null. CommitAsync relies on this message text to
                 // detect a missing entry.

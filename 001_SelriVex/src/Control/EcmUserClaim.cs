@@ -2,7 +2,7 @@ using SelriVex.Context;
 using SelriVex.DAO;
 using SelriVex.Tools;
 using SelriVex.Storage;
-using SelriVex.WebService.WebServiceRequests;
+using static SelriVex.WebService.WebServiceRequests;
 using System.Linq;
 
 

@@ -93,7 +93,7 @@ namespace SelriVex.Rules
 
         string IPlaceholderContext.FileName => File != null ? File.name : "";
 
-        string IPlaceholderContext.FileType => File != null ? File.name : "";
+        string IPlaceholderContext.FileType => File != null ? File.Extension : "";
 
         /// <summary>
         /// Reads the last write time from disk on every access, in local time. It is null when no

@@ -543,8 +543,8 @@ namespace SelriVex.Rules
                             }
 
                             // Counts as mandatory when any active constraint has a SETMANDATORY
-                            // action. The target field is not checked here.
-                            return Constraints.Any(c => c.Active && c.Rule.Actions.Any(a => a.type == "SETMANDATORY"));
+                            // action on the condition's target field.
+                            return Constraints.Any(c => c.Active && c.Rule.Actions.Any(a => a.type == "SETMANDATORY" && a.TargetField == condition.TargetField));
                         case "ONMAINMASK":
                             return IndexMask == condition.CompareMask;
                         case "ONMASKSEPARATORTOGGLE":

@@ -148,7 +148,7 @@ namespace SelriVex.Rules
 					StringBuilder sb = new StringBuilder();
 					Random rnd = new Random();
 					for (int i = 0; i < numDig; ++i)
-						sb.Append(rnd.Next(0, 9));
+						sb.Append(rnd.Next(0, 10));
 					return sb.ToString();
 				}
 				});
@@ -202,9 +202,9 @@ namespace SelriVex.Rules
 																																					// content, so a chained COALESCE skips it too.
 																																					return "null";
 																																				} });
-				// Removes every character in the listed set and keeps the rest. "+Test<String#"
-				// becomes "<#".
-				erg.Add(new PlaceholderFunction() { Name = "DATEV_FORMAT", Example = "+Test<String#", Method = (context, param) => param.Length != 0 ? Regex.Replace(param[0], @"[\$\%\&\*\/A-Za-z0-9\-\+]", "") : "" });
+				// Removes every character outside the listed set and keeps the rest. "+Test<String#"
+				// becomes "+TestString".
+				erg.Add(new PlaceholderFunction() { Name = "DATEV_FORMAT", Example = "+Test<String#", Method = (context, param) => param.Length != 0 ? Regex.Replace(param[0], @"[^\$\%\&\*\/A-Za-z0-9\-\+]", "") : "" });
 				erg.Add(new PlaceholderFunction() { Name = "BLOCKFORMAT", Example = "SAMPLETEXT,3,true,-", Method = (context, param) =>
 				{
 					if (param.Length == 0) return "";

@@ -1,6 +1,5 @@
 using SelriVex.Control;
 using SelriVex.Storage;
-using SelriVex.Storage.Entry;
 using SelriVex.Tools;
 using System.Collections.Generic;
 using System.Linq;
@@ -27,7 +26,7 @@ namespace SelriVex.Rules
 
             if (placeholderContext.FieldReferences.FieldExists(fieldName))
             {
-                Entry entry = placeholderContext.FieldReferences[fieldName];
+                object entry = placeholderContext.FieldReferences[fieldName];
                 // Default values
                 if (entry == null &&
                     (placeholderContext.FieldReferences.GetDataType(fieldName) == DataType.DOUBLE ||
@@ -309,10 +308,22 @@ namespace SelriVex.Rules
             }
 
             // remaining parameter without comma separator
-            // need to solve this too
+            // need to solve this too, with its quotes removed like the others
             if (last_i <= fParam.Length - 1)
             {
-                res.Add(Solve(fParam.Substring(last_i, fParam.Length - last_i), targetType, placeholderContext).StripWhiteSpace());
+                var rparam = fParam.Substring(last_i, fParam.Length - last_i).StripWhiteSpace();
+
+                if (rparam.StartsWith("'"))
+                {
+                    rparam = rparam.Substring(1);
+                }
+
+                if (rparam.EndsWith("'"))
+                {
+                    rparam = rparam.Substring(0, rparam.Length - 1);
+                }
+
+                res.Add(Solve(rparam, targetType, placeholderContext).StripWhiteSpace());
             }
 
             return res.ToArray();

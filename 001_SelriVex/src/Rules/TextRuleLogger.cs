@@ -118,7 +118,7 @@ namespace SelriVex.Rules
                 sb.Append("Separator Toggled: " + triggerEvent.ClickedSeparator);
             }
 
-            if (triggerEvent.RuleFlag != EcmClientMaskRule.RULE_FLAG.Never)
+            if (triggerEvent.RuleFlag != EcmClientMaskRule.RULE_FLAG.NONE)
             {
                 if (sb.Length > 0)
                 {

@@ -1,11 +1,7 @@
 using SelriVex.Control;
-using SelriVex.ElementCore;
-using SelriVex.Resources.CustomFunctions;
 using SelriVex.Storage;
-using SelriVex.Storage.Entry;
 using SelriVex.Tools;
 using SelriVex.Tools.Logger;
-using SelriVex.Tools.XmlLib;
 using System;
 using System.Text.RegularExpressions;
 
@@ -530,17 +526,17 @@ namespace SelriVex.Rules
 						s2 = s2.ToLower();
 						return s1.Contains(s2);
 
-					// The escaped and wildcard-converted string is s1, yet s2 is the regex pattern
-					// matched against it. Example: s2 "ab" becomes ".*ab.*" and matches any s1
-					// containing "ab", ignoring case.
+					// s2 is the pattern: it is escaped and wildcard-converted ('%' any text, '?' one
+					// character) and matched against s1. Example: s2 "ab" becomes ".*ab.*" and
+					// matches any s1 containing "ab", ignoring case.
 					case "LIKE":
 					case "ILIKE":
 					case "NOTLIKE":
 					case "NOTILIKE":
-						s1 = s1.Replace(".", "\\.");
-						s1 = s1.Replace("*", "\\*");
-						s1 = s1.Replace("?", ".");
-						s1 = s1.Replace("%", ".*");
+						s2 = s2.Replace(".", "\\.");
+						s2 = s2.Replace("*", "\\*");
+						s2 = s2.Replace("?", ".");
+						s2 = s2.Replace("%", ".*");
 						if (!s2.StartsWith(".*"))
 							s2 = ".*" + s2;
 						if (!s2.EndsWith(".*"))
@@ -557,15 +553,15 @@ namespace SelriVex.Rules
 						}
 						return false;
 
-					// Here the roles swap: s1, wrapped in ".*", is the pattern and s2 is the text
-					// searched. So IN is true when s1 occurs anywhere in s2; for example, s1 "b"
-					// is IN "a,b,c".
+					// Here the roles swap: s1, escaped and wrapped in ".*", is the pattern and s2 is
+					// the text searched. So IN is true when s1 occurs anywhere in s2; for example,
+					// s1 "b" is IN "a,b,c".
 					case "IN":
 					case "NOTIN":
-						s2 = s2.Replace(".", "\\.");
-						s2 = s2.Replace("*", "\\*");
-						s2 = s2.Replace("?", ".");
-						s2 = s2.Replace("%", ".*");
+						s1 = s1.Replace(".", "\\.");
+						s1 = s1.Replace("*", "\\*");
+						s1 = s1.Replace("?", ".");
+						s1 = s1.Replace("%", ".*");
 						if (!s1.StartsWith(".*"))
 							s1 = ".*" + s1;
 						if (!s1.EndsWith(".*"))

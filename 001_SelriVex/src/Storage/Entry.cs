@@ -416,7 +416,7 @@ namespace SelriVex.Storage
 					}
 					else
 					{
-						var field = StorageTable.GetField(index);
+						var field = StorageTable?.GetField(index);
 						if (StorageTable != null)
 						{
 							value = ValueComparator.SanitizeData(Context, value, field);

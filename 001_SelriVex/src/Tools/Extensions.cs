@@ -92,10 +92,10 @@ namespace SelriVex.Tools
                 return false;
 
 
-            // my natural language judgment will switch to german from anywhere
-            self = self.Replace(".", ",");
+            // "3.14" and "3,14" both read as 3.14, whatever the current culture
+            self = self.Replace(",", ".");
 
-            return float.TryParse(self, out f);
+            return float.TryParse(self, NumberStyles.Float, CultureInfo.InvariantCulture, out f);
         }
 
 
@@ -222,7 +222,7 @@ namespace SelriVex.Tools
         public delegate string DateToString(DateTime value);
 
 
-        public static bool TryParseAnyDateTime(string parse, IValueFormatter format, out DateTime result, out DateToString toStringFunction)
+        public static bool TryParseAnyDateTime(this string parse, IValueFormatter format, out DateTime result, out DateToString toStringFunction)
         {
             // The first parser that succeeds decides the result and the matching formatter, so the
             // order is date-time, then date, then time.
@@ -382,7 +382,7 @@ namespace SelriVex.Tools
         }
 
 
-        public static bool IsNullOrEmpty(object self)
+        public static bool IsNullOrEmpty(this object self)
         {
             // Objects whose ToString is empty also count as empty.
             return self == null || string.IsNullOrEmpty(self.ToString());

@@ -14,6 +14,11 @@ namespace SelriVex.Tools
         }
 
         #region VMapping
+        /// <summary>
+        /// Base of every mapping from an entry's field to a part of the vCard.
+        /// </summary>
+        public abstract class VMapping {
+        }
         public interface VElement {
             string representation { get; }
         }
@@ -268,8 +273,7 @@ namespace SelriVex.Tools
             public string postal { get; set; }
             public string country { get; set; }
 
-            private VLocalisationType? qn;
-            public VLocalisationType? type { get { return this.qn; } }
+            public VLocalisationType? type { get; set; }
             public string representation {
                 get {
                     // The TYPE parameter is written only when a type is present. Without one, the
@@ -444,8 +448,10 @@ namespace SelriVex.Tools
 
                 // The address check allows at most one mapping per part in a group, so
                 // FirstOrDefault takes that single one. A missing part, or a field that is not a
-                // string, becomes "" and leaves its slot empty.
+                // string, becomes "" and leaves its slot empty. TYPE comes from the first mapping
+                // of the group that has one.
                 var adr = mapping.Where(x => x is VAdressMapping).Cast<VAdressMapping>().GroupBy(x => x.elementId).Select(x => new ADR() {
+                    type = x.FirstOrDefault(b => b.type.HasValue)?.type,
                     postbox = x.FirstOrDefault(b => b is ADR_postbox_m)?.GetAttribute(entryHolder) ?? "",
                     ADRExtension = x.FirstOrDefault(b => b is ADR_extension_m)?.GetAttribute(entryHolder) ?? "",
                     street = x.FirstOrDefault(b => b is ADR_street_m)?.GetAttribute(entryHolder) ?? "",

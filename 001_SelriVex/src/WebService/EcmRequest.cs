@@ -10,7 +10,6 @@ using System.Threading.Tasks;
 using System.Xml;
 using SelriVex.Context;
 using SelriVex.Control;
-using SelriVex.Session;
 using SelriVex.Synchronisation;
 using SelriVex.Tools;
 using SelriVex.Tools.Logger;

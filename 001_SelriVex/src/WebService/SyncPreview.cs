@@ -103,7 +103,7 @@ namespace SelriVex.WebService
 			// that case HasLocalEntries and NeedSync throw.
 			try
 			{
-				LocalEntries = EcmLocalEntryDao.QueryAll(context).ToList();
+				LocalEntries = EcmLocalEntry.QueryAll(context).ToList();
 				EntryDefinitions = new Dictionary<EcmIndexDefinition, int>();
 				foreach (var localEntry in LocalEntries)
 				{
@@ -192,7 +192,7 @@ namespace SelriVex.WebService
 				{
 					// Queried only once, after online data exists. The result is cached for the
 					// life of this instance and is not reset by Invalidate.
-					dataChanges = EcmIndexDefinitionDao.QueryBy(Context, "lastSync", 1).ToList();
+					dataChanges = EcmIndexDefinition.QueryBy(Context, "lastSync", 1).ToList();
 				}
 
 				return dataChanges;

@@ -21,7 +21,7 @@ namespace SelriVex.WebService
 		public WebServiceNotification(IEnumerable<KeyValuePair<string, string>> bundle)
 		{
 			// get data
-			Data = bundle.ToDictionary();
+			Data = Tools.Extensions.ToDictionary(bundle);
 			// get message
 			if (Data.ContainsKey("notification"))
 			{

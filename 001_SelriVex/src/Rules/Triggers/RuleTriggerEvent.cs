@@ -12,7 +12,7 @@ namespace SelriVex.Rules.Triggers
 		public Control.EcmClientMaskSeparator ClickedSeparator { get; } = null;
 		public Control.EcmClientMaskButton ClickedButton { get; } = null;
 		public Control.EcmFieldDefinition ChangedField { get; } = null;
-		public Storage.Entry.FieldChangedFlag ChangedFlag { get; } = Storage.Entry.FieldChangedFlag.NONE;
+		public Storage.Entry.FieldChangedFlag ChangedFlag { get; } = Storage.Entry.FieldChangedFlag.NoChange;
 
 		public RuleTriggerEvent(RULE_FLAG ruleFlag = RULE_FLAG.NONE)
 		{

@@ -99,14 +99,14 @@ namespace SelriVex.Tools.EntryBuilder
             /// <param name="pin">Pin representation which should be written into the MarkerSource defined in the <see cref="EcmClientMaskField"/> or <see cref="EcmIndexDefinition"/> pin sources</param>
             public async Task<Entry> BuildAsync(INDEX_MODE indexMode, EcmClientFileInfo file = null /* Used for choosing additional files */, IEnumerable<KeyValuePair<string, object>> preFill = null, PinRepresentation pin = null)
             {
-                // SAVE is refused; every other mode is accepted.
-                if (indexMode == INDEX_MODE.SAVE)
+                // UPDATE is refused; every other mode is accepted.
+                if (indexMode == INDEX_MODE.UPDATE)
                     throw new ArgumentOutOfRangeException("indexMode", "IndexMode must be one of the CREATE_* types.");
 
                 // Data goes into OnlineEntry or OfflineEntry depending on OnlineData.
                 var data = new Entry(QueryMask.IndexDefinition.ToStorageTable(), OnlineData);
 
-                await InitValues(data, new BasePlaceholderContext(Context,fileInfo:file), preFill, pin);
+                await InitValues(data, new BasePlaceholderContext(Context,file:file), preFill, pin);
 
                 ExecuteRules(data);
 
@@ -249,7 +249,7 @@ namespace SelriVex.Tools.EntryBuilder
                                     }
                                     catch (Exception e)
                                     {
-                                        Log.Warn(LOG_CHANNEL.ECM, "Could not fill Emb-Mask-Filter pre fill values for Field:" + parentField, e);
+                                        Log.Warn(LOG_CHANNEL.CORE, "Could not fill Emb-Mask-Filter pre fill values for Field:" + parentField, e);
                                     }
                                 }
 
@@ -441,7 +441,7 @@ namespace SelriVex.Tools.EntryBuilder
                             if (sourceEcmField == null)
                                 e = "nstFieldId not found! ";
                             if (targetFieldDef == null)
-                                e = "targetFieldId not found!";
+                                e += "targetFieldId not found!";
 
                             Log.Warn(LOG_CHANNEL.CORE, "Couldn't execute AutoFill (ID: " + fta.Id + ") " + e);
                         }
@@ -550,7 +550,7 @@ namespace SelriVex.Tools.EntryBuilder
                             if (sourceEcmField == null)
                                 e = "nstFieldId not found! ";
                             if (targetFieldDef == null)
-                                e = "targetFieldId not found!";
+                                e += "targetFieldId not found!";
 
                             Log.Error(LOG_CHANNEL.RULE, "Couldn't execute AutoFill (ID: " + autoFill.Id + ") " + e);
                         }

@@ -1,3 +1,4 @@
+global using Logger = SelriVex.Tools.Logger;
 using System;
 
 namespace SelriVex.Tools.Logger

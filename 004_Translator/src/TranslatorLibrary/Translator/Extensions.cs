@@ -19,6 +19,7 @@ namespace TranslatorLibrary.Translator
 			// leave it unreachable.
 			if (self is InvalidContextException) return Dic.ConnectionNotSetup;
 			if (self is SelriVex.Storage.StorageException) return Dic.DatabaseError;
+			if (self is SelriVex.Tools.Commands.MissingCryptoKeyException) return Dic.MissingCryptoKey;
 			if (self is SelriVex.Tools.Commands.CommandParserException) return Dic.WrongFormat;
 			if (self is ElneLin.DatabaseAccessException) return Dic.DatabaseAccessFailed;
 			if (self is SelriVex.WebService.WebServiceException) return Dic.WebserviceError + " (" + self.Message + ")";
@@ -30,7 +31,6 @@ namespace TranslatorLibrary.Translator
 			if (self is ConnectionStateException) return Dic.NoInternetConnection;
 			if (self is InvalidResponseException) return Dic.InvalidResponse;
 			if (self is SyncException) return Dic.NotCriticalSyncError + " (" + self.Message + ")";
-			if (self is SelriVex.Tools.Commands.MissingCryptoKeyException) return Dic.MissingCryptoKey;
 			if (self is SelriVex.Tools.Exceptions.DocumentNotFoundException) return Dic.DocumentNotFound;
 
 			// Any DaguException not matched above falls here and shows only its type name, never
