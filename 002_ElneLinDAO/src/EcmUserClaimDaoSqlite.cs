@@ -13,9 +13,8 @@ namespace ElneLin.DAO
         [PrimaryKey, AutoIncrement]
         public override long id { get; set; }
         /// <summary>
-        /// Only one row per remote claim id; a duplicate insert fails.
+        /// A user claim and a group claim may share a remote id.
         /// </summary>
-        [Unique]
         public override string remoteId { get; set; }
         public override string name { get; set; }
         public override bool group { get; set; }
