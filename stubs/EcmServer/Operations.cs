@@ -442,7 +442,7 @@ namespace EcmServerStub
 			ServerElement el;
 			if (created)
 			{
-				el = new ServerElement { DefinitionId = def.RemoteId, ElementId = state.NewElementId() };
+				el = new ServerElement { DefinitionId = def.RemoteId };
 			}
 			else
 			{
@@ -450,7 +450,7 @@ namespace EcmServerStub
 				if (el.ReadOnly) throw new SoapFault(SoapFault.Server, $"Entry {elementId} is read-only.");
 			}
 
-			var record = new CommitRecord { DefinitionId = def.RemoteId, ElementId = el.ElementId, Created = created, Deleted = !created && sent.Bool("deleted"), Time = DateTime.Now };
+			var record = new CommitRecord { DefinitionId = def.RemoteId, Created = created, Deleted = !created && sent.Bool("deleted"), Time = DateTime.Now };
 			var values = new Dictionary<long, string>();
 			foreach (var v in sent.Children("values"))
 			{
@@ -468,7 +468,7 @@ namespace EcmServerStub
 				string id = f.Text("id");
 				if (string.IsNullOrEmpty(id)) throw new SoapFault(SoapFault.Client, "CommitClientData: a file without id (upload it first).");
 				var upload = state.Uploads.FirstOrDefault(u => u.FileId == id);
-				if (upload != null && upload.ElementId != null && upload.ElementId != el.ElementId)
+				if (upload != null && upload.ElementId != null && (created || upload.ElementId != el.ElementId))
 					throw new SoapFault(SoapFault.Server, $"File {id} belongs to entry {upload.ElementId}.");
 				if (upload == null && el.Files.All(x => x.FileId != id))
 					throw new SoapFault(SoapFault.FileNotFound, $"No uploaded file {id}.");
@@ -476,10 +476,12 @@ namespace EcmServerStub
 				record.FileIds.Add(id);
 			}
 
+			// all checks passed: apply
 			var now = state.NextTime();
 			foreach (var pair in values) el.Values[pair.Key] = pair.Value;
 			if (created)
 			{
+				el.ElementId = state.NewElementId();
 				foreach (var field in def.Fields.Where(f => f.Type == "AUTOINCREMENT"))
 					el.Values[field.RemoteId] = state.NextAutoIncrement(field).ToString(CultureInfo.InvariantCulture);
 				state.Elements.Add(el);
@@ -502,6 +504,7 @@ namespace EcmServerStub
 			if (record.Deleted) el.Deleted = true;
 			el.Modified = now;
 			el.Revision++;
+			record.ElementId = el.ElementId;
 			state.Commits.Add(record);
 
 			var status = Node("ecmCommitStatus",
@@ -603,7 +606,7 @@ namespace EcmServerStub
 			}
 			result = result.Skip((int)Math.Min(offset, int.MaxValue));
 			if (count > 0) result = result.Take(count);
-			return result.Select(e => ElementXml("ecmClientDataElements", def, e, null, fieldIds)).ToList();
+			return result.Select(e => ElementXml("ecmClientDataElements", def, e, null, fieldIds, groupingIds.Count > 0)).ToList();
 		}
 
 		#endregion
@@ -611,8 +614,9 @@ namespace EcmServerStub
 		#region reply shapes
 
 		/// <summary>An EcmClientDataElement: elementId, deleted, readonly, values*, files*, actions*.
-		/// changed on a file means "changed after the cursor" (always true without a cursor).</summary>
-		private XElement ElementXml(string name, ServerDefinition def, ServerElement el, DateTime? cursor, List<long> onlyFields = null)
+		/// changed on a file means "changed after the cursor" (always true without a cursor). A group row
+		/// (grouped FindClientDocuments) carries only the values of onlyFields.</summary>
+		private XElement ElementXml(string name, ServerDefinition def, ServerElement el, DateTime? cursor, List<long> onlyFields = null, bool groupRow = false)
 		{
 			var x = Node(name, X("elementId", el.ElementId), X("deleted", el.Deleted), X("readonly", el.ReadOnly));
 			if (el.Deleted) return x;
@@ -623,6 +627,7 @@ namespace EcmServerStub
 				if (value == null) continue;
 				x.Add(Node("values", X("ecmFieldId", field.RemoteId), X("value", value), X("displayValue", LookupDisplay(field, value))));
 			}
+			if (groupRow) return x;
 			foreach (var file in el.Files) x.Add(FileXml("files", file, cursor));
 			foreach (var action in state.Actions.Where(a => a.DefinitionId == def.RemoteId))
 				x.Add(new XElement(action.Xml) { Name = "actions" });
