@@ -192,7 +192,7 @@ namespace SelriVex.WebService
 				{
 					// Queried only once, after online data exists. The result is cached for the
 					// life of this instance and is not reset by Invalidate.
-					dataChanges = EcmIndexDefinition.QueryBy(Context, "lastSync", 1).ToList();
+					dataChanges = EcmIndexDefinition.QueryBy(Context, "syncError", true).ToList();
 				}
 
 				return dataChanges;
