@@ -4,11 +4,9 @@ namespace SelriVex.Synchronisation
 {
     public class SyncProgressInfo
     {
-        /// <summary>
-        /// Progress and CrutialError can only be set; there is no getter on these properties.
-        /// </summary>
         public float Progress
         {
+            get => this.progress;
             set => this.progress = value;
         }
 
@@ -17,6 +15,7 @@ namespace SelriVex.Synchronisation
 
         public bool CrutialError
         {
+            get => this.crutialError;
             set => this.crutialError = value;
         }
 

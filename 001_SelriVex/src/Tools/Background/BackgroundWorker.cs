@@ -42,6 +42,14 @@ namespace SelriVex.Tools.Background
             }
         }
 
+        /// <summary>
+        /// Ends the hold taken by LockIdleAsync, so the worker runs its queue again.
+        /// </summary>
+        public void ReleaseIdle()
+        {
+            idleLockSemaphore.Release();
+        }
+
         private void Work(object tokenObject)
         {
             var token = (CancellationToken) tokenObject;
@@ -85,10 +93,12 @@ namespace SelriVex.Tools.Background
 
         private class ProgressListener : ITaskProgressListener
         {
+            private readonly BackgroundWorker worker;
             private readonly IBackgroundTask sender;
 
             public ProgressListener(BackgroundWorker worker, IBackgroundTask sender)
             {
+                this.worker = worker;
                 this.sender = sender;
             }
 
@@ -110,6 +120,7 @@ namespace SelriVex.Tools.Background
 
             public void RequestChildTask(IBackgroundTask child)
             {
+                worker.Schedule(child);
             }
 
             public void Completed()
