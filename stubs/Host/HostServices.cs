@@ -1,5 +1,6 @@
 // Stand-in for the Android head's start-up (MainActivity: Forms.Init and the DependencyService
 // registrations), without a device.
+using Elnevik.Tools;
 using SelriVex.Tools;
 using System.IO;
 using Xamarin.Forms;
@@ -21,6 +22,9 @@ namespace Host
             DependencyService.RegisterSingleton<ISystemResourcesProvider>(new SystemResources());
             DependencyService.RegisterSingleton<Elnevik.IBaseUrl>(new BaseUrl(Path.GetFullPath(dataFolder)));
             DependencyService.RegisterSingleton<IGeoCoder>(new GeoCoder());
+            DependencyService.RegisterSingleton<IDeviceHelper>(new DeviceHelper());
+            DependencyService.RegisterSingleton<ILocationService>(new LocationService());
+            DependencyService.RegisterSingleton<IQrScanningService>(new QrScanningService());
         }
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for the Android head's start: sets up the platform services with the data folder
-// from the command line (or ENTERPRISE_DATA) and starts the app.
+// from the command line (or ENTERPRISE_DATA), starts the app and prints its first page.
 using System;
+using Xamarin.Forms;
 
 namespace Host
 {
@@ -15,6 +16,13 @@ namespace Host
                 return 2;
             }
             HostServices.Init(dataFolder);
+            var app = new Elnevik.App();
+            // what the Droid renderers hand to the shared views
+            WebViewRender.Register(app);
+            CameraViewRenderer.Register(app);
+            // There is no UI loop: the first page the app shows is reported and the host ends.
+            Page page = app.MainPage is NavigationPage navigationPage ? navigationPage.CurrentPage : app.MainPage;
+            Console.WriteLine("First page: " + page?.GetType().FullName);
             return 0;
         }
     }

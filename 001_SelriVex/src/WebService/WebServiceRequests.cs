@@ -131,6 +131,22 @@ namespace SelriVex.WebService
         }
 
         /// <summary>
+        /// The index definitions of the device with their fields (reply elements ecmIndexDefinitions).
+        /// </summary>
+        public static async Task<EcmServiceResponse> GetIndexDefinitions(EcmContext ctx)
+        {
+            return await (await AuthorizedRequest(ctx, "GetIndexDefinitions")).Execute(ctx, TIMEOUT);
+        }
+
+        /// <summary>
+        /// The client masks of the device with their children (reply elements ecmClientMasks).
+        /// </summary>
+        public static async Task<EcmServiceResponse> GetClientMasks(EcmContext ctx)
+        {
+            return await (await AuthorizedRequest(ctx, "GetClientMasks")).Execute(ctx, TIMEOUT);
+        }
+
+        /// <summary>
         /// The next page of changed elements of a definition after its sync cursor (lastSync).
         /// </summary>
         public static async Task<EcmServiceResponse> GetClientData(EcmContext ctx, EcmIndexDefinition definition, CancellationToken? token = null, int maxElements = 100)

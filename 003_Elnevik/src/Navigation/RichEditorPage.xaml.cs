@@ -4,7 +4,6 @@ using Elnevik.Tools;
 using Elnevik.UI;
 using Elnevik.UI.HtmlEditor;
 using SelriVex.Context;
-using SelriVex.Session;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using SelriVex.Context;
 using SelriVex.Tools;
@@ -71,10 +72,13 @@ namespace Elnevik.Navigation
         private async void ResetDevice()
         {
             // Each context adds one "company - user" line, so a user with several contexts on the
-            // same company shows once in the reset prompt.
+            // same company shows once in the reset prompt. A context without a login (not set up
+            // yet) has no user to name (USERNAME throws for it) and adds no line.
             string products = string.Empty;
             foreach(XamarinContext c in GlobalConfig.ContextList)
             {
+                if (string.IsNullOrEmpty(c.Config.LOGIN))
+                    continue;
                 string comp =  c.Config.COMPANY + " - " + c.Config.USERNAME;
 
                 if (!products.Contains(comp))
@@ -103,12 +107,21 @@ namespace Elnevik.Navigation
 
             // In debug mode the log is kept, so this entry follows the earlier history; otherwise
             // it is the first entry after the clear.
-            SelriVex.Tools.Logger.Log.Info(LOG_CHANNEL.GENERAL, "TOTAL RESET");
+            SelriVex.Tools.Logger.Log.Info(LOG_CHANNEL.CORE, "TOTAL RESET");
 
-            // Delete all sqlite local database
-            GlobalConfig.ContextList.ForEach(async c =>  await c.DeleteAsync());
-            // The ForEach lambda is async void, so the deletes are started but not awaited; the
-            // list is cleared while they may still be running.
+            // Delete all sqlite local database. Each delete is awaited before the list is cleared
+            // and a new context is created; a failing one is logged and the others go on.
+            foreach (XamarinContext c in GlobalConfig.ContextList.ToList())
+            {
+                try
+                {
+                    await c.DeleteAsync().ConfigureAwait(true);
+                }
+                catch (System.Exception ex)
+                {
+                    Log.Error(LOG_CHANNEL.CORE, "Could not delete context " + c.ContextIdentifier, ex);
+                }
+            }
             GlobalConfig.ContextList.Clear();
             XamarinContext.ClearContextCache();
 
@@ -116,10 +129,10 @@ namespace Elnevik.Navigation
             SecureStorage.RemoveAll();
 
             await PopupPresenter.ShowInfo(Translator.Dic.AppIsReset, Translator.Dic.Reset).ConfigureAwait(true);
-            // A context built from null replaces the deleted one before navigating to the root
-            // page, so the pages that follow have a current context.
+            // A context built from null becomes the current account; App.UpdateContext shows its
+            // root page, which for an account without a connection is the connection page. That
+            // replaces the whole navigation stack, this page included.
             await App.UpdateContext(XamarinContext.CreateContext(null));
-            await Navigation.PopToRootAsync().ConfigureAwait(true);
         }
 
         private void LoadSettings()
@@ -202,7 +215,7 @@ namespace Elnevik.Navigation
                         {
                             // A missing or unreadable log file is caught by the empty catch below,
                             // and then nothing is shown.
-                            string logFile = await File.ReadAllTextAsync(Path.Combine(Context.FileHelper.DocumentFilePath, "sync_log.html")).ConfigureAwait(true);
+                            string logFile = await File.ReadAllTextAsync(SyncLogPage.GetFilePath(Context)).ConfigureAwait(true);
                             LogPage logPage = new LogPage(Context, logFile);
                             await Navigation.PushAsync(logPage).ConfigureAwait(true);
                             // This page is removed after the log page is pushed, so going back
@@ -260,6 +273,20 @@ namespace Elnevik.Navigation
                     })
                 }
             };
+
+            // The debug menu (GeneralPage, LogPage) is offered only in debug mode.
+            if (GlobalConfig.DEBUG)
+            {
+                list.Add(new ChoiceDialog.Choice(null)
+                {
+                    Entry = "Debug",
+                    EntryIcon = "fa-tools",
+                    Tag = new System.Action(async () =>
+                    {
+                        await Navigation.PushAsync(new DebugMenuPage(Context));
+                    })
+                });
+            }
 
             // The terms entry is offered only when the current context has a non-empty AGB_URL.
             if (!string.IsNullOrEmpty(this.Context.Config.AGB_URL))

@@ -25,9 +25,23 @@ namespace Elnevik.Navigation
             LoadAsync();
         }
 
+        /// <summary>
+        /// The sync log of the account: the sync writes EcmSyncLog.GenerateHTML() there, this page
+        /// and the settings page's info menu read it.
+        /// </summary>
+        public static string GetFilePath(EcmContext context)
+        {
+            return Path.Combine(context.FileHelper.DocumentFilePath, FileName);
+        }
+
+        /// <summary>
+        /// File name of the sync log in the account's document folder.
+        /// </summary>
+        public const string FileName = "SyncLog.html";
+
         string GetFilePath()
         {
-            return Path.Combine(Context.FileHelper.DocumentFilePath, "SyncLog.html");
+            return GetFilePath(Context);
         }
 
         /// <summary>
@@ -68,9 +82,7 @@ namespace Elnevik.Navigation
 
         internal static void OpenExtern(EcmContext context)
         {
-            // Builds the same path as GetFilePath, since this static method has no page instance;
-            // both must change together.
-            string file = Path.Combine(context.FileHelper.DocumentFilePath, "SyncLog.html");
+            string file = GetFilePath(context);
             // Does nothing when the log is absent, unlike the buttons, which show an error popup.
             if (string.IsNullOrWhiteSpace(file) || !File.Exists(file))
                 return;

@@ -51,7 +51,7 @@ namespace Elnevik.Synchronisation
                 Stopwatch stopWatch = new Stopwatch();
                 try
                 {
-                    ecmSyncLog.InvokeTaskInfoText("Erneuere UUID");
+                    ecmSyncLog.InvokeTaskInfoText(Description, 0);
                     stopWatch.Start();
                     Stopwatch requestTimer = new Stopwatch();
                     requestTimer.Start();
@@ -148,8 +148,8 @@ namespace Elnevik.Synchronisation
                     string userid = response.SelectSingleText("ecmUserInfo/id");
                     Context.Config.USERID = userid;
                     // Users and groups go into the same claim table, told apart by the group flag.
-                    // The existence check is by remoteId alone, so a group sharing an id with a
-                    // user is skipped.
+                    // A user and a group may share a remote id, so a claim counts as stored only
+                    // when both its remoteId and its group flag match.
                     foreach (XmlNode xu in response.Select("ecmUserInfo/users/entry"))
                     {
                         EcmUserClaim user = new EcmUserClaim(Context)
@@ -169,9 +169,9 @@ namespace Elnevik.Synchronisation
                         else
                         {
                             // Claims are only ever added, never updated or removed. An existing
-                            // remoteId keeps its stored name and group flag even if the server now
-                            // sends different values.
-                            if (EcmUserClaim.QuerySingleBy(Context, "remoteId", user.remoteId) == null) user.Insert();
+                            // claim keeps its stored name even if the server now sends a different
+                            // one.
+                            if (EcmUserClaim.QuerySingleBy(Context, new[] { "remoteId", "group" }, user.remoteId, user.group) == null) user.Insert();
                         }
                     }
                     foreach (XmlNode xg in response.Select("ecmUserInfo/groups/entry"))
@@ -189,7 +189,7 @@ namespace Elnevik.Synchronisation
                         }
                         else
                         {
-                            if (EcmUserClaim.QuerySingleBy(Context, "remoteId", user.remoteId) == null) user.Insert();
+                            if (EcmUserClaim.QuerySingleBy(Context, new[] { "remoteId", "group" }, user.remoteId, user.group) == null) user.Insert();
                         }
                     }
                     Context.Config.USERDISPLAYNAME = response.SelectSingleText("ecmUserInfo/displayName");

@@ -81,9 +81,9 @@ namespace Elnevik.Synchronisation
                         // division by zero.
                         Progress = (float)counter_index / (float)nodeList.Count;
                         // Flags the index definitions used by the filter's value fields so that a
-                        // later step syncs them.
-                        if (globalFilterInSync.EcmFieldValueOneField != null) globalFilterInSync.EcmFieldValueOneField.IndexDefinition.NeedSync = true;
-                        if (globalFilterInSync.EcmFieldValueTwoField != null) globalFilterInSync.EcmFieldValueTwoField.IndexDefinition.NeedSync = true;
+                        // later step (SyncStepData) syncs them; the flag is stored with Update.
+                        MarkNeedSync(globalFilterInSync.EcmFieldValueOneField?.IndexDefinition);
+                        MarkNeedSync(globalFilterInSync.EcmFieldValueTwoField?.IndexDefinition);
 
                     }
 
@@ -121,6 +121,13 @@ namespace Elnevik.Synchronisation
                     throw;
                 }
 
+            }
+
+            private static void MarkNeedSync(EcmIndexDefinition definition)
+            {
+                if (definition == null) return;
+                definition.NeedSync = true;
+                definition.Update();
             }
 
         }

@@ -51,16 +51,16 @@ namespace Elnevik.Synchronisation
                     string syncText = Name + " " + anzahl.ToString() + " (" + ((anzahl == 1) ? Translator.Dic.Package : Translator.Dic.Packages) + ")";
                     ecmSyncLog.InvokeTaskInfoText(syncText, 0);
 
-                    // requestCount is raised here and again before the wait, so this step adds 2
-                    // to requestCount but at most 1 to successCount or errorCount.
-                    ecmSyncLog.requestCount += 1;
-
-
                     stopWatch.Start();
                     ecmSyncLog.requestCount += 1;
                     // Waits until the background worker is idle, so that pending uploads finish
                     // before sync goes on. CancellationToken can end the wait early by throwing.
-                    await App.BackgroundWorker.LockIdleAsync(CancellationToken).ConfigureAwait(false);
+                    // The worker's idle lock (LockIdleAsync) is not taken: BackgroundWorker has no
+                    // way to give it back, and while it is held the worker never runs again.
+                    while (App.BackgroundWorker.IsBusy)
+                    {
+                        await Task.Delay(250, CancellationToken).ConfigureAwait(false);
+                    }
 
                     stopWatch.Stop();
                     ecmSyncLog.successCount += 1;

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Threading.Tasks;
 using SelriVex.Control;
 using Xamarin.Forms;
@@ -129,21 +130,23 @@ namespace Elnevik.Tools
 
                     if (action.Type == "GEOCOORDINATE" || action.Type == "ADDRESS")
                     {
-                        var geoCoder = DependencyService.Get<SelriVex.Tools.IGeoCoder>();
+                        var geoCoder = ctx?.GeoCoder ?? DependencyService.Get<SelriVex.Tools.IGeoCoder>();
                         if (geoCoder == null)
                         {
-                            Log.Error(LOG_CHANNEL.GPS, "Cannot geocode on Platform: " + Device.RuntimePlatform + " (IGeoCoder not found)");
+                            Log.Warn(LOG_CHANNEL.MISC, "No IGeoCoder on Platform: " + Device.RuntimePlatform + ", using the Forms Maps geocoder");
                         }
                         // A value of the form "lat;lon" opens the map directly; e.g. "48.1;11.5"
-                        // gives lat 48.1, lon 11.5 with current culture parsing.
+                        // gives lat 48.1, lon 11.5 whatever the device's culture.
                         var pos = stringValue.Split(';');
                         double lat, lon;
-                        if (pos.Length != 2 || !double.TryParse(pos[0], out lat) || !double.TryParse(pos[1], out lon))
+                        if (pos.Length != 2
+                            || !double.TryParse(pos[0].Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out lat)
+                            || !double.TryParse(pos[1].Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out lon))
                         {
                             Position? position = null;
-                            // UWP uses the IGeoCoder service; other platforms use the Forms Maps
-                            // geocoder.
-                            if (Device.RuntimePlatform == Device.UWP)
+                            // The platform's IGeoCoder service is used where one is registered;
+                            // otherwise the Forms Maps geocoder.
+                            if (geoCoder != null)
                             {
                                 (double latitude, double longitude)? coordinate = await geoCoder.GeoCodeAsync(stringValue);
                                 if (coordinate.HasValue)
@@ -164,13 +167,13 @@ namespace Elnevik.Tools
                                     }
                                     else
                                     {
-                                        Log.Warn(LOG_CHANNEL.GPS, "Found multiple Address for " + stringValue + " : " + location.Latitude.ToString() + "Lat " + location.Longitude.ToString() + "Long");
+                                        Log.Warn(LOG_CHANNEL.MISC, "Found multiple Address for " + stringValue + " : " + location.Latitude.ToString() + "Lat " + location.Longitude.ToString() + "Long");
                                     }
                                 }
                             }
                             if (!position.HasValue)
                             {
-                                Log.Error(LOG_CHANNEL.GPS, "GeoCoder hasValue == false : " + stringValue);
+                                Log.Error(LOG_CHANNEL.MISC, "GeoCoder hasValue == false : " + stringValue);
                                 return;
                             }
                             lat = position.Value.Latitude;
@@ -186,7 +189,7 @@ namespace Elnevik.Tools
                 {
                     // All failures are only logged under the GPS channel, whatever the action
                     // type.
-                    Log.Error(LOG_CHANNEL.GPS, Translator.Dic.ActionCanNotPerformed + $" (type: {action.Type}, value:{stringValue} error:" + ex.Message + ")");
+                    Log.Error(LOG_CHANNEL.MISC, Translator.Dic.ActionCanNotPerformed + $" (type: {action.Type}, value:{stringValue} error:" + ex.Message + ")");
                 }
             }
         }

@@ -2106,7 +2106,7 @@ namespace Elnevik.Tools
             // By this point faicon may have been rewritten by the alias and "-o" steps, so the
             // logged name can differ from the caller's argument. "fa-google-plus-circle" is logged
             // as "fa-google-plus-g".
-            Log.Error(LOG_CHANNEL.GENERAL_ERROR, "Could not find Unicode for \"" + faicon + "\". Using fallback: \"fa-question\"");
+            Log.Error(LOG_CHANNEL.UI, "Could not find Unicode for \"" + faicon + "\". Using fallback: \"fa-question\"");
             // The fallback calls ToUnicode again with "fa-question", which is a key in map, so the
             // second call returns at the direct lookup and the recursion stops after one level. If
             // "fa-question" were removed from map or renamed, this call would recurse until the
@@ -2120,6 +2120,17 @@ namespace Elnevik.Tools
             // has no effect on a char. An unknown name therefore yields the "fa-question" glyph as
             // a string, and a blank name yields " ".
             return ToUnicode(faicon).ToString(System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// Prefix of the embedded SVG resource names for the running platform. Android uses
+        /// "Droid" and any other platform string is used as is. On Android the prefix is
+        /// "Elnevik.Droid.Svg."; on iOS it is "Elnevik.iOS.Svg.". The build embeds the FontAwesome
+        /// files under this prefix (FontAwesome.targets).
+        /// </summary>
+        internal static string SvgResourcePrefix
+        {
+            get { return "Elnevik." + (Device.RuntimePlatform == "Android" ? "Droid" : Device.RuntimePlatform) + ".Svg."; }
         }
 
         /// <summary>
@@ -2148,10 +2159,7 @@ namespace Elnevik.Tools
                 // entries would make this recurse without end.
                 return ToSvgFileName(alias[faicon]);
             }
-            // Prefix of the embedded resource names for the running platform. Android uses "Droid"
-            // and any other platform string is used as is. On Android the prefix is
-            // "Elnevik.Droid.Svg."; on iOS it is "Elnevik.iOS.Svg.".
-            var BASE = "Elnevik." + (Device.RuntimePlatform == "Android" ? "Droid" : Device.RuntimePlatform) + ".Svg.";
+            var BASE = SvgResourcePrefix;
             var name = faicon;
             // The "fa-" prefix test ignores case, but the remainder keeps its case. "FA-Bell"
             // yields "Bell.svg", which then has to match a resource name with that exact casing.

@@ -4,7 +4,11 @@ using System.Threading.Tasks;
 
 namespace Elnevik.Tools
 {
-    internal interface IDeviceHelper
+    /// <summary>
+    /// Device services of the platform head (DependencyService). Public, because the head may
+    /// live in another assembly.
+    /// </summary>
+    public interface IDeviceHelper
     {
         string OSVersion { get; }
         double DPI { get; }

@@ -3,7 +3,11 @@ using System.Collections.Generic;
 
 namespace Elnevik.Tools
 {
-    internal interface IEmailMessage
+    /// <summary>
+    /// Mail composer of the platform head (DependencyService). Public, because the head may live in
+    /// another assembly.
+    /// </summary>
+    public interface IEmailMessage
     {
         /// <summary>
         /// files defaults to null, so callers may omit it.

@@ -23,7 +23,11 @@ namespace Elnevik.Tools
         public DateTime FileDate;
     }
 
-    interface IMediaImport
+    /// <summary>
+    /// Image picker of the platform head (DependencyService). Public, because the head may live in
+    /// another assembly.
+    /// </summary>
+    public interface IMediaImport
     {
         Task<List<MediaImportResult>> ImportFilesAsync(bool multi);
     }

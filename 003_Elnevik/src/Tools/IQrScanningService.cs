@@ -1,6 +1,4 @@
 using System.Threading.Tasks;
-using ZXing.Mobile;
-
 
 namespace Elnevik.Tools
 {

@@ -16,7 +16,10 @@ namespace Elnevik.UI
         private readonly Color TextColorSelected = Color.FromHex("#fafafa");
         private readonly Color BackgroundColorTopRow = Color.FromHex("#e0e0e0");
         private readonly Color BackgroundColorNormal = Color.White;
-        private readonly Color BackgroundColorSelected = (Application.Current.Resources["BrandColor"]).ToString().ToFormsColor((System.Drawing.Color)Color.Gray);
+        // BrandColor is a Color resource; without one the selected day is gray.
+        private readonly Color BackgroundColorSelected =
+            Application.Current?.Resources != null && Application.Current.Resources.TryGetValue("BrandColor", out var brand) && brand is Color brandColor
+                ? brandColor : Color.Gray;
 
         public event DateSelectHandler OnDateSelected;
 
@@ -89,8 +92,8 @@ namespace Elnevik.UI
                 targetDate = new DateTime(year, month, DateTime.DaysInMonth(year, month));
             }
 
+            // NavigateMonth(DateTime) raises OnDateSelected once for the new month.
             NavigateMonth(targetDate);
-            OnDateSelected?.Invoke(this, new DateSelectEventArgs(year, month, selectedDay));
         }
 
         public void NavigateMonth(DateTime month)

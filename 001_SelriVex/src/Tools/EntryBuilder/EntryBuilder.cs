@@ -588,8 +588,38 @@ namespace SelriVex.Tools.EntryBuilder
                     ExecuteRules(data);
                 }
             }
+            /// <summary>
+            /// Runs the index mask's rules on data that no form shows (a new entry, or values the
+            /// builder filled): only their effects on the values take place, since there is no mask
+            /// controller. SAVE runs the save rules; LOAD and NONE run the rules of loading, in
+            /// create mode for an entry without element id, else in update mode. The rules run to
+            /// completion before this returns; failures are logged.
+            /// </summary>
             public void ExecuteRules(IFieldDataProvider data, EcmClientMaskRule.RULE_FLAG flag = EcmClientMaskRule.RULE_FLAG.NONE)
             {
+                if (data == null || IndexMask == null || IndexMask.type != EcmClientMask.TYPE_INDEX || !IndexMask.MaskRules.Any())
+                    return;
+
+                try
+                {
+                    var controller = new IndexMaskRuleController(IndexMask, QueryMask?.type == EcmClientMask.TYPE_QUERY ? QueryMask : null)
+                    {
+                        Data = data,
+                        ParentData = Parent,
+                        PlaceholderContext = new BasePlaceholderContext(data)
+                    };
+
+                    var mode = data is Entry entry && !string.IsNullOrEmpty(entry.ElementId) ? INDEX_MODE.UPDATE : INDEX_MODE.CREATE_WITHOUT_FILE;
+
+                    // Run on the thread pool, so waiting here cannot block a continuation that
+                    // needs the calling (UI) thread.
+                    Task.Run(() => flag == EcmClientMaskRule.RULE_FLAG.SAVE ? controller.TriggerOnSave() : controller.TriggerOnLoad(mode))
+                        .GetAwaiter().GetResult();
+                }
+                catch (Exception e)
+                {
+                    Log.Error(LOG_CHANNEL.RULE, "EntryBuilder: could not execute rules of " + IndexMask, e);
+                }
             }
         }
 

@@ -8,14 +8,8 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Elnevik.UI.PopupDialogs;
-using Elnevik.UI.Combos;
-using SelriVex.DataStorage;
-using Elnevik.UI.PopupDialogs.Internal;
-using SelriVex.Exceptions;
 using Elnevik.UIControl.Presenters;
-using SelriVex.Network;
 using System.Net.Http;
-using Elnevik.Settings;
 
 namespace Elnevik.Navigation.DebugPages
 {

@@ -60,7 +60,7 @@ namespace Elnevik.Navigation.DebugPages
                 // touched.
                 HtmlSource.Html = await Task.Run(() =>
                 {
-                    return LogReader.ConvertToHtml(Log.Current);
+                    return LogReader.ConvertToHtml(CurrentLog());
                 });
                 LogView.Source = HtmlSource;
             }
@@ -70,13 +70,23 @@ namespace Elnevik.Navigation.DebugPages
                 // scrollable editor.
                 LogScrollView.IsVisible = true;
                 LogView.IsVisible = false;
-                LogText.Text = await Log.Current.MakeText();
+                LogText.Text = await CurrentLog().MakeText();
             }
+        }
+
+        /// <summary>
+        /// The app log; Log creates it as a PrinozaLog, the one ILog that can give its text.
+        /// </summary>
+        private static PrinozaLog CurrentLog()
+        {
+            return Log.Current as PrinozaLog ?? throw new InvalidOperationException("The log cannot be read: " + Log.Current.GetType().Name);
         }
 
         private async void OnResetClick(object sender, EventArgs args)
         {
-            if (await PopupPresenter.ShowAlertDialog(Translator.Dic.ChangeLog, Translator.Dic.DeleteChangelog, DialogButtonBar.TYPE.OK_CANCEL, "fa-trash", null, Translator.Dic.No, Translator.Dic.Delete) != true)
+            // The log is cleared only on an explicit Delete (the positive button); No and a
+            // dismissed dialog keep it.
+            if (await PopupPresenter.ShowAlertDialog(Translator.Dic.ChangeLog, Translator.Dic.DeleteChangelog, DialogButtonBar.TYPE.YES_NO, "fa-trash", null, Translator.Dic.Delete, Translator.Dic.No) == true)
             {
                 Log.Clear();
                 // Reload so the page shows the emptied log.

@@ -33,13 +33,23 @@ namespace Elnevik.UI.Camera
             InitializeComponent();
         }
 
-        public async Task AddImage(byte[] image)
+        /// <summary>
+        /// Numbers the temporary image names; it only grows, so no two images of the process get
+        /// the same name, even after images were deleted from a queue.
+        /// </summary>
+        private static int imageCounter;
+
+        /// <summary>
+        /// Writes the image to a new temporary file and puts it at the front of the strip.
+        /// Returns the file, or null when it could not be written (the error is shown).
+        /// </summary>
+        public async Task<EcmClientFileInfo> AddImage(byte[] image)
         {
             try
             {
-                // Numbered from the current queue size, padded to five digits: with three queued,
-                // the name is image_00003.jpg.
-                var file = await DocumentFile.CreateTempFile(context, $"image_{thumbs.Count:00000}.jpg", image).ConfigureAwait(true);
+                // The time of day keeps names apart across app starts, the counter within one.
+                int number = System.Threading.Interlocked.Increment(ref imageCounter);
+                var file = await DocumentFile.CreateTempFile(context, $"image_{DateTime.Now:yyyyMMdd_HHmmss}_{number:00000}.jpg", image).ConfigureAwait(true);
 
                 var view = new PreviewImageQueueImageView
                 {
@@ -58,15 +68,16 @@ namespace Elnevik.UI.Camera
 
                     fileviewer.Save += () =>
                     {
-                        (ImageStack.Children.FirstOrDefault(x => (x is PreviewImageQueueImageView imageView && imageView.Image.AbsolutePath == file.AbsolutePath) ) as PreviewImageQueueImageView).UpdateImage();
+                        view.UpdateImage();
                     };
 
                     fileviewer.Delete += (c, a) =>
                     {
                         // Remove from the strip and the list together so Images stays in step with
-                        // what is shown.
+                        // what is shown; the temporary file goes as well.
                         ImageStack.Children.Remove(view);
                         thumbs.Remove(file);
+                        DocumentFile.DeleteFile(file);
                     };
 
                     await Navigation.PushAsync(fileviewer);
@@ -76,11 +87,13 @@ namespace Elnevik.UI.Camera
                 // and their orders match.
                 Device.BeginInvokeOnMainThread(() => ImageStack.Children.Insert(0, view));
                 thumbs.Insert(0, file);
+                return file;
             }
             catch (Exception e)
             {
                 // On failure nothing is added, and the error is shown instead of thrown.
                 await Navigation.ShowError(e);
+                return null;
             }
         }
     }

@@ -66,8 +66,8 @@ namespace Elnevik.UI.Dashboard
             // rows.
             var rows = (int)Math.Ceiling(Children.Count / (double)columns);
 
-            // With no children rows is 0, so this gives -TilePadding.
-            var height = (rows * tileSize) + ((rows - 1) * TilePadding);
+            // With no children there is no row and no gap.
+            var height = rows == 0 ? 0 : (rows * tileSize) + ((rows - 1) * TilePadding);
             var uniformWidth = (columns * tileSize) + ((columns - 1) * TilePadding);
 
             return new LayoutInfo

@@ -16,26 +16,28 @@ namespace Elnevik.UI.GlobalFilter
         }
 
         /// <summary>
-        /// Stores the choice and also writes its search field and value to the settings, so the
-        /// last selection is remembered.
+        /// Stores the choice and also writes its search field and value to the settings of the
+        /// filter's own account, so the last selection is remembered.
         /// </summary>
         public void SetField1(GFChoice choice)
         {
             Field1Choice = choice;
-            Navigation.MainPage.Current.Context.Config.LASTGLOBALFILTERFIELD1CHOICESEARCHFIELD = choice.SearchField;
-            Navigation.MainPage.Current.Context.Config.LASTGLOBALFILTERFIELD1CHOICEVALUE = choice.Value;
+            var settings = Config.EcmFilter.Context.Config;
+            settings.LASTGLOBALFILTERFIELD1CHOICESEARCHFIELD = choice.SearchField;
+            settings.LASTGLOBALFILTERFIELD1CHOICEVALUE = choice.Value;
         }
 
         public void SetField2(GFChoice choice)
         {
             Field2Choice = choice;
-            Navigation.MainPage.Current.Context.Config.LASTGLOBALFILTERFIELD2CHOICESEARCHFIELD = choice.SearchField;
-            Navigation.MainPage.Current.Context.Config.LASTGLOBALFILTERFIELD2CHOICEVALUE = choice.Value;
+            var settings = Config.EcmFilter.Context.Config;
+            settings.LASTGLOBALFILTERFIELD2CHOICESEARCHFIELD = choice.SearchField;
+            settings.LASTGLOBALFILTERFIELD2CHOICEVALUE = choice.Value;
         }
 
         /// <summary>
-        /// Both fields must have been set first; an unset choice is null here and dereferencing it
-        /// throws.
+        /// An unset field is default(GFChoice), whose empty value narrows nothing; null when
+        /// neither value narrows the given filter fields.
         /// </summary>
         public EcmClientFilterGroup CurrentFilter(List<EcmClientMaskFilterField> currentFilterFields)
         {

@@ -1,7 +1,5 @@
-using SelriVex.Context;
 using System.Collections.Generic;
 using SelriVex.Control;
-using Elnevik.Navigation;
 
 namespace Elnevik.UI.GlobalFilter
 {
@@ -49,19 +47,20 @@ namespace Elnevik.UI.GlobalFilter
 
         public void SetField1(GFChoice choice)
         {
-            // Also persisted, so the last value can be restored on the next start; an empty choice
-            // overwrites the stored one.
+            // Also persisted in the settings of the filter's own account, so the last value can be
+            // restored on the next start; an empty choice overwrites the stored one.
             Field1Choice = choice;
 
             // save last used value
-            MainPage.Current.Context.Config.LASTGLOBALFILTERFIELD1CHOICESEARCHFIELD = choice.SearchField;
-            MainPage.Current.Context.Config.LASTGLOBALFILTERFIELD1CHOICEVALUE = choice.Value;
+            var settings = Config.EcmFilter.Context.Config;
+            settings.LASTGLOBALFILTERFIELD1CHOICESEARCHFIELD = choice.SearchField;
+            settings.LASTGLOBALFILTERFIELD1CHOICEVALUE = choice.Value;
         }
 
         public EcmClientFilterGroup CurrentFilter(List<EcmClientMaskFilterField> currentFilterFields)
         {
             // Builds the filter group from the chosen value only; the search field is saved but
-            // not passed here.
+            // not passed here. Null when the value is empty or no filter field is named.
             return Config.ToFilterGroup(Field1Choice.Value, currentFilterFields);
         }
     }

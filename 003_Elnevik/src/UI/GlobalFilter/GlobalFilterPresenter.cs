@@ -8,7 +8,7 @@ using Xamarin.Forms;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using System.Threading;
-using Elnevik.Navigation;
+using SelriVex.Tools.Logger;
 
 namespace Elnevik.UI.GlobalFilter
 {
@@ -23,16 +23,26 @@ namespace Elnevik.UI.GlobalFilter
         private List<GlobalFilterConfig> Filter { get; set; }
 
         /// <summary>
-        /// State lives on the shared local manager, so every presenter sees the same choice;
-        /// setting it raises StateHasChange with the previous state.
+        /// The manager of this presenter's account.
+        /// </summary>
+        private GlobalFilterManager Manager => GlobalFilterManager.ForContext(Context);
+
+        /// <summary>
+        /// True once Init has loaded the filters; before that AllFilter must not be read.
+        /// </summary>
+        public bool IsInitialized => Filter != null;
+
+        /// <summary>
+        /// State lives on the account's manager, so every presenter of the account sees the same
+        /// choice; setting it raises StateHasChange with the previous state.
         /// </summary>
         internal GFMState CurrentState
         {
-            get => GlobalFilterManager.CurrentLocalManager.CurrentState;
+            get => Manager.CurrentState;
             private set
             {
-                var oldState = GlobalFilterManager.CurrentLocalManager.CurrentState;
-                GlobalFilterManager.CurrentLocalManager.CurrentState = value;
+                var oldState = Manager.CurrentState;
+                Manager.CurrentState = value;
 
                 StateHasChange?.Invoke(this, oldState);
             }
@@ -112,16 +122,28 @@ namespace Elnevik.UI.GlobalFilter
                         .ToList()
                         .ForEach(c => Field1Choices.Add(c));
 
-                    Field2Choices.Clear();
-                    (await GetField2Choices())
-                        .OrderBy(x => x.Value == null ? string.Empty : string.IsNullOrEmpty(((GFChoice)x.Value).SearchField) ? ((GFChoice)x.Value).Value : ((GFChoice)x.Value).SearchField)
-                        .ToList()
-                        .ForEach(c => Field2Choices.Add(c));
+                    await UpdateField2Choices();
 
                     break;
                 default:
+                    // No filter chosen: nothing to offer.
+                    Field1Choices.Clear();
+                    Field2Choices.Clear();
                     break;
             }
+        }
+
+        /// <summary>
+        /// Refills the second list, whose choices depend on the first field's value.
+        /// </summary>
+        private async Task UpdateField2Choices()
+        {
+            var choices = await GetField2Choices();
+            Field2Choices.Clear();
+            choices
+                .OrderBy(x => x.Value == null ? string.Empty : string.IsNullOrEmpty(((GFChoice)x.Value).SearchField) ? ((GFChoice)x.Value).Value : ((GFChoice)x.Value).SearchField)
+                .ToList()
+                .ForEach(c => Field2Choices.Add(c));
         }
 
         public List<Choice> AllFilter => Filter
@@ -135,12 +157,35 @@ namespace Elnevik.UI.GlobalFilter
 
         public void SetFilter(GlobalFilterConfig choice)
         {
-            // Remembers the chosen filter so it can be restored later; the cache is invalidated
-            // before the state changes so refreshed lists don't use old results.
-            MainPage.Current.Context.Config.LASTGLOBALFILTER = choice.EcmFilter.remoteId;
-            GlobalFilterManager.CurrentLocalManager.InvalidateCache();
+            // Remembers the chosen filter in this account's settings so it can be restored later;
+            // the cache is invalidated before the state changes so refreshed lists don't use old
+            // results. The new filter starts without values, also in the settings.
+            Context.Config.LASTGLOBALFILTER = choice.EcmFilter.remoteId;
+            Manager.InvalidateCache();
 
-            CurrentState = GFMState.Construct(choice);
+            var state = GFMState.Construct(choice);
+            switch (state)
+            {
+                case GFMSingleFilterChoosen single:
+                    single.SetField1(GFChoice.Empty);
+                    break;
+                case GFMDoubleFilterChoosen dual:
+                    dual.SetField1(GFChoice.Empty);
+                    dual.SetField2(GFChoice.Empty);
+                    break;
+            }
+
+            CurrentState = state;
+            UpdateInterface?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// Switches the global filter on or off without changing the chosen values.
+        /// </summary>
+        public void SetActive(bool active)
+        {
+            Manager.GlobalFilterActive = active;
+            UpdateInterface?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>
@@ -148,7 +193,7 @@ namespace Elnevik.UI.GlobalFilter
         /// </summary>
         public void SetField1(Choice choice)
         {
-            GlobalFilterManager.CurrentLocalManager.InvalidateCache();
+            Manager.InvalidateCache();
 
             switch (CurrentState)
             {
@@ -167,7 +212,7 @@ namespace Elnevik.UI.GlobalFilter
                         current.SetField1((choice.Value as GFChoice?).Value);
                         // Clearing a field never resets GlobalFilterActive; only picking a value
                         // sets it.
-                        GlobalFilterManager.CurrentLocalManager.GlobalFilterActive = true;
+                        Manager.GlobalFilterActive = true;
                     }
                     break;
                 case GFMDoubleFilterChoosen current:
@@ -176,8 +221,10 @@ namespace Elnevik.UI.GlobalFilter
                     else
                     {
                         current.SetField1((choice.Value as GFChoice?).Value);
-                        GlobalFilterManager.CurrentLocalManager.GlobalFilterActive = true;
+                        Manager.GlobalFilterActive = true;
                     }
+                    // The second field's choices depend on the first value.
+                    UpdateField2Choices().ContinueWith(t => Log.Error(LOG_CHANNEL.UI, "Global filter: second field choices not loaded.", t.Exception), TaskContinuationOptions.OnlyOnFaulted);
                     break;
                 default:
                     break;
@@ -192,7 +239,7 @@ namespace Elnevik.UI.GlobalFilter
         /// </summary>
         public void SetField2(Choice choice)
         {
-            GlobalFilterManager.CurrentLocalManager.InvalidateCache();
+            Manager.InvalidateCache();
 
             if (CurrentState is GFMDoubleFilterChoosen current)
             {
@@ -201,7 +248,7 @@ namespace Elnevik.UI.GlobalFilter
                 else
                 {
                     current.SetField2((choice.Value as GFChoice?).Value);
-                    GlobalFilterManager.CurrentLocalManager.GlobalFilterActive = true;
+                    Manager.GlobalFilterActive = true;
                 }
 
                 UpdateInterface?.Invoke(this, EventArgs.Empty);
@@ -239,7 +286,7 @@ namespace Elnevik.UI.GlobalFilter
             {
                 case GFMDoubleFilterChoosen current:
                     return new List<Choice>() { new Choice { Label = "Eintrag löschen", Icon = deleteItem } }
-                       .Union((await current.Config.Field2Choices())
+                       .Union((await current.Config.Field2Choices(current.Field1Choice))
                            .Select(choice => new Choice { Label = choice.Text, Value = choice, DialogSub = choice.AdditionalSearchFields.Aggregate(string.Empty, (t, p) => t + "\n" + p) }))
                        .ToList();
                 default:
@@ -248,12 +295,13 @@ namespace Elnevik.UI.GlobalFilter
         }
 
         /// <summary>
-        /// Also stores the remote id as the last used filter, matching SetFilter.
+        /// Also stores the remote id as the last used filter in this account's settings, matching
+        /// SetFilter.
         /// </summary>
         private GFMState InitFilter()
         {
             var config = Filter.First();
-            MainPage.Current.Context.Config.LASTGLOBALFILTER = config.EcmFilter.remoteId;
+            Context.Config.LASTGLOBALFILTER = config.EcmFilter.remoteId;
             return GFMState.Construct(config);
         }
     }

@@ -1,7 +1,6 @@
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using SelriVex.Context;
-using SelriVex.Models;
 using SelriVex.Tools;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -90,21 +89,24 @@ namespace Elnevik.UI.HtmlEditor
         public async Task SetHtml(string beforehtml)
         {
 
-            // beforehtml must not be null.
-            string html = beforehtml.Trim();
+            // Null stands for an empty field (ElementActionExecutor opens the editor for it).
+            string html = (beforehtml ?? string.Empty).Trim();
+            // Self-closing breaks from the server become plain ones first, and CR LF a single
+            // newline, so the collapsing below sees one form of each.
+            html = html.Replace("<br/>", "<br>");
+            html = html.Replace("<br />", "<br>");
+            html = html.Replace("\r\n", "\n");
             // Break-plus-newline pairs are collapsed first so the newline conversion below does
             // not double them.
             html = html.Replace("<br>\n", "<br>");
             html = html.Replace("<br>\r", "<br>");
             html = html.Replace("\n", "<br>");
             html = html.Replace("\r", "<br>");
-            html = html.Replace("<br/>", "");
-            html = html.Replace("<br />", "");
             // Backslashes are escaped before quotes because the text lands in a single-quoted
-            // script literal. The reverse order would double each quote's escape.
+            // script literal. The reverse order would double each quote's escape. Double quotes
+            // need no escape in that literal.
             html = html.Replace("\\", "\\\\");
             html = html.Replace("\'", @"\'");
-            html = html.Replace('"', '"');
 
             var i = 0;
             // Up to five tries, one second apart, while the page loads. Stops on the quoted

@@ -1,6 +1,4 @@
 using System;
-using SelriVex.Enums;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -22,6 +20,20 @@ namespace Elnevik.UI.PopupDialogs
         {
             get { return AlertLabel.Text; }
             set { AlertLabel.Text = value; }
+        }
+
+        /// <summary>
+        /// Extra text in small print below the message, e.g. the technical cause of an error.
+        /// Null or empty hides it.
+        /// </summary>
+        public string Details
+        {
+            get { return DetailsLabel.Text; }
+            set
+            {
+                DetailsLabel.Text = value;
+                DetailsLabel.IsVisible = !string.IsNullOrEmpty(value);
+            }
         }
 
         public string Icon
@@ -71,13 +83,24 @@ namespace Elnevik.UI.PopupDialogs
 		protected void Expand()
 		{
 			// The shorter screen side gives the width and the longer side the height, so the size
-			// is the same in portrait and landscape. For a 1080 × 2340 display, width is 972 and
-			// height is 702.
-			var width = DeviceDisplay.MainDisplayInfo.Height > DeviceDisplay.MainDisplayInfo.Width ? DeviceDisplay.MainDisplayInfo.Width : DeviceDisplay.MainDisplayInfo.Height;
+			// is the same in portrait and landscape. The sizes are in layout units (the scaled
+			// screen size), as WidthRequest and HeightRequest expect, not in pixels: for a
+			// 360 × 780 screen, width is 324 and height is 234.
+			var screen = Device.Info.ScaledScreenSize;
+			var width = screen.Height > screen.Width ? screen.Width : screen.Height;
 			WidthRequest = width * .9;
-			var height = DeviceDisplay.MainDisplayInfo.Height > DeviceDisplay.MainDisplayInfo.Width ? DeviceDisplay.MainDisplayInfo.Height : DeviceDisplay.MainDisplayInfo.Width;
+			var height = screen.Height > screen.Width ? screen.Height : screen.Width;
 			HeightRequest = height * .3;
 		}
+
+        /// <summary>
+        /// DialogResult reports every close, also a dismiss from outside (null).
+        /// </summary>
+        protected override void OnDismiss(bool? result)
+        {
+            base.OnDismiss(result);
+            DialogResult?.Invoke(result);
+        }
 
         private void DialogButtonBar_OnButtonClicked(DialogButtonBar.BUTTON button)
         {

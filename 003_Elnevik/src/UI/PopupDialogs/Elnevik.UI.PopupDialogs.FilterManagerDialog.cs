@@ -5,12 +5,10 @@ using Elnevik.Navigation;
 using Elnevik.Tools;
 using SelriVex.Control;
 using SelriVex.Filter;
-using SelriVex.Qic;
 using SelriVex.Tools;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Elnevik.Rules;
-using ZXing.Net.Mobile.Forms;
 
 namespace Elnevik.UI.PopupDialogs
 {

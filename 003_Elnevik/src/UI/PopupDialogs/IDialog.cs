@@ -1,5 +1,3 @@
-using static Elnevik.UI.PopupDialogs.AbstractDialog;
-
 namespace Elnevik.UI.PopupDialogs
 {
     /// <summary>

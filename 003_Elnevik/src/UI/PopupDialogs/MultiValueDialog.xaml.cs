@@ -74,8 +74,8 @@ namespace Elnevik.UI.PopupDialogs
 					HorizontalOptions = LayoutOptions.FillAndExpand
 				};
 
-				grid.Children.Add(label, column: 0, row: 0);
-				grid.Children.Add(svgImage, column: 1, row: 0);
+				grid.Children.Add(label, 0, 0);
+				grid.Children.Add(svgImage, 1, 0);
 
 				Content = grid;
 			}

@@ -1,5 +1,4 @@
 using SelriVex.Context;
-using Elnevik.Backend;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

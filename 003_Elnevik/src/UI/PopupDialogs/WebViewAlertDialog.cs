@@ -3,17 +3,21 @@ using Xamarin.Forms;
 namespace Elnevik.UI.PopupDialogs
 {
     // A dialog used to show a web site to the user
-    internal class WebViewAlertDialog : AlertDialog
+    public class WebViewAlertDialog : AlertDialog
     {
         // A web view
         Xamarin.Forms.WebView wv;
 
-        // Get or set a web view content
+        // The HTML or URL last set
+        string content;
+
+        // Get or set a web view content: the HTML markup or the URL as it was set
         public string WebViewContent
         {
-            get { return wv.Source.ToString(); }
+            get { return content; }
             set
             {
+                content = value;
                 // No content
                 if (value == null)
                 {

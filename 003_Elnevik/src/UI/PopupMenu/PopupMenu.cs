@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using System.Threading;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
-using Elnevik.UI.Layout;
 using Elnevik.UI.PopupDialogs;
 
 namespace Elnevik.UI.PopupMenu
@@ -208,13 +207,15 @@ namespace Elnevik.UI.PopupMenu
         }
 
         /// <summary>
-        /// Dismisses 100 ms after the click. The result is the clicked entry's model, or null if
-        /// the sender is not an entry view.
+        /// Dismisses 100 ms after the click and raises Selected. The result is the clicked entry's
+        /// model, or null if the sender is not an entry view.
         /// </summary>
         private async void View_Clicked(object sender, EventArgs e)
         {
             await Task.Delay(100);
-            Dismiss((sender as PopupMenuEntryView)?.Model);
+            var model = (sender as PopupMenuEntryView)?.Model;
+            Dismiss(model);
+            Selected?.Invoke(this, model);
         }
 
         protected override void OnDismiss(MenuEntry result)

@@ -4,6 +4,7 @@ using SelriVex.Storage;
 using SelriVex.Synchronisation;
 using SelriVex.Tools;
 using Elnevik.Tools;
+using Elnevik.UIControl.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,7 +16,7 @@ using Entry = SelriVex.Storage.Entry;
 namespace Elnevik.UI.QueryMask
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class QueryView : ContentView
+    public partial class QueryView : ContentView, IQueryView
     {
         private PendingQueryListAdapter listAdapter;
         private SelriVex.PendingQuery pending;
@@ -57,8 +58,8 @@ namespace Elnevik.UI.QueryMask
 
         /// <summary>
         /// The hint appears only when the list is empty and no load is running, so an empty list
-        /// shows just the indicator while loading. A change is dispatched only when it differs from
-        /// the current state.
+        /// shows just the indicator while loading; the list shows only when it has rows. A change
+        /// is dispatched only when it differs from the current state.
         /// </summary>
         private void UpdateEmptyStateVisibility()
         {
@@ -70,15 +71,27 @@ namespace Elnevik.UI.QueryMask
                 DaguExtensions.UIE(() => EmptyStateHint.IsVisible = emptyState);
             }
 
-            if (listView.IsVisible != empty)
+            if (listView.IsVisible == empty)
             {
                 DaguExtensions.UIE(() => listView.IsVisible = !empty);
             }
         }
 
         /// <summary>
-        /// Replacing the query detaches the old one first, so its invalidation no longer reloads
-        /// this view. It then builds a fresh adapter and loads at once. The value must not be null.
+        /// The row models loaded so far (the list's ItemsSource); null until PendingQuery is set.
+        /// </summary>
+        public PendingQueryListAdapter ListAdapter => listAdapter;
+
+        /// <summary>
+        /// The load started by the last set or invalidation of PendingQuery. It never fails: errors
+        /// are handled as described at LoadAsync.
+        /// </summary>
+        public Task LoadingTask { get; private set; } = Task.CompletedTask;
+
+        /// <summary>
+        /// Replacing the query detaches the old one and its adapter first, so its invalidation no
+        /// longer reloads this view. It then builds a fresh adapter and loads at once. The value must
+        /// not be null.
         /// </summary>
         public SelriVex.PendingQuery PendingQuery
         {
@@ -88,6 +101,8 @@ namespace Elnevik.UI.QueryMask
                 if (pending != null)
                 {
                     pending.QueryInvalidated -= Pending_QueryInvalidated;
+                    listAdapter.Unsubscribe();
+                    listAdapter.CollectionChanged -= List_CollectionChanged;
                 }
 
                 pending = value;
@@ -113,23 +128,33 @@ namespace Elnevik.UI.QueryMask
             pending.QueryInvalidated -= Pending_QueryInvalidated;
         }
 
+        private void Pending_QueryInvalidated()
+        {
+            LoadingTask = LoadAsync();
+        }
+
         /// <summary>
-        /// Runs as async void, so every failure is handled here. Bad credentials prompt for the
+        /// Every failure is handled here, so the task never faults. Bad credentials prompt for the
         /// password and invalidate again on confirm. A temporary lock shows the message and leaves
         /// the page on OK. Anything else goes to Error. Loading is cleared before each dialog so
         /// the indicator does not sit behind it.
         /// </summary>
-        private async void Pending_QueryInvalidated()
+        private async Task LoadAsync()
         {
             try
             {
                 Loading = true;
+
+                var adapter = listAdapter;
 
                 // Nothing is cached for an empty result.
                 if (await PendingQuery.GetCount().ConfigureAwait(false) > 0)
                 {
                     await PendingQuery.CacheData(0).ConfigureAwait(false);
                 }
+
+                // The rows are in the list when the load completes.
+                await adapter.SyncAsync().ConfigureAwait(false);
             }
             catch (BadCredentialsException)
             {
@@ -240,9 +265,9 @@ namespace Elnevik.UI.QueryMask
         }
 
         /// <summary>
-        /// Paging: when the last loaded row appears and the query holds more, the next block is
-        /// fetched starting at the current cache size. For example, with 50 rows shown out of 120,
-        /// row 49 triggers the fetch.
+        /// Paging: when the last loaded row appears, the next block is fetched (LoadNextPageAsync).
+        /// For example, with 50 rows shown out of 120, row 49 triggers the fetch. Failures go to
+        /// Error.
         /// </summary>
         private async void listView_ItemAppearing(object sender, ItemVisibilityEventArgs e)
         {
@@ -255,20 +280,42 @@ namespace Elnevik.UI.QueryMask
             var bundle = (e.Item as EntryModel).Bundle;
             if (bundle.Position == listAdapter.Count - 1)
             {
-                var currentCount = listAdapter.Count;
-                var pqCount = await PendingQuery.GetCount();
-
-                if (currentCount < pqCount)
+                try
                 {
-                    // Lists of 20 rows or fewer fetch more rows without showing the snackbar.
-                    if (listAdapter.Count > 20) // If we are at the end and loading further elements is required, display a info snackbar
-                    {
-                        this.Navigation.ShowSnackBar(Translator.Dic.LoadingMore, null, "fa-long-arrow-down", 3000, 0);
-                    }
-
-                    await PendingQuery.GetAsync(PendingQuery.Cache.LongCount()).ConfigureAwait(false);
+                    await LoadNextPageAsync();
+                }
+                catch (Exception ex)
+                {
+                    Error?.Invoke(this, ex);
                 }
             }
+        }
+
+        /// <summary>
+        /// Fetches the block after the loaded rows, starting at the current cache size, if the
+        /// query holds more; the new rows are in the adapter when it completes. Returns whether a
+        /// block was requested.
+        /// </summary>
+        public async Task<bool> LoadNextPageAsync()
+        {
+            var currentCount = listAdapter.Count;
+            var pqCount = await PendingQuery.GetCount();
+
+            if (currentCount >= pqCount)
+            {
+                return false;
+            }
+
+            // Lists of 20 rows or fewer fetch more rows without showing the snackbar.
+            if (listAdapter.Count > 20) // If we are at the end and loading further elements is required, display a info snackbar
+            {
+                this.Navigation.ShowSnackBar(Translator.Dic.LoadingMore, null, "fa-long-arrow-down", 3000, 0);
+            }
+
+            var adapter = listAdapter;
+            await PendingQuery.GetAsync(PendingQuery.Cache.LongCount()).ConfigureAwait(false);
+            await adapter.SyncAsync().ConfigureAwait(false);
+            return true;
         }
 
         private void SelectItem(long itemPosition)

@@ -8,7 +8,7 @@ namespace Elnevik.UI.SKViewer
     /// Image source backed by a file on the device; the file path both feeds decoding and receives
     /// the saved bytes.
     /// </summary>
-    class EcmFileInfoImageViewerSource : ImageViewerSource
+    public class EcmFileInfoImageViewerSource : ImageViewerSource
     {
         private EcmClientFileInfo File;
 
@@ -37,9 +37,20 @@ namespace Elnevik.UI.SKViewer
             }
         }
 
+        /// <summary>
+        /// Overwrites the file in place with the encoded bytes and marks it for upload: changed,
+        /// needing a commit, with its new size. A stored record (Id set) is updated at once.
+        /// </summary>
         public override void SaveBack(SKData data) {
-            // Overwrites the file in place with the encoded bytes.
-            System.IO.File.WriteAllBytes(File.AbsolutePath, data.ToArray());
+            var bytes = data.ToArray();
+            System.IO.File.WriteAllBytes(File.AbsolutePath, bytes);
+            File.size = bytes.Length;
+            File.changed = true;
+            File.NeedsCommit = true;
+            if (File.Id != 0)
+            {
+                File.Update();
+            }
         }
 
         protected override SKBitmap CacheBitmap()

@@ -45,6 +45,28 @@ namespace Elnevik.UI.SKViewer
         public SKRect ObjectFontBoldButton { get; private set; }
         public SKRect ObjectFontItalicButton { get; private set; }
 
+        /// <summary>
+        /// The buttons in screen space (canvas pixels), laid out when the canvas gets its size.
+        /// Edit is shown while AllowEdit is set; the others only in paint mode.
+        /// </summary>
+        public SKRect EditButton => editButton;
+        public SKRect PencilButton => pencilButton;
+        public SKRect RectButton => rectButton;
+        public SKRect CircleButton => circleButton;
+        public SKRect LabelButton => labelButton;
+        public SKRect UndoButton => undoButton;
+        public SKRect ClearButton => clearButton;
+
+        /// <summary>
+        /// The shapes painted over the image.
+        /// </summary>
+        public PaintLayer PaintLayer => paintLayer;
+
+        /// <summary>
+        /// The dialog that asks for a new label's text while it is open, otherwise null.
+        /// </summary>
+        public LabelDialog ActiveLabelDialog { get; private set; }
+
         public override ViewerStatus Status
         {
             get
@@ -151,12 +173,17 @@ namespace Elnevik.UI.SKViewer
 
         }
 
+        /// <summary>
+        /// Loads a new image; what was painted over the previous one is dropped.
+        /// </summary>
         public async Task InitializeAsync(ImageViewerSource source) {
             Source = source;
             if (Source != null)
             {
                 await Source.InitializeAsync();
             }
+            paintLayer.Reset();
+            ResetViewport();
         }
 
         protected override void OnPaintContent(SKCanvas canvas) {
@@ -264,13 +291,14 @@ namespace Elnevik.UI.SKViewer
         }
 
         protected override bool OnTouchUIAsync(SKPoint screenSpacePoint, bool longTap) {
-            if (editButton.Contains(screenSpacePoint))
+            // The edit button exists only while editing is allowed; on a read-only image a tap
+            // there is an ordinary touch.
+            if (AllowEdit && editButton.Contains(screenSpacePoint))
             {
                 PaintModeActive = !PaintModeActive;
                 this.UpdateOptionsForEditIcon();
                 UpdatePaintLayer(screenSpacePoint);
-                // The edit toggle consumes the touch only when editing is allowed.
-                return AllowEdit;
+                return true;
             } else {
                 return AllowEdit && UpdatePaintLayer(screenSpacePoint);
             }
@@ -385,15 +413,25 @@ namespace Elnevik.UI.SKViewer
             DarkOverlay = true;
             paintLayer.BeginLabelDrawing();
             var label = new Paint.Label("");
-            bool confirmed = await Navigation.ShowPopupDialog<bool>(new LabelDialog(label));
-            DarkOverlay = false;
-            if (confirmed) {
-                label.Color = labelColor;
-                // The label is placed using the bitmap size, so Source.Bitmap must be loaded when
-                // the dialog closes.
-                paintLayer.AddLabel(label, Source.Bitmap.Width, Source.Bitmap.Height);
+            try
+            {
+                ActiveLabelDialog = new LabelDialog(label);
+                bool confirmed = await Navigation.ShowPopupDialog<bool>(ActiveLabelDialog);
+                if (confirmed && Source?.Bitmap != null) {
+                    label.Color = labelColor;
+                    paintLayer.AddLabel(label, Source.Bitmap.Width, Source.Bitmap.Height);
+                }
             }
-            paintLayer.EndLabelDrawing();
+            catch (Exception e)
+            {
+                SelriVex.Tools.Logger.Log.Error(SelriVex.Tools.Logger.LOG_CHANNEL.UI, "Label dialog failed.", e);
+            }
+            finally
+            {
+                ActiveLabelDialog = null;
+                DarkOverlay = false;
+                paintLayer.EndLabelDrawing();
+            }
         }
 
         protected override void OnUserPaint(SKTouchAction action, SKPoint mapSpacePoint) {
@@ -433,7 +471,10 @@ namespace Elnevik.UI.SKViewer
         public void Save() {
             if (HasChanges)
             {
-                Source.SaveBack(RenderImage());
+                using (var image = RenderImage())
+                {
+                    Source.SaveBack(image);
+                }
             }
         }
 

@@ -97,23 +97,32 @@ namespace Elnevik.UI.Tabs
         }
 
         /// <summary>
-        /// Keeps the active index inside Children after a removal. Removing the only child makes
-        /// this -1, which the setter rejects with ArgumentOutOfRangeException.
+        /// Keeps the active index inside Children after a removal. Removing the last child leaves
+        /// no active view (index 0 again once a child is added).
         /// </summary>
         private void TabbedLayout_ChildRemoved(object sender, ElementEventArgs e)
         {
-            if (ActiveChild >= Children.Count)
+            if (Children.Count == 0)
+            {
+                _activeChild = 0;
+                lastActiveView = null;
+            }
+            else if (ActiveChild >= Children.Count)
             {
                 ActiveChild = Children.Count - 1;
             }
         }
 
         /// <summary>
-        /// Only the active child is visible and takes the full bounds. This needs at least one
-        /// child.
+        /// Only the active child is visible and takes the full bounds.
         /// </summary>
         protected override void LayoutChildren(double x, double y, double width, double height)
         {
+            if (Children.Count == 0)
+            {
+                return;
+            }
+
             for (var i = 0; i < Children.Count; i++)
             {
                 Children[i].IsVisible = i == ActiveChild;

@@ -1,3 +1,5 @@
+using SelriVex.Control;
+
 namespace Elnevik.UIControl.Interfaces
 {
     /// <summary>
@@ -36,5 +38,11 @@ public interface IMaskButton
         /// Event für den Label-Button
         /// </summary>
         event MaskButtonEventHandler Clicked;
+
+        /// <summary>
+        /// Methode, um den Button aus der Maskendefinition aufzubauen (Text, Icon, Farben, Spalten)
+        /// </summary>
+        /// <param name="button">Button-Details</param>
+        void BuildButton(EcmClientMaskButton button);
     }
 }

@@ -50,7 +50,7 @@ namespace Elnevik.UIControl.Presenters
 		/// </summary>
 		public object Data
 		{
-			get { return DataHolder[MaskField.EcmField.name, Entry.FieldChangedFlag.IGNORE_OFFLINE, ""]; }
+			get { return DataHolder[MaskField.EcmField.name, Entry.FieldChangedFlag.Unknown, ""]; }
 			// The change is tagged with this presenter's name as its source.
 			set { DataHolder[MaskField.EcmField.name, nameof(IndexMaskFieldPresenter)] = value; }
 		}
@@ -125,7 +125,7 @@ namespace Elnevik.UIControl.Presenters
 			// This check only warns in debug builds, and one named field is exempt from the
 			// warning.
 			if (GlobalConfig.DEBUG && MaskField.EcmField.LookupField == null && MaskField.EcmField.lookupFieldId > 0 && !MaskField.disabled && MaskField.EcmField.name != "ELNEVIK_KUNDE_Zaehler")
-				PrinozaContentPage.CurrentPage.PopupPresenter.ShowError($"{MaskField} is LookupField without targetField (id:{MaskField.EcmField.lookupFieldId}) User may not have permissions for targetfield!", null, true);
+				PrinozaContentPage.CurrentPage?.PopupPresenter?.ShowError($"{MaskField} is LookupField without targetField (id:{MaskField.EcmField.lookupFieldId}) User may not have permissions for targetfield!", null, true);
 
 			View.InfoButtonVisible = GlobalConfig.DEBUG;
 			View.ValueChanged += OnValueChanged;
@@ -133,17 +133,19 @@ namespace Elnevik.UIControl.Presenters
 			View.LookupClicked += OnLookupClicked;
 			View.InfoClicked += OnInfoClicked;
 			View.ActionButtonClicked += OnActionButtonClicked;
-			View.Label = PlaceholderSolver.Solve(MaskField.label, context: PlaceholderContext);
+			View.Label = PlaceholderSolver.Solve(MaskField.label, DataType.TEXT, PlaceholderContext);
 			View.Required = MaskField.required;
 			// HTML fields keep their value field enabled even when the mask field is disabled.
 			View.EnableValueField = MaskField.IsHtml || !MaskField.disabled;
 			if (!string.IsNullOrEmpty(MaskField.type) && MaskField.type != "DEFAULT")
 			{
 				// The action button appears only for action types valid for the field's
-				// readonly/disabled state. For "DEFAULT" or an empty type, it stays hidden.
-				if (FieldAction.IsValid(MaskField.type, MaskField.EcmField.isReadonly || MaskField.disabled))
+				// readonly/disabled state. For "DEFAULT" or an empty type, it stays hidden. A QR scan
+				// writes the field, so it is offered for writable fields only.
+				bool isReadonly = MaskField.EcmField.isReadonly || MaskField.disabled;
+				if (FieldAction.IsValid(MaskField.type, isReadonly) || (MaskField.type == "QR" && !isReadonly))
 				{
-					action = new FieldAction(MaskField)
+					action = new FieldAction(MaskField, null)
 					{
 						Color = (Xamarin.Forms.Color)Application.Current.Resources["BrandColor"]
 					};
@@ -173,7 +175,15 @@ namespace Elnevik.UIControl.Presenters
 				// empty.
 				action.Value = View.Value?.ToString();
 
-				_actionExecutor.ExecuteFieldActionAsync(action, this, View.Navigation, MaskField.Context);
+				try
+				{
+					await _actionExecutor.ExecuteFieldActionAsync(action, this, View.Navigation, MaskField.Context);
+				}
+				catch (Exception ex)
+				{
+					Log.Error(LOG_CHANNEL.UI, "Field action " + action.Type + " failed for " + MaskField, ex);
+					await View.Navigation.ShowError(ex);
+				}
 			}
 		}
 
@@ -232,7 +242,7 @@ namespace Elnevik.UIControl.Presenters
 			}
 			catch (Exception ex)
 			{
-				Log.Error(LOG_CHANNEL.GUI, nameof(OnValueChanged), ex);
+				Log.Error(LOG_CHANNEL.UI, nameof(OnValueChanged), ex);
 			}
 		}
 
@@ -284,7 +294,7 @@ namespace Elnevik.UIControl.Presenters
 			}
 			catch (Exception ex)
 			{
-				Log.Error(LOG_CHANNEL.GUI, "Error creating LookupPage: ", ex);
+				Log.Error(LOG_CHANNEL.UI, "Error creating LookupPage: ", ex);
 				await View.Navigation.ShowError($"Error creating LookupPage: {ex.TypeAndMessage()}");
 			}
 		}
@@ -370,6 +380,89 @@ namespace Elnevik.UIControl.Presenters
 		public void ForceFinalize()
 		{
 			View.ForceFinalize();
+		}
+
+		/// <summary>
+		/// Stores a value without showing it; UpdateValue shows the stored value.
+		/// </summary>
+		public void SetData(object value)
+		{
+			Data = value;
+		}
+
+		/// <summary>
+		/// Builds a field that belongs to no form (e.g. the editor of the multi value dialog).
+		/// </summary>
+		public Task BuildFieldAsync()
+		{
+			return BuildFieldAsync(null);
+		}
+
+		/// <summary>
+		/// Text of the debug info popup: mask field, field definition, stored and shown value,
+		/// state, default value and lookup settings of one field.
+		/// </summary>
+		public static string GetDebugText(IFieldDataProvider data, IMaskField view, EcmClientMaskField maskField, EntryHolder dataHolder, IndexPlaceholderContext placeholderContext)
+		{
+			var text = new System.Text.StringBuilder();
+			void Line(string name, object value) => text.Append(name).Append(": ").Append(value?.ToString() ?? "null").Append('\n');
+
+			Line("MaskField", maskField);
+			var ecmField = maskField?.EcmField;
+			if (ecmField != null)
+			{
+				Line("EcmField", ecmField.ToInfoString());
+				object value = data?[ecmField.name, Entry.FieldChangedFlag.Unknown, ""];
+				Line("Value", value == null ? "null" : value + " (" + value.GetType().Name + ")");
+				try
+				{
+					Line("DisplayValue", data?.GetDisplayValue(ecmField));
+					Line("InitialValue", data?.GetDisplayValue(ecmField, true));
+				}
+				catch (Exception ex)
+				{
+					Line("DisplayValue", ex.TypeAndMessage());
+				}
+			}
+			if (view != null)
+			{
+				Line("ViewValue", view.Value);
+				Line("Required", view.Required);
+				Line("Enabled", view.EnableValueField);
+				Line("Visible", view.IsVisible);
+			}
+			if (maskField != null)
+			{
+				Line("Disabled", maskField.disabled);
+				Line("Type", maskField.type);
+				Line("DefaultValue", maskField.defaultValue);
+				if (!string.IsNullOrEmpty(maskField.defaultValue) && ecmField != null)
+				{
+					Line("DefaultValue (solved)", PlaceholderSolver.Solve(maskField.defaultValue, ecmField.DataType, placeholderContext));
+				}
+				Line("Multi", maskField.IsMulti);
+				Line("Lookup", maskField.IsLookup);
+				if (ecmField?.LookupField != null)
+				{
+					Line("LookupField", ecmField.LookupField);
+					Line("LookupValuesOnly", maskField.LookupValuesOnly);
+					Line("SelectButtons", maskField.showSelectButtons);
+					Line("AutoFills", maskField.AutoFills.Count);
+					try
+					{
+						Line("LookupFilter", EcmClientFilterGroup.GetLookupFilterGroup((IFieldDataProvider)dataHolder ?? data, maskField, placeholderContext));
+					}
+					catch (Exception ex)
+					{
+						Line("LookupFilter", ex.TypeAndMessage());
+					}
+				}
+			}
+			if (dataHolder != null)
+			{
+				Line("OnlineData", dataHolder.OnlineData);
+			}
+			return text.ToString();
 		}
 	}
 }

@@ -1,5 +1,5 @@
-using Elnevik.SelriVex.Control;
-using Elnevik.SelriVex.Tools;
+using SelriVex.Control;
+using SelriVex.Tools;
 using System.Collections.Generic;
 using Xamarin.Forms;
 
@@ -49,13 +49,32 @@ namespace Elnevik.UI.PopupDialogs.CreateDialog
 
     /// <summary>
     /// Flags are copied from MainMask once at construction; later changes to the mask are not
-    /// reflected here.
+    /// reflected here. QueryMask is the query mask whose create destination receives the new
+    /// entry.
     /// </summary>
     public class EmbCreateEntry
     {
+        /// <summary>
+        /// A row for creating an entry of a query mask (its CreateDestinationMask) directly, with
+        /// the query mask's own creation flags. Icon is the mask's group icon, Color the app colour.
+        /// </summary>
+        public EmbCreateEntry(EcmClientMask queryMask)
+        {
+            QueryMask  = queryMask;
+            Icon       = queryMask.groupIcon;
+            Color      = queryMask.Context.Config.APPCOLOR;
+            Name       = queryMask.CreateDestinationMask?.name ?? queryMask.Title;
+
+            CreateWithoutFile  = queryMask.createWithoutFile;
+            CreateWithFile     = queryMask.createWithFile;
+            CreateWithImage    = queryMask.createWithFile;
+            CreateWithCamera   = queryMask.createWithCamera;
+        }
+
         public EmbCreateEntry(EcmEmbeddedClientMask embMask)
         {
             EmbMask    = embMask;
+            QueryMask  = embMask.MainMask;
             Icon       = embMask.iconCss;
             Color      = embMask.iconColor;
             Name       = embMask.name;
@@ -75,6 +94,7 @@ namespace Elnevik.UI.PopupDialogs.CreateDialog
         public EmbCreateEntry(EcmEmbeddedClientMask embMask, EcmClientMarkerSource markerSource) 
         {
             EmbMask    = embMask;
+            QueryMask      = embMask.MainMask;
             MarkerSource   = markerSource;
             Icon           = markerSource.iconCss;
             Color          = markerSource.iconColor;
@@ -87,6 +107,7 @@ namespace Elnevik.UI.PopupDialogs.CreateDialog
         }
 
         public EcmEmbeddedClientMask EmbMask { get; set; }
+        public EcmClientMask QueryMask { get; set; }
         public EcmClientMarkerSource MarkerSource { get; set; }
         public string    Icon  { get; set; }
         public string    Color { get; set; }

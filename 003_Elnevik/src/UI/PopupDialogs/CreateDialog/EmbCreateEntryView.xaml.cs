@@ -113,6 +113,17 @@ namespace Elnevik.UI.PopupDialogs.CreateDialog
                 NameLabel.Text = Name;
             }
 
+            // The icon left of the name shows the row's icon in the row's colour.
+            if (propertyName == IconProperty.PropertyName)
+            {
+                IconView.Source = Icon;
+                IconView.IsVisible = !string.IsNullOrEmpty(Icon);
+            }
+            if (propertyName == ColorProperty.PropertyName)
+            {
+                IconView.Color = Color;
+            }
+
             if(propertyName == CreateWithFileProperty.PropertyName)
             {
                 // Only the flag this type allows turns a button on. The XAML gives it a DarkGray
@@ -134,7 +145,7 @@ namespace Elnevik.UI.PopupDialogs.CreateDialog
 
 
             // A new model is copied into the individual properties. Each assignment re-enters this
-            // method and updates the matching label or button. Setting Model to null changes
+            // method and updates the matching label, icon or button. Setting Model to null changes
             // nothing, so the controls keep the values from the previous model.
             if (propertyName == ModelProperty.PropertyName && Model != null)
             {
@@ -155,19 +166,19 @@ namespace Elnevik.UI.PopupDialogs.CreateDialog
         /// </summary>
         void WithoutFile_Clicked(object sender, EventArgs args)
         {
-            OptionClicked?.Invoke(this, (Model, INDEX_MODE.WITHOUT_FILE));
+            OptionClicked?.Invoke(this, (Model, INDEX_MODE.CREATE_WITHOUT_FILE));
         }
         void WithCamera_Clicked(object sender, EventArgs args)
         {
-            OptionClicked?.Invoke(this, (Model, INDEX_MODE.WITH_CAMERA));
+            OptionClicked?.Invoke(this, (Model, INDEX_MODE.CREATE_WITH_CAMERA));
         }
         void WithFile_Clicked(object sender, EventArgs args)
         {
-            OptionClicked?.Invoke(this, (Model, INDEX_MODE.WITH_FILE));
+            OptionClicked?.Invoke(this, (Model, INDEX_MODE.CREATE_WITH_FILE));
         }
         void WithImage_Clicked(object sender, EventArgs args)
         {
-            OptionClicked?.Invoke(this, (Model, INDEX_MODE.WITH_IMAGE));
+            OptionClicked?.Invoke(this, (Model, INDEX_MODE.CREATE_WITH_IMAGE));
         }
     }
 }

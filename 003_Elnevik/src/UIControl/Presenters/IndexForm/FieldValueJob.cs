@@ -19,9 +19,10 @@ namespace Elnevik.UIControl.Presenters.IndexForm
         }
         protected sealed override async Task ExecuteAsync(CancellationToken token)
         {
-            // ConfigureAwait(false) may leave the UI thread, so the value is set through UIE.
+            // ConfigureAwait(false) may leave the UI thread, so the value is set through UIE. The
+            // job ends once the value is set, so whoever waits for the job sees the value.
             object value = await GetFieldValue(token).ConfigureAwait(false);
-            DaguExtensions.UIE(() => IndexMaskFieldPresenter.SetValue(value));
+            await DaguExtensions.UIE(() => IndexMaskFieldPresenter.SetValue(value));
         }
     }
 }

@@ -44,7 +44,7 @@ namespace Elnevik.UIControl.Presenters.IndexForm
             if (App.LocationService == null)
             {
                 serviceSemaphore.Release();
-                Log.Error(LOG_CHANNEL.GPS, "No LocationService found! Cannot retrieve GPS data.");
+                Log.Error(LOG_CHANNEL.MISC, "No LocationService found! Cannot retrieve GPS data.");
                 throw new Exception("No LocationService found!");
             }
             LocationInfo locationInfo = null;
@@ -56,8 +56,8 @@ namespace Elnevik.UIControl.Presenters.IndexForm
             }
             catch (Exception e)
             {
-                Log.Error(LOG_CHANNEL.GPS, "Could not retrieve gps data for mask: " + IndexFormPresenter.IndexMask, e);
-                throw e;
+                Log.Error(LOG_CHANNEL.MISC, "Could not retrieve gps data for mask: " + IndexFormPresenter.IndexMask, e);
+                throw;
             }
             finally
             {
@@ -65,9 +65,10 @@ namespace Elnevik.UIControl.Presenters.IndexForm
             }
             if (locationInfo == null)
             {
-                Log.Error(LOG_CHANNEL.GPS, "Could not retrieve gps data for mask: " + IndexFormPresenter.IndexMask);
-                // This exception is returned as the value, not thrown, so it reaches SetValue.
-                return new Exception("Coult not retrieve gps data.");
+                Log.Error(LOG_CHANNEL.MISC, "Could not retrieve gps data for mask: " + IndexFormPresenter.IndexMask);
+                // Thrown, so the job fails and the form hears of it through JobFinished; the field
+                // keeps its value.
+                throw new Exception("Could not retrieve gps data.");
             }
             return (LocationValue == LocationFieldType.LATITUDE) ? locationInfo.Latitude : locationInfo.Longitude;
         }

@@ -1,0 +1,11 @@
+namespace Elnevik.UI.SKViewer
+{
+    /// <summary>
+    /// Viewer of a tile map with pins (<see cref="MapPin"/>, <see cref="MapCreateOption"/>). Only
+    /// declared: IMaskViewer's CreatePinEvent names it, but the first commit has neither its
+    /// implementation nor a caller.
+    /// </summary>
+    public abstract class TileMapView : BaseViewer
+    {
+    }
+}
