@@ -13,6 +13,7 @@ namespace Enterprise.Tests
     /// <summary>
     /// The account's local store: settings, control rows, offline tables and the upload queue.
     /// </summary>
+    [Collection("app")]
     public class StoreTests
     {
         [Fact]

@@ -55,12 +55,9 @@ namespace Elnevik.Synchronisation
                     ecmSyncLog.requestCount += 1;
                     // Waits until the background worker is idle, so that pending uploads finish
                     // before sync goes on. CancellationToken can end the wait early by throwing.
-                    // The worker's idle lock (LockIdleAsync) is not taken: BackgroundWorker has no
-                    // way to give it back, and while it is held the worker never runs again.
-                    while (App.BackgroundWorker.IsBusy)
-                    {
-                        await Task.Delay(250, CancellationToken).ConfigureAwait(false);
-                    }
+                    // The idle lock is given back at once, so the worker runs its queue again.
+                    await App.BackgroundWorker.LockIdleAsync(CancellationToken).ConfigureAwait(false);
+                    App.BackgroundWorker.ReleaseIdle();
 
                     stopWatch.Stop();
                     ecmSyncLog.successCount += 1;

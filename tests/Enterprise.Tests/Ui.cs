@@ -1,0 +1,77 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using EcmServerStub;
+using Elnevik;
+using Elnevik.Context;
+using Elnevik.Navigation;
+using Xamarin.Forms;
+
+namespace Enterprise.Tests
+{
+    /// <summary>
+    /// Drives the app as the host starts it: views are found in the page's tree and pressed
+    /// through their controllers, as a user would.
+    /// </summary>
+    internal static class Ui
+    {
+        /// <summary>
+        /// A new data folder and the app started on it, as stubs/Host does.
+        /// </summary>
+        public static App StartApp(string dataFolder = null)
+        {
+            if (dataFolder == null) dataFolder = Accounts.NewDataFolder();
+            else Host.HostServices.Init(dataFolder);
+            return new App();
+        }
+
+        public static Page CurrentPage(this App app) => ((NavigationPage)app.MainPage).CurrentPage;
+
+        public static IEnumerable<T> Find<T>(this Element root) where T : Element
+        {
+            foreach (var child in ((IElementController)root).LogicalChildren)
+            {
+                if (child is T match) yield return match;
+                foreach (var inner in child.Find<T>()) yield return inner;
+            }
+        }
+
+        public static void Click(this Button button) => ((IButtonController)button).SendClicked();
+
+        public static async Task WaitFor(Func<bool> condition, int seconds = 20)
+        {
+            var end = DateTime.Now.AddSeconds(seconds);
+            while (!condition())
+            {
+                if (DateTime.Now > end) throw new TimeoutException("The app did not get there in time.");
+                await Task.Delay(20);
+            }
+        }
+
+        /// <summary>
+        /// Enters URL, login and password on the connection page and presses its button.
+        /// </summary>
+        public static void Connect(this SettingsPageConnection page, string url, string login, string password)
+        {
+            var entries = page.Find<Entry>().ToList();
+            entries[0].Text = url;
+            entries[1].Text = login;
+            entries[2].Text = password;
+            page.Find<Button>().Single().Click();
+        }
+
+        /// <summary>
+        /// The server stand-in in this process, and the app connected to it as user demo.
+        /// </summary>
+        public static async Task<(EcmServer server, App app, XamarinContext ctx)> StartConnected()
+        {
+            var server = new EcmServer(EcmServer.DefaultDataFolder);
+            server.Start();
+            var app = StartApp();
+            ((SettingsPageConnection)app.CurrentPage()).Connect(server.Url, "demo", "demo");
+            await WaitFor(() => app.CurrentPage() is MainPage);
+            return (server, app, (XamarinContext)((MainPage)app.CurrentPage()).Context);
+        }
+    }
+}
