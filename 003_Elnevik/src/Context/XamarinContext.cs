@@ -66,6 +66,15 @@ namespace Elnevik.Context
             }
         }
 
+        /// <summary>
+        /// Switches the account between online and offline view.
+        /// </summary>
+        public void SetOnlineMode(bool online)
+        {
+            Config.ONLINEMODE = online;
+            OnlineModeChanged?.Invoke(this, online);
+        }
+
         private static string BaseFolder => DependencyService.Get<IBaseUrl>().Get();
 
         public override IFileHelper FileHelper { get; }
