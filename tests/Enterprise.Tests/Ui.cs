@@ -6,6 +6,7 @@ using EcmServerStub;
 using Elnevik;
 using Elnevik.Context;
 using Elnevik.Navigation;
+using Elnevik.UI.PopupDialogs;
 using Xamarin.Forms;
 
 namespace Enterprise.Tests
@@ -72,6 +73,21 @@ namespace Enterprise.Tests
             ((SettingsPageConnection)app.CurrentPage()).Connect(server.Url, "demo", "demo");
             await WaitFor(() => app.CurrentPage() is MainPage);
             return (server, app, (XamarinContext)((MainPage)app.CurrentPage()).Context);
+        }
+    
+        /// <summary>
+        /// Presses the dashboard's sync, confirms the overview and waits for the sync's end;
+        /// returns whether it ran without errors.
+        /// </summary>
+        public static async Task<bool> Sync(this App app)
+        {
+            var main = MainPage.Current;
+            var sync = main.SyncAsync();
+            await WaitFor(() => sync.IsCompleted || main.PopupPresenter.CurrentDialog is SyncPreviewDialog);
+            (main.PopupPresenter.CurrentDialog as SyncPreviewDialog)?.DialogButton.Click(DialogButtonBar.BUTTON.POSITIVE);
+            await WaitFor(() => sync.IsCompleted || main.PopupPresenter.CurrentDialog is AlertDialog, 120);
+            (main.PopupPresenter.CurrentDialog as AlertDialog)?.DialogButton.Click(DialogButtonBar.BUTTON.POSITIVE);
+            return await sync;
         }
     }
 }

@@ -161,11 +161,11 @@ namespace ElneLin
 		}
 
 		/// <summary>
-		/// Sets the record's new id.
+		/// Sets the record's new id; a record that has an id already is written again under it.
 		/// </summary>
 		public void Insert(EcmDao obj)
 		{
-			Access(() => connection.Insert(obj));
+			Access(() => obj.id == 0 ? connection.Insert(obj) : connection.InsertOrReplace(obj));
 		}
 
 		public void Update(EcmDao obj)
