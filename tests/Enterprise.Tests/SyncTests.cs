@@ -40,7 +40,7 @@ namespace Enterprise.Tests
             }
             page.Connect(server.Url, "demo", "demo");
             await Ui.WaitFor(() => page.Find<Button>().Single().IsEnabled);
-            Assert.Equal(Translator.Dic.SynchronisationCruitalException, ConnectionMessage(page));
+            Assert.Contains("is locked", ConnectionMessage(page));
             Assert.IsType<SettingsPageConnection>(page.Navigation.NavigationStack.Last());
         }
 

@@ -1,5 +1,6 @@
 using Elnevik.Tools;
 using SelriVex.Context;
+using SelriVex.Synchronisation;
 using SelriVex.Tools.Logger;
 using SelriVex.WebService;
 using System;
@@ -215,9 +216,14 @@ namespace Elnevik.Navigation
         /// <summary>
         /// A request that did not reach the server carries the network error as its inner
         /// exception; outside debug mode that is told in plain words instead of the error's text.
+        /// A locked user is told the server's reason.
         /// </summary>
         private static string LoginProblem(Exception e)
         {
+            if (e is UserTemporaryLockedException)
+            {
+                return e.HRMessage(GlobalConfig.DEBUG) + "\n" + e.Message;
+            }
             if (e is WebServiceException && e.InnerException != null && !GlobalConfig.DEBUG)
             {
                 return Translator.Dic.CouldNotConnectToTheServer + "\n" + Translator.Dic.CheckServerUrl;
