@@ -9,8 +9,6 @@ namespace SelriVex.Tools
     /// </summary>
     public static class MathSolver
     {
-        private const int MaxDepth = 256;
-
         /// <summary>
         /// An unsigned decimal number as read from text.
         /// </summary>
@@ -125,9 +123,9 @@ namespace SelriVex.Tools
         /// <summary>
         /// expression := term (('+' | '-') term)*
         /// </summary>
-        private static double ParseExpression(string text, ref int pos, int depth)
+        private static double ParseExpression(string text, ref int pos)
         {
-            double value = ParseTerm(text, ref pos, depth);
+            double value = ParseTerm(text, ref pos);
             while (true)
             {
                 pos = SkipWhiteSpace(text, pos);
@@ -141,7 +139,7 @@ namespace SelriVex.Tools
                     return value;
                 }
                 pos++;
-                double right = ParseTerm(text, ref pos, depth);
+                double right = ParseTerm(text, ref pos);
                 value = op == '+' ? value + right : value - right;
             }
         }
@@ -149,9 +147,9 @@ namespace SelriVex.Tools
         /// <summary>
         /// term := factor (('*' | '/') factor)*
         /// </summary>
-        private static double ParseTerm(string text, ref int pos, int depth)
+        private static double ParseTerm(string text, ref int pos)
         {
-            double value = ParseFactor(text, ref pos, depth);
+            double value = ParseFactor(text, ref pos);
             while (true)
             {
                 pos = SkipWhiteSpace(text, pos);
@@ -165,21 +163,16 @@ namespace SelriVex.Tools
                     return value;
                 }
                 pos++;
-                double right = ParseFactor(text, ref pos, depth);
+                double right = ParseFactor(text, ref pos);
                 value = op == '*' ? value * right : value / right;
             }
         }
 
         /// <summary>
-        /// factor := ('-' | '+') factor | '(' expression ')' | number. Nesting deeper than
-        /// MaxDepth is rejected, so absurd input cannot exhaust the stack.
+        /// factor := ('-' | '+') factor | '(' expression ')' | number.
         /// </summary>
-        private static double ParseFactor(string text, ref int pos, int depth)
+        private static double ParseFactor(string text, ref int pos)
         {
-            if (depth > MaxDepth)
-            {
-                throw new FormatException("Expression nested too deeply.");
-            }
             pos = SkipWhiteSpace(text, pos);
             if (pos >= text.Length)
             {
@@ -189,17 +182,17 @@ namespace SelriVex.Tools
             if (c == '-')
             {
                 pos++;
-                return -ParseFactor(text, ref pos, depth + 1);
+                return -ParseFactor(text, ref pos);
             }
             if (c == '+')
             {
                 pos++;
-                return ParseFactor(text, ref pos, depth + 1);
+                return ParseFactor(text, ref pos);
             }
             if (c == '(')
             {
                 pos++;
-                double value = ParseExpression(text, ref pos, depth + 1);
+                double value = ParseExpression(text, ref pos);
                 pos = SkipWhiteSpace(text, pos);
                 if (pos >= text.Length || text[pos] != ')')
                 {
