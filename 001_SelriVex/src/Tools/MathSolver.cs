@@ -107,7 +107,7 @@ namespace SelriVex.Tools
             try
             {
                 int pos = 0;
-                double result = ParseExpression(expr, ref pos, 0);
+                double result = ParseExpression(expr, ref pos);
                 if (SkipWhiteSpace(expr, pos) != expr.Length)
                 {
                     return (0, false);
