@@ -25,6 +25,7 @@ namespace Host
             DependencyService.RegisterSingleton<IDeviceHelper>(new DeviceHelper());
             DependencyService.RegisterSingleton<ILocationService>(new LocationService());
             DependencyService.RegisterSingleton<IQrScanningService>(new QrScanningService());
+            DependencyService.RegisterSingleton<IEmailMessage>(new EmailMessage());
         }
     }
 }

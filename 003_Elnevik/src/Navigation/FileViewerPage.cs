@@ -14,9 +14,10 @@ namespace Elnevik.Navigation
 {
     /// <summary>
     /// Shows an image file in an <see cref="ImageViewer"/>. With AllowEdit the user can paint on
-    /// it and save (the file is overwritten in its own format and marked for upload, then
-    /// <see cref="Save"/> is raised); with AllowDelete a toolbar item raises
-    /// <see cref="Delete"/>, and the opener decides what deleting means. Both close the page.
+    /// it and save (the file is overwritten in its own format and marked for upload, a stored
+    /// entry's file is queued for upload with its entry, then <see cref="Save"/> is raised);
+    /// with AllowDelete a toolbar item raises <see cref="Delete"/>, and the opener decides what
+    /// deleting means. Both close the page.
     /// Set the flags before the page appears.
     /// </summary>
     public class FileViewerPage : DaguContentPage
@@ -197,8 +198,8 @@ namespace Elnevik.Navigation
         }
 
         /// <summary>
-        /// Saves when there is something to save, reloads the file (so the painting is now part
-        /// of the image) and raises <see cref="Save"/>.
+        /// Saves when there is something to save, queues the upload, reloads the file (so the
+        /// painting is now part of the image) and raises <see cref="Save"/>.
         /// </summary>
         private async Task<bool> WriteChangesAsync()
         {
@@ -216,10 +217,27 @@ namespace Elnevik.Navigation
                 await Navigation.ShowError(Translator.Dic.ImageCouldNotBeSaved).ConfigureAwait(true);
                 return false;
             }
+            QueueUpload();
             await viewer.InitializeAsync(new EcmFileInfoImageViewerSource(file)).ConfigureAwait(true);
             viewer.InvalidateSurface();
             Save?.Invoke();
             return true;
+        }
+
+        /// <summary>
+        /// A stored file of an offline entry goes to the server with its entry: the entry is
+        /// queued for upload as a saved form does. Temporary files (no entry yet) are left to
+        /// the opener.
+        /// </summary>
+        private void QueueUpload()
+        {
+            var entry = file.Id == 0 || string.IsNullOrEmpty(file.elementId) ? null
+                : EcmIndexDefinition.QueryByRemoteId(Context, file.definitionId)?.ToStorageTable().QueryById(file.elementId);
+            if (entry != null)
+            {
+                entry.Update();
+                App.BackgroundWorker?.Schedule(new SelriVex.Tools.Background.Tasks.LocalEntrySyncBackgroundTask(Context, entry));
+            }
         }
 
         private async Task CloseAsync()

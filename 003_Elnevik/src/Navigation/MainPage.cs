@@ -10,6 +10,7 @@ using SelriVex.Context;
 using SelriVex.Control;
 using SelriVex.Synchronisation;
 using SelriVex.Tools.Background.Tasks;
+using SelriVex.Tools.Commands;
 using SelriVex.Tools.Logger;
 using SelriVex.WebService;
 using System;
@@ -23,8 +24,9 @@ namespace Elnevik.Navigation
     /// <summary>
     /// The dashboard of an account, the app's root page once the account is set up: one tile per
     /// dashboard item of the last sync (DashboardPresenter), a hint while there is none, the global
-    /// filter, and in the toolbar the settings, the sync and the switch between online and offline
-    /// view. The tiles are made once; after a sync App.UpdateContext builds a new dashboard.
+    /// filter, and in the toolbar the settings, the sync, the QR scanner (when the customer config
+    /// shows it) and the switch between online and offline view. The tiles are made once; after a
+    /// sync App.UpdateContext builds a new dashboard.
     /// </summary>
     public class MainPage : DaguContentPage, IDashboard
     {
@@ -50,6 +52,12 @@ namespace Elnevik.Navigation
             var syncItem = new ToolbarItem { Order = ToolbarItemOrder.Primary, Command = new Command(async () => await SyncAsync(), ToolbarItemCanExecute) };
             syncItem.SetDynamicResource(MenuItem.TextProperty, nameof(Translator.Dic.Synchronize));
             ToolbarItems.Add(syncItem);
+            if (context.Config.SHOW_QR_ON_DASHBOARD)
+            {
+                var qrItem = new ToolbarItem { Order = ToolbarItemOrder.Primary, Command = new Command(async () => await ScanAsync(), ToolbarItemCanExecute) };
+                qrItem.SetDynamicResource(MenuItem.TextProperty, nameof(Translator.Dic.QRScanner));
+                ToolbarItems.Add(qrItem);
+            }
             onlineItem = new ToolbarItem { Order = ToolbarItemOrder.Secondary, Command = new Command(ToggleOnlineMode, ToolbarItemCanExecute) };
             ToolbarItems.Add(onlineItem);
             UpdateOnlineItem();
@@ -174,6 +182,69 @@ namespace Elnevik.Navigation
                 await PopupPresenter.ShowError(e);
             }
             emptyHint.IsVisible = dashboardLayout.Children.Count == 0;
+        }
+
+        /// <summary>
+        /// The QR toolbar button: scans a code and carries out its command; a cancelled scan does
+        /// nothing, a failure is shown.
+        /// </summary>
+        private async Task ScanAsync()
+        {
+            try
+            {
+                string code = await QR.StringFromQR();
+                if (!string.IsNullOrEmpty(code)) await RunCommandAsync(code);
+            }
+            catch (Exception e)
+            {
+                Log.Error(LOG_CHANNEL.UI, "Could not carry out the scanned code.", e);
+                await PopupPresenter.ShowError(e);
+            }
+        }
+
+        /// <summary>
+        /// Carries out the command of a scanned code: a legacy "PRINOZA#..." text (LegacyParser) or
+        /// a base64 PrinozaCommand.
+        /// </summary>
+        public Task RunCommandAsync(string code) => RunCommandAsync(LegacyParser.IsLegacyFormat(code) ? LegacyParser.Parse(Context, code) : PrinozaCommand.Deserialize(Convert.FromBase64String(code)));
+
+        /// <summary>
+        /// Carries out a command (of a code, or NotificationParser's of a push notification):
+        /// ADD_CONTEXT logs in with the new account and shows it (App.UpdateContext adds it to
+        /// GlobalConfig); NAVIGATE_QUERY opens the query page of the dashboard item (with its
+        /// filter) or query mask; NAVIGATE_ENTRY opens the entry, or the mask when the command
+        /// names no entry; NOOP ("dashboard") goes back to the dashboard.
+        /// </summary>
+        public async Task RunCommandAsync(PrinozaCommand command)
+        {
+            long Id(PARAMTYPE type) => long.TryParse(command.GetParam(type), out long id) ? id : 0;
+            EcmClientMask mask;
+            switch (command.Action)
+            {
+                case ACTION.ADD_CONTEXT:
+                    var account = XamarinContext.CreateContext(null);
+                    account.Config.URL = command.GetParam(PARAMTYPE.WS_URL);
+                    account.Config.LOGIN = command.GetParam(PARAMTYPE.LOGIN);
+                    account.Config.PASSWORD = command.GetParam(PARAMTYPE.PASSWORD);
+                    await account.GetValidTokenAsync();
+                    await App.UpdateContext(account);
+                    break;
+                case ACTION.NAVIGATE_QUERY:
+                    var item = EcmClientMaskDashboardItem.QueryByRemoteId(Context, Id(PARAMTYPE.DASHBOARD_ITEM_ID));
+                    mask = item?.Mask ?? EcmClientMask.QueryByRemoteId(Context, Id(PARAMTYPE.QUERY_MASK_ID)) ?? throw new ArgumentException("The query of the command is unknown; please sync.");
+                    await Navigation.PushAsync(new QueryPage(Context, mask, item?.filterId > 0 ? item.Filter : null));
+                    break;
+                case ACTION.NAVIGATE_ENTRY when command.GetParam(PARAMTYPE.ELEMENT_ID) == null && command.GetParam(PARAMTYPE.KEY_FIELD) == null:
+                    mask = EcmClientMask.QueryByRemoteId(Context, Id(PARAMTYPE.INDEX_MASK_ID)) ?? throw new ArgumentException("The mask of the command is unknown; please sync.");
+                    await Navigation.PushAsync(mask.type == EcmClientMask.TYPE_QUERY ? new QueryPage(Context, mask) : (Page)new IndexFormPage(Context, mask, null));
+                    break;
+                case ACTION.NAVIGATE_ENTRY:
+                    await Navigation.PushAsync(await IndexFormPage.FromCommandAsync(Context, command));
+                    break;
+                case ACTION.NOOP:
+                    await Navigation.PopToRootAsync();
+                    break;
+            }
         }
 
         private async void OpenSettings()

@@ -24,7 +24,7 @@ namespace Elnevik.Tools
 
         /// <summary>
         /// Runs a server action on an element, asking for a comment when the action needs one and
-        /// none was given.
+        /// none was given; NotAvailable when the user cancels the comment.
         /// </summary>
         public async Task<EcmClientAction.ResultState> ExecuteElementActionAsync(EcmClientAction action, string elementId, string commentOverride = null)
         {
@@ -44,9 +44,10 @@ namespace Elnevik.Tools
             string comment = commentOverride;
             if (action.requiresComment && string.IsNullOrEmpty(commentOverride))
             {
-                // The comment dialog must open on the UI thread; a cancelled dialog can leave the
-                // comment null.
+                // The comment dialog must open on the UI thread; a cancelled dialog leaves the
+                // comment null, and the action is not started.
                 comment = await DaguExtensions.UIE(async () => await _navigation.ShowPopupDialog<string>(new CommentDialog()).ConfigureAwait(false)).ConfigureAwait(false);
+                if (comment == null) return EcmClientAction.ResultState.NotAvailable;
             }
             EcmClientAction.ResultState result = await action.ExecuteAsync(elementId, comment).ConfigureAwait(false);
             return result;

@@ -75,8 +75,11 @@ namespace Elnevik.UI.HtmlEditor
               
 
                 // The result comes back JSON-quoted, so escaped "<" and the outer quotes are
-                // undone. A doubled break becomes "<br>|".
-                return Regex.Unescape((await wb.EvaluateJavascript("getHtmlData()")).Replace("\\u003C", "<")).Replace("<br \\>\n<br \\>", "<br>|").Replace("<br />", "<br>").Replace("<br>\n", "<br>").Trim('"');
+                // undone; the quotes are cut before unescaping, so quotes at the text's ends stay.
+                // A doubled break becomes "<br>|".
+                string json = (await wb.EvaluateJavascript("getHtmlData()")).Replace("\\u003C", "<");
+                if (json.Length >= 2 && json[0] == '"' && json[json.Length - 1] == '"') json = json.Substring(1, json.Length - 2);
+                return Regex.Unescape(json).Replace("<br \\>\n<br \\>", "<br>|").Replace("<br />", "<br>").Replace("<br>\n", "<br>");
 
             }
 
