@@ -843,13 +843,22 @@ namespace Elnevik.UIControl.Presenters
             return string.IsNullOrWhiteSpace(color) ? fallback : (Color)color.ToColor((System.Drawing.Color)fallback);
         }
 
+        /// <summary>
+        /// Shown on the form's own page: the rules of loading run before that page is pushed.
+        /// </summary>
         public void ShowAlert(string title, string icon, string iconColor, string message)
         {
             OnUI(async () =>
             {
                 try
                 {
-                    await View.Navigation.ShowAlertDialog(title, message, DialogButtonBar.TYPE.OK, icon);
+                    Element page = View as Element;
+                    while (page != null && !(page is Navigation.DaguContentPage))
+                    {
+                        page = page.Parent;
+                    }
+                    var popups = (page as Navigation.DaguContentPage)?.PopupPresenter ?? View.Navigation.GetPopupPresenter();
+                    await popups.ShowAlertDialog(title, message, DialogButtonBar.TYPE.OK, icon);
                 }
                 catch (Exception ex)
                 {

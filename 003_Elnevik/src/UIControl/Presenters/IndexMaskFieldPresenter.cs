@@ -265,6 +265,8 @@ namespace Elnevik.UIControl.Presenters
 				if (result != null)
 				{
 					DataHolder[MaskField.EcmField.name, "Multi"] = result;
+					// The field shows the joined values it now holds.
+					UpdateValue();
 					MultiResult?.Invoke(this, result);
 				}
 			}
