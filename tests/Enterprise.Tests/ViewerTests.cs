@@ -43,15 +43,16 @@ namespace Enterprise.Tests
         }
 
         /// <summary>
-        /// Entry 2001's form, then its image F1 pushed directly (the form has no way to its
-        /// files) on a 480x640 screen: the 48x32 image at scale 10 from y 160.
+        /// Entry 2001's form, then its image F1 through the form's file item, on a 480x640
+        /// screen: the 48x32 image at scale 10 from y 160.
         /// </summary>
         private static async Task<(IndexFormPage, FileViewerPage)> OpenEntryImage(QueryPage query, XamarinContext ctx)
         {
             var form = await query.OpenEntryAsync(Enumerable.Range(0, 4).First(i => query.Presenter.GetEntry(i)?.ElementId == "2001"));
             await form.Loaded;
-            var page = new FileViewerPage(ctx, EcmClientFileInfo.QueryAll(ctx).Single(f => f.elementId == "2001")) { AllowEdit = true };
-            await form.Navigation.PushAsync(page);
+            form.ToolbarItems.Single(t => t.Text == "site-photo.png").Command.Execute(null);
+            await Ui.WaitFor(() => form.Navigation.NavigationStack.Last() is FileViewerPage);
+            var page = (FileViewerPage)form.Navigation.NavigationStack.Last();
             await page.LoadAsync();
             page.Viewer.Layout(new Rectangle(0, 0, 480, 640));
             return (form, page);

@@ -7,6 +7,7 @@ using Elnevik.UI.IndexMask;
 using Elnevik.UI.PopupDialogs;
 using Elnevik.UI.PopupDialogs.CreateDialog;
 using Elnevik.UI.QueryMask;
+using Elnevik.UI.SKViewer;
 using Elnevik.UI.Tabs;
 using Elnevik.UI.Tabs.Tabs;
 using Elnevik.UIControl.Presenters;
@@ -265,6 +266,7 @@ namespace Elnevik.Navigation
                 Presenter.SaveAllowedChanged += (s, allowed) => saveCommand.ChangeCanExecute();
                 await Presenter.BuildAsync();
                 saveCommand.ChangeCanExecute();
+                AddFileItems(entry);
             }
             catch (Exception ex)
             {
@@ -531,6 +533,24 @@ namespace Elnevik.Navigation
         }
 
         #endregion
+
+        /// <summary>
+        /// With the mask's document panel, each stored file of the entry gets a toolbar item that
+        /// opens it in the viewer.
+        /// </summary>
+        private void AddFileItems(Entry entry)
+        {
+            if (!IndexMask.HasViewer || string.IsNullOrEmpty(entry.ElementId)) return;
+            foreach (var file in EcmClientFileInfo.QueryBy(Context, "elementId", entry.ElementId).Where(EcmFileInfoImageViewerSource.IsSupported))
+            {
+                ToolbarItems.Add(new ToolbarItem
+                {
+                    Text = file.name,
+                    Order = ToolbarItemOrder.Secondary,
+                    Command = new Command(async () => await Navigation.PushAsync(new FileViewerPage(Context, file) { AllowEdit = !IndexMask.onlineView }))
+                });
+            }
+        }
 
         #region Files of a new entry
 
