@@ -85,8 +85,8 @@ namespace Enterprise.Tests
             var sync = main.SyncAsync();
             await WaitFor(() => sync.IsCompleted || main.PopupPresenter.CurrentDialog is SyncPreviewDialog);
             (main.PopupPresenter.CurrentDialog as SyncPreviewDialog)?.DialogButton.Click(DialogButtonBar.BUTTON.POSITIVE);
-            await WaitFor(() => sync.IsCompleted || main.PopupPresenter.CurrentDialog is AlertDialog, 120);
-            (main.PopupPresenter.CurrentDialog as AlertDialog)?.DialogButton.Click(DialogButtonBar.BUTTON.POSITIVE);
+            await WaitFor(() => sync.IsCompleted || MainPage.Current.PopupPresenter.CurrentDialog is AlertDialog, 120);
+            (MainPage.Current.PopupPresenter.CurrentDialog as AlertDialog)?.DialogButton.Click(DialogButtonBar.BUTTON.NEGATIVE);
             return await sync;
         }
     }

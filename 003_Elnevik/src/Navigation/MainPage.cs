@@ -157,11 +157,18 @@ namespace Elnevik.Navigation
 
             File.WriteAllText(SyncLogPage.GetFilePath(Context), manager.AnalyseLog.GenerateHTML());
             bool ok = !manager.CrutialError && manager.SyncSteps.Sum(s => s.Errors) == 0;
-            if (manager.CrutialError)
-                await PopupPresenter.ShowInfo(Translator.Dic.SyncFailedDesc, Translator.Dic.SyncFailed, "fa-exclamation-triangle");
-            else if (!ok)
-                await PopupPresenter.ShowInfo(Translator.Dic.SynchronizationCompoletedWithErrors, Translator.Dic.Synchronization, "fa-exclamation-triangle");
             await App.UpdateContext(Context);
+            if (!ok)
+            {
+                // The failure is told on the new dashboard, which offers the sync log.
+                var dashboard = Current;
+                if (await dashboard.PopupPresenter.ShowAlertDialog(manager.CrutialError ? Translator.Dic.SyncFailed : Translator.Dic.Synchronization,
+                    manager.CrutialError ? Translator.Dic.SyncFailedDesc : Translator.Dic.SynchronizationCompoletedWithErrors,
+                    DialogButtonBar.TYPE.OK_CANCEL, "fa-exclamation-triangle", positiveText: Translator.Dic.SynchronizationLog) == true)
+                {
+                    await dashboard.Navigation.PushAsync(new SyncLogPage(Context));
+                }
+            }
             return ok;
         }
 
