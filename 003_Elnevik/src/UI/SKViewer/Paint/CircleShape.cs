@@ -6,41 +6,11 @@ namespace Elnevik.UI.SKViewer.Paint
     /// An ellipse inside a rectangle, drawn by dragging from one corner of that rectangle to the
     /// other.
     /// </summary>
-    public class CircleShape : Shape
+    public class CircleShape : RectangleShape
     {
-        public SKRect Rect { get; set; }
-
-        /// <summary>
-        /// Sets the enclosing rectangle spanned by two corners, in either order.
-        /// </summary>
-        public void SetCorners(SKPoint a, SKPoint b)
+        protected override void DrawFigure(SKCanvas canvas, SKPaint paint)
         {
-            Rect = Span(a, b);
-        }
-
-        public override SKRect Bounds
-        {
-            get
-            {
-                var bounds = Rect;
-                bounds.Inflate(StrokeWidth / 2f, StrokeWidth / 2f);
-                return bounds;
-            }
-        }
-
-        public override void Draw(SKCanvas canvas)
-        {
-            if (Fill)
-            {
-                using (var fill = CreateFillPaint())
-                {
-                    canvas.DrawOval(Rect, fill);
-                }
-            }
-            using (var stroke = CreateStrokePaint())
-            {
-                canvas.DrawOval(Rect, stroke);
-            }
+            canvas.DrawOval(Rect, paint);
         }
 
         /// <summary>
@@ -53,18 +23,6 @@ namespace Elnevik.UI.SKViewer.Paint
             float dx = (point.X - Rect.MidX) / rx;
             float dy = (point.Y - Rect.MidY) / ry;
             return dx * dx + dy * dy <= 1f;
-        }
-
-        public override void Offset(float dx, float dy)
-        {
-            var rect = Rect;
-            rect.Offset(dx, dy);
-            Rect = rect;
-        }
-
-        public override void Scale(float factor, SKPoint center)
-        {
-            Rect = ScaleRect(Rect, factor, center);
         }
     }
 }

@@ -33,13 +33,18 @@ namespace Elnevik.UI.SKViewer.Paint
             {
                 using (var fill = CreateFillPaint())
                 {
-                    canvas.DrawRect(Rect, fill);
+                    DrawFigure(canvas, fill);
                 }
             }
             using (var stroke = CreateStrokePaint())
             {
-                canvas.DrawRect(Rect, stroke);
+                DrawFigure(canvas, stroke);
             }
+        }
+
+        protected virtual void DrawFigure(SKCanvas canvas, SKPaint paint)
+        {
+            canvas.DrawRect(Rect, paint);
         }
 
         public override void Offset(float dx, float dy)
