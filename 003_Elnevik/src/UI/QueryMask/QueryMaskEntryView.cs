@@ -226,23 +226,10 @@ namespace Elnevik.UI.QueryMask
                 valueGrid.Children.Add(new Label
                 {
                     FormattedText = text,
-                    HorizontalTextAlignment = ToTextAlignment(column.TextAlign),
+                    HorizontalTextAlignment = UIValueFields.UIMaskValueField.ToTextAlignment(column.TextAlign),
                     LineBreakMode = LineBreakMode.TailTruncation,
                 }, cell % perLine, line);
                 cell++;
-            }
-        }
-
-        private static TextAlignment ToTextAlignment(string textAlign)
-        {
-            switch (textAlign?.ToUpperInvariant())
-            {
-                case "CENTER":
-                    return TextAlignment.Center;
-                case "RIGHT":
-                    return TextAlignment.End;
-                default:
-                    return TextAlignment.Start;
             }
         }
     }

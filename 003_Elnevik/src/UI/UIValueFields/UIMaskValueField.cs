@@ -106,7 +106,7 @@ namespace Elnevik.UI.UIValueFields
         /// <summary>
         /// Maps the mask's LEFT/CENTER/RIGHT onto a Forms alignment; anything else is Start.
         /// </summary>
-        protected static TextAlignment ToTextAlignment(string textAlign)
+        internal static TextAlignment ToTextAlignment(string textAlign)
         {
             switch (textAlign?.ToUpperInvariant())
             {
