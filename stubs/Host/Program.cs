@@ -15,15 +15,25 @@ namespace Host
                 Console.Error.WriteLine("usage: Host <data folder>   (or set ENTERPRISE_DATA)");
                 return 2;
             }
-            HostServices.Init(dataFolder);
-            var app = new Elnevik.App();
-            // what the Droid renderers hand to the shared views
-            WebViewRender.Register(app);
-            CameraViewRenderer.Register(app);
+            var app = Start(dataFolder);
             // There is no UI loop: the first page the app shows is reported and the host ends.
             Page page = app.MainPage is NavigationPage navigationPage ? navigationPage.CurrentPage : app.MainPage;
             Console.WriteLine("First page: " + page?.GetType().FullName);
             return 0;
+        }
+
+        /// <summary>
+        /// What the head does at its start: the platform services, the app, and what the Droid
+        /// renderers and the platform hand to the shared pages and views.
+        /// </summary>
+        public static Elnevik.App Start(string dataFolder)
+        {
+            HostServices.Init(dataFolder);
+            var app = new Elnevik.App();
+            WebViewRender.Register(app);
+            CameraViewRenderer.Register(app);
+            PageLifecycle.Register(app);
+            return app;
         }
     }
 }

@@ -41,7 +41,6 @@ namespace Enterprise.Tests
 
             var app = Ui.StartApp(folder);
             var main = Assert.IsType<MainPage>(app.CurrentPage());
-            main.SendAppearing();
             await Ui.WaitFor(() => main.Find<DashboardTileView>().Count() == 2);
 
             Assert.Equal(new[] { "First", "Second" }, main.Find<DashboardTileView>().Select(t => t.Title));

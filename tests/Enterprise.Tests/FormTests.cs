@@ -27,7 +27,6 @@ namespace Enterprise.Tests
         private static async Task<IndexFormPage> Form(App app, string tile, long? row = null)
         {
             var main = MainPage.Current;
-            main.SendAppearing();
             await Ui.WaitFor(() => main.Find<DashboardTileView>().Any(t => t.Title == tile));
             main.Find<DashboardTileView>().First(t => t.Title == tile).InvokeClicked();
             await Ui.WaitFor(() => app.CurrentPage() is QueryPage);

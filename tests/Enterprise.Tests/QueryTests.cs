@@ -36,7 +36,6 @@ namespace Enterprise.Tests
         {
             var (server, app, _) = await Ui.StartConnected();
             Assert.True(await app.Sync());
-            MainPage.Current.SendAppearing();
             await Ui.WaitFor(() => MainPage.Current.Find<DashboardTileView>().Any());
             return (server, app);
         }

@@ -114,7 +114,6 @@ namespace Enterprise.Tests
                 await ChooseInfo(page, Translator.Dic.SynchronizationLog);
                 await Ui.WaitFor(() => app.CurrentPage() is LogPage);
                 var log = (LogPage)app.CurrentPage();
-                log.SendAppearing();
 
                 var view = log.Find<WebView>().Single();
                 Assert.Contains("Datasets: Customers", Html(view));
@@ -138,7 +137,6 @@ namespace Enterprise.Tests
                 menu.NotifyRowTapped(((System.Collections.IEnumerable)menu.ItemsSource).Cast<MasterPageItem>().ToList().FindIndex(i => i.Title == Translator.Dic.Log));
                 await Ui.WaitFor(() => app.CurrentPage() is LogPage);
                 var log = (LogPage)app.CurrentPage();
-                log.SendAppearing();
                 var view = log.Find<WebView>().Single();
                 await Ui.WaitFor(() => Html(view)?.Contains(line) == true);
 
@@ -160,11 +158,9 @@ namespace Enterprise.Tests
             var (server, app, ctx) = await Ui.StartConnected();
             using (server)
             {
-                Host.WebViewRender.Register(app);
                 server.State.SetValue("1001", 108, "O'Neill & Sons: \"key account\"");
                 await app.Sync();
                 var main = (MainPage)app.CurrentPage();
-                main.SendAppearing();
                 await Ui.WaitFor(() => main.Find<DashboardTileView>().Any());
                 main.Find<DashboardTileView>().First(t => t.Title == "Customers").InvokeClicked();
                 await Ui.WaitFor(() => app.CurrentPage() is QueryPage);

@@ -22,9 +22,7 @@ namespace Enterprise.Tests
         /// </summary>
         public static App StartApp(string dataFolder = null)
         {
-            if (dataFolder == null) dataFolder = Accounts.NewDataFolder();
-            else Host.HostServices.Init(dataFolder);
-            return new App();
+            return Host.Program.Start(dataFolder ?? Accounts.NewDataFolder());
         }
 
         public static Page CurrentPage(this App app) => ((NavigationPage)app.MainPage).CurrentPage;

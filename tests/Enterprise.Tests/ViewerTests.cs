@@ -29,11 +29,9 @@ namespace Enterprise.Tests
         private static async Task<(EcmServer, App, XamarinContext, QueryPage)> StartOnOrders()
         {
             var (server, app, ctx) = await Ui.StartConnected();
-            Host.CameraViewRenderer.Register(app);
             Host.CameraViewRenderer.ImageFile = Photo;
             Assert.True(await app.Sync());
             var main = MainPage.Current;
-            main.SendAppearing();
             await Ui.WaitFor(() => main.Find<DashboardTileView>().Any(t => t.Title == "All orders"));
             main.Find<DashboardTileView>().Single(t => t.Title == "All orders").InvokeClicked();
             await Ui.WaitFor(() => app.CurrentPage() is QueryPage);
@@ -86,10 +84,8 @@ namespace Enterprise.Tests
             query.ToolbarItems.Single(t => t.Text == Translator.Dic.Create).Command.Execute(null);
             await Ui.WaitFor(() => query.PopupPresenter.CurrentDialog is EmbCreateDialog);
             ((EmbCreateDialog)query.PopupPresenter.CurrentDialog).Find<SvgButton>().Single(b => b.Source == "fa-camera").SendClicked();
-            await Ui.WaitFor(() => app.CurrentPage() is IndexFormPage);
-            var form = (IndexFormPage)app.CurrentPage();
-            form.SendAppearing();
             await Ui.WaitFor(() => app.CurrentPage() is CameraPage);
+            var form = query.Navigation.NavigationStack.OfType<IndexFormPage>().Single();
             return (form, (CameraPage)app.CurrentPage());
         }
 
