@@ -41,7 +41,7 @@ namespace Enterprise.Tests
 
             var app = Ui.StartApp(folder);
             var main = Assert.IsType<MainPage>(app.CurrentPage());
-            await Ui.WaitFor(() => main.Find<DashboardTileView>().Count() == 2);
+            await main.Loaded;
 
             Assert.Equal(new[] { "First", "Second" }, main.Find<DashboardTileView>().Select(t => t.Title));
         }

@@ -26,11 +26,7 @@ namespace Enterprise.Tests
         /// </summary>
         private static async Task<IndexFormPage> Form(App app, string tile, long? row = null)
         {
-            var main = MainPage.Current;
-            await Ui.WaitFor(() => main.Find<DashboardTileView>().Any(t => t.Title == tile));
-            main.Find<DashboardTileView>().First(t => t.Title == tile).InvokeClicked();
-            await Ui.WaitFor(() => app.CurrentPage() is QueryPage);
-            var query = (QueryPage)app.CurrentPage();
+            var query = await app.OpenTile(tile);
             await Ui.WaitFor(() => query.Presenter.GetEntry(row ?? 0) != null);
             var form = row == null ? await query.CreateEntryAsync(query.GetCreateEntries().Single(), INDEX_MODE.CREATE_WITHOUT_FILE)
                 : await query.OpenEntryAsync(row.Value);
@@ -62,7 +58,9 @@ namespace Enterprise.Tests
                 Assert.Equal(new DateTime(2019, 3, 1), form.FindField("CUSTOMER_SINCE").Value);
 
                 await form.CloseAsync();
-                var inactive = await ((QueryPage)app.CurrentPage()).OpenEntryAsync(3);
+                var query = (QueryPage)app.CurrentPage();
+                await Ui.WaitFor(() => query.Presenter.GetEntry(3) != null);
+                var inactive = await query.OpenEntryAsync(3);
                 await inactive.Loaded;
                 var alert = Assert.IsType<AlertDialog>(inactive.PopupPresenter.CurrentDialog);
                 Assert.Contains(alert.Find<Label>(), l => l.Text?.StartsWith("This customer is inactive.") == true);

@@ -36,15 +36,12 @@ namespace Enterprise.Tests
         {
             var (server, app, _) = await Ui.StartConnected();
             Assert.True(await app.Sync());
-            await Ui.WaitFor(() => MainPage.Current.Find<DashboardTileView>().Any());
             return (server, app);
         }
 
         private static async Task<QueryPage> OpenTile(App app, string title)
         {
-            MainPage.Current.Find<DashboardTileView>().Single(t => t.Title == title).InvokeClicked();
-            await Ui.WaitFor(() => app.CurrentPage() is QueryPage);
-            return await Loaded((QueryPage)app.CurrentPage());
+            return await Loaded(await app.OpenTile(title));
         }
 
         private static async Task<QueryPage> Loaded(QueryPage page)

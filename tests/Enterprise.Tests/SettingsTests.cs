@@ -160,11 +160,7 @@ namespace Enterprise.Tests
             {
                 server.State.SetValue("1001", 108, "O'Neill & Sons: \"key account\"");
                 await app.Sync();
-                var main = (MainPage)app.CurrentPage();
-                await Ui.WaitFor(() => main.Find<DashboardTileView>().Any());
-                main.Find<DashboardTileView>().First(t => t.Title == "Customers").InvokeClicked();
-                await Ui.WaitFor(() => app.CurrentPage() is QueryPage);
-                var query = (QueryPage)app.CurrentPage();
+                var query = await app.OpenTile("Customers");
                 await Ui.WaitFor(() => query.Presenter.GetEntry(0) != null);
                 long position = Enumerable.Range(0, 4).First(i => query.Presenter.GetEntry(i).ElementId == "1001");
                 var form = await query.OpenEntryAsync(position);

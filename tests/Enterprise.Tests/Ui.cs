@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using EcmServerStub;
 using Elnevik;
@@ -36,14 +37,26 @@ namespace Enterprise.Tests
             }
         }
 
+        /// <summary>
+        /// Taps the dashboard's tile once the dashboard is built, and returns the query page it
+        /// opens.
+        /// </summary>
+        public static async Task<QueryPage> OpenTile(this App app, string title)
+        {
+            await MainPage.Current.Loaded;
+            MainPage.Current.Find<Elnevik.UI.Dashboard.DashboardTileView>().First(t => t.Title == title).InvokeClicked();
+            await WaitFor(() => app.CurrentPage() is QueryPage);
+            return (QueryPage)app.CurrentPage();
+        }
+
         public static void Click(this Button button) => ((IButtonController)button).SendClicked();
 
-        public static async Task WaitFor(Func<bool> condition, int seconds = 20)
+        public static async Task WaitFor(Func<bool> condition, int seconds = 20, [CallerFilePath] string file = null, [CallerLineNumber] int line = 0)
         {
             var end = DateTime.Now.AddSeconds(seconds);
             while (!condition())
             {
-                if (DateTime.Now > end) throw new TimeoutException("The app did not get there in time.");
+                if (DateTime.Now > end) throw new TimeoutException("The app did not get there in time (" + System.IO.Path.GetFileName(file) + ":" + line + ").");
                 await Task.Delay(20);
             }
         }

@@ -31,11 +31,7 @@ namespace Enterprise.Tests
             var (server, app, ctx) = await Ui.StartConnected();
             Host.CameraViewRenderer.ImageFile = Photo;
             Assert.True(await app.Sync());
-            var main = MainPage.Current;
-            await Ui.WaitFor(() => main.Find<DashboardTileView>().Any(t => t.Title == "All orders"));
-            main.Find<DashboardTileView>().Single(t => t.Title == "All orders").InvokeClicked();
-            await Ui.WaitFor(() => app.CurrentPage() is QueryPage);
-            var query = (QueryPage)app.CurrentPage();
+            var query = await app.OpenTile("All orders");
             await query.QueryView.LoadingTask;
             return (server, app, ctx, query);
         }

@@ -41,6 +41,11 @@ namespace Elnevik.Navigation
         /// </summary>
         public static MainPage Current { get; private set; }
 
+        /// <summary>
+        /// Completes when the tiles of the last appearance are built and updated.
+        /// </summary>
+        public Task Loaded { get; private set; } = Task.CompletedTask;
+
         public MainPage(EcmContext context) : base(context)
         {
             Current = this;
@@ -181,7 +186,8 @@ namespace Elnevik.Navigation
             base.OnAppearing();
             try
             {
-                await presenter.Build();
+                Loaded = presenter.Build();
+                await Loaded;
             }
             catch (Exception e)
             {
