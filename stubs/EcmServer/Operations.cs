@@ -430,7 +430,8 @@ namespace EcmServerStub
 
 		/// <summary>CommitClientData: token, uuid, definitionId, ecmClientDataElement{elementId (absent: new),
 		/// deleted, values*{ecmFieldId, value}, files*{id, name, ...}}. A new entry gets the next
-		/// AUTOINCREMENT values; files name uploads (or files the entry already has).</summary>
+		/// AUTOINCREMENT values; files name uploads (or files the entry already has); an upload under
+		/// the name of a file of the entry replaces it.</summary>
 		private IEnumerable<XElement> CommitClientData(SoapRequest r)
 		{
 			Auth(r);
@@ -488,7 +489,8 @@ namespace EcmServerStub
 			}
 			foreach (var (id, name, upload) in files)
 			{
-				var existing = el.Files.FirstOrDefault(x => x.FileId == id);
+				// an upload under the name of a file of the entry replaces that file
+				var existing = el.Files.FirstOrDefault(x => x.FileId == id) ?? (upload == null ? null : el.Files.FirstOrDefault(x => x.Name == (string.IsNullOrEmpty(name) ? upload.Name : name)));
 				if (upload != null && upload.ElementId == null)
 				{
 					el.Files.Remove(existing);

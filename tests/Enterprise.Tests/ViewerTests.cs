@@ -114,6 +114,8 @@ namespace Enterprise.Tests
             Assert.Equal(before.GetPixel(40, 28), after.GetPixel(40, 28));
             await Ui.WaitFor(() => server.State.UploadsSnapshot().Any(u => u.ElementId == "2001"));
             Assert.Equal(File.ReadAllBytes(page.File.AbsolutePath), server.State.UploadsSnapshot().Single().Data);
+            Assert.True(await app.Sync());
+            Assert.Equal(File.ReadAllBytes(page.File.AbsolutePath), Assert.Single(server.State.FindElement("2001").Files).Data);
         }
 
         [Fact]
