@@ -1,8 +1,10 @@
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using EcmServerStub;
 using Elnevik.Navigation;
+using Elnevik.UI.GlobalFilter;
 using Elnevik.UI.PopupDialogs;
 using SelriVex.Control;
 using SelriVex.Tools;
@@ -97,6 +99,68 @@ namespace Enterprise.Tests
                 var local = table.QueryById(stored.ElementId);
                 Assert.Equal(server.State.GetValue(stored.ElementId, 101), local["CUSTOMER_NO"].ToString());
                 Assert.Equal(new byte[] { 1, 2, 3 }, server.State.UploadsSnapshot().Single().Data);
+            }
+        }
+
+        [Fact]
+        public async Task NewAndEditedEntriesQueuedOfflineBothReachTheServerInOneSync()
+        {
+            var (server, app, ctx) = await Ui.StartConnected();
+            using (server)
+            {
+                await app.Sync();
+                ctx.SetOnlineMode(false);
+                var table = EcmIndexDefinition.QueryByRemoteId(ctx, 1).ToStorageTable();
+                var entry = new SelriVex.Storage.Entry(table, false);
+                entry["NAME"] = "Queued Ltd";
+                await table.InsertLocalAsync(entry);
+                var edited = table.QueryById("1001");
+                edited["CITY"] = "Hamburg";
+                edited.ApplyChanges();
+                table.Update(edited);
+                ctx.SetOnlineMode(true);
+
+                Assert.True(await app.Sync());
+
+                Assert.Empty(EcmLocalEntry.QueryAll(ctx));
+                Assert.Equal("Hamburg", server.State.GetValue("1001", 103));
+                Assert.Contains(server.State.ElementsOf(1), e => e.Values.ContainsValue("Queued Ltd"));
+            }
+        }
+
+        [Fact]
+        public async Task SyncedAccountWithAGlobalFilterChoiceStartsAgainOnTheDashboard()
+        {
+            var folder = Accounts.NewDataFolder();
+            var (server, app, ctx) = await Ui.StartConnected(folder);
+            using (server)
+            {
+                Assert.True(await app.Sync());
+                var filter = MainPage.Current.Find<GlobalFilterView>().Single();
+                await Ui.WaitFor(() => filter.Presenter.Field1Choices.Count > 1);
+                filter.Field1Combo.Select(filter.Presenter.Field1Choices.Single(c => c.Label == "Alpha Logistics"));
+                await Ui.WaitFor(() => ctx.Config.LASTGLOBALFILTERFIELD1CHOICEVALUE != null);
+
+                // A new process, as the device starts the app again.
+                var host = Process.Start(new ProcessStartInfo("dotnet", new[] { typeof(Host.Program).Assembly.Location, folder }) { RedirectStandardOutput = true });
+                var output = await host.StandardOutput.ReadToEndAsync();
+                await host.WaitForExitAsync();
+
+                Assert.Equal(0, host.ExitCode);
+                Assert.Contains("First page: " + typeof(MainPage).FullName, output);
+            }
+        }
+
+        [Fact]
+        public async Task SyncWithATokenTheServerNoLongerKnowsLogsInAgainWithoutErrors()
+        {
+            var (server, app, ctx) = await Ui.StartConnected();
+            using (server)
+            {
+                Assert.True(await app.Sync());
+                server.State.ExpireTokens();
+
+                Assert.True(await app.Sync());
             }
         }
 

@@ -76,11 +76,11 @@ namespace Enterprise.Tests
         /// <summary>
         /// The server stand-in in this process, and the app connected to it as user demo.
         /// </summary>
-        public static async Task<(EcmServer server, App app, XamarinContext ctx)> StartConnected()
+        public static async Task<(EcmServer server, App app, XamarinContext ctx)> StartConnected(string dataFolder = null)
         {
             var server = new EcmServer(EcmServer.DefaultDataFolder);
             server.Start();
-            var app = StartApp();
+            var app = StartApp(dataFolder);
             ((SettingsPageConnection)app.CurrentPage()).Connect(server.Url, "demo", "demo");
             await WaitFor(() => app.CurrentPage() is MainPage);
             return (server, app, (XamarinContext)((MainPage)app.CurrentPage()).Context);

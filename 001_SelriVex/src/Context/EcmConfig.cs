@@ -202,23 +202,23 @@ namespace SelriVex.Context
 
         public string LASTGLOBALFILTERFIELD1CHOICEVALUE
         {
-            get { return Source["lastglobalfilterfield1choicevalue"].ToString(); }
-            set { Source["lastglobalfilterfield1choicevalue"] = value.ToString(); }
+            get { return Source["lastglobalfilterfield1choicevalue"]; }
+            set { Source["lastglobalfilterfield1choicevalue"] = value; }
         }
         public string LASTGLOBALFILTERFIELD1CHOICESEARCHFIELD
         {
-            get { return Source["lastglobalfilterfield1choicesearchfield"].ToString(); }
-            set { Source["lastglobalfilterfield1choicesearchfield"] = value.ToString(); }
+            get { return Source["lastglobalfilterfield1choicesearchfield"]; }
+            set { Source["lastglobalfilterfield1choicesearchfield"] = value; }
         }
         public string LASTGLOBALFILTERFIELD2CHOICEVALUE
         {
-            get { return Source["lastglobalfilterfield2choicevalue"].ToString(); }
-            set { Source["lastglobalfilterfield2choicevalue"] = value.ToString(); }
+            get { return Source["lastglobalfilterfield2choicevalue"]; }
+            set { Source["lastglobalfilterfield2choicevalue"] = value; }
         }
         public string LASTGLOBALFILTERFIELD2CHOICESEARCHFIELD
         {
-            get { return Source["lastglobalfilterfield2choicesearchfield"].ToString(); }
-            set { Source["lastglobalfilterfield2choicesearchfield"] = value.ToString(); }
+            get { return Source["lastglobalfilterfield2choicesearchfield"]; }
+            set { Source["lastglobalfilterfield2choicesearchfield"] = value; }
         }
 
         //Ids

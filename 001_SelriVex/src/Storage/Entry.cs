@@ -123,7 +123,7 @@ namespace SelriVex.Storage
 
 			// Registered so ElementIdUpdated can reach this instance. The weak reference does not
 			// keep it alive.
-			_activeEntries.Add(new WeakReference<Entry>(this));
+			lock (_activeEntries) _activeEntries.Add(new WeakReference<Entry>(this));
 		}
 
 		public Entry(Table storageTable, EcmClientDataElement element, bool onlineData) : base(StringComparer.InvariantCultureIgnoreCase)
@@ -133,7 +133,7 @@ namespace SelriVex.Storage
 			this.Context = StorageTable.Context;
 			this.ElementId = element.elementId;
 
-			_activeEntries.Add(new WeakReference<Entry>(this));
+			lock (_activeEntries) _activeEntries.Add(new WeakReference<Entry>(this));
 
 			// Values are written through base, bypassing change tracking, so the new entry starts
 			// with no pending changes.
@@ -180,19 +180,22 @@ namespace SelriVex.Storage
 			Context = context ?? throw new ArgumentNullException("Context");
 			OnlineData = onlineData;
 
-			_activeEntries.Add(new WeakReference<Entry>(this));
+			lock (_activeEntries) _activeEntries.Add(new WeakReference<Entry>(this));
 		}
 
 		/// <summary>
-		/// Moves every live entry that still carries the old id onto the new one. Collected
-		/// instances are pruned afterwards, because the list can't change during the loop.
+		/// Moves every live entry that still carries the old id onto the new one. The loop runs
+		/// over a copy, because entries may be created meanwhile; collected instances are pruned
+		/// afterwards.
 		/// </summary>
 		public static async Task ElementIdUpdated(string oldElementId, string newElementId, long? newAutoIncrement)
 		{
 			// cleanup weak refs
 			var removeLst = new List<WeakReference<Entry>>();
+			List<WeakReference<Entry>> activeEntries;
+			lock (_activeEntries) activeEntries = new List<WeakReference<Entry>>(_activeEntries);
 
-			foreach (var weakEntryRef in _activeEntries)
+			foreach (var weakEntryRef in activeEntries)
 			{
 				if (weakEntryRef.TryGetTarget(out Entry entry))
 				{
@@ -218,9 +221,12 @@ namespace SelriVex.Storage
 				}
 			}
 
-			foreach (var weakEntryRef in removeLst)
+			lock (_activeEntries)
 			{
-				_activeEntries.Remove(weakEntryRef);
+				foreach (var weakEntryRef in removeLst)
+				{
+					_activeEntries.Remove(weakEntryRef);
+				}
 			}
 		}
 

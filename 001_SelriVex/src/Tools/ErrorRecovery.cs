@@ -25,8 +25,9 @@ namespace SelriVex.Tools
         /// Not retried: a cancelled call (SyncCanceledException / OperationCanceledException in
         /// the response) and the faults soap:BadCredentials and soap:UserTemporaryLocked (another
         /// login attempt could lock the account) - these are thrown at once through
-        /// ThrowOnError. On soap:InvalidToken the context's token is invalidated, so the next
-        /// attempt logs in again, and the call is retried without a pause.
+        /// ThrowOnError. On soap:InvalidToken the context's token is invalidated (unless another
+        /// call did so already), so the next attempt logs in again, and the call is retried
+        /// without a pause.
         /// </para>
         /// <para>
         /// Exceptions thrown by call are retried as well and the last one is rethrown, except
@@ -96,9 +97,11 @@ namespace SelriVex.Tools
 
                 Log.Warn(channel, $"Web service call failed (attempt {attempt} of {tries}): {response.faultcode}: {response.faultstring}");
                 bool invalidToken = response.faultcode == "soap:InvalidToken";
-                if (invalidToken && response.Context != null)
+                if (invalidToken && response.Context != null && response.Context.TokenExists && response.Context.Token.IsValid)
                 {
-                    // Also after the last attempt, so the caller's next request logs in again.
+                    // Also after the last attempt, so the caller's next request logs in again. A
+                    // token that is no longer valid is being refreshed by another call already;
+                    // invalidating it again would cancel that login.
                     await response.Context.InvalidateToken().ConfigureAwait(false);
                 }
                 if (last)

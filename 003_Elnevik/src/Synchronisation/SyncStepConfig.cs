@@ -59,7 +59,7 @@ namespace Elnevik.Synchronisation
                     // Up to three attempts are made for the device id request, logged on the SYNC
                     // channel.
                     SelriVex.WebService.EcmServiceResponse response = await ErrorRecovery.TryWebService(
-                            () => SelriVex.WebService.WebServiceRequests.GetNewDeviceIdAsync(Context), 3, LOG_CHANNEL.SYNC).ConfigureAwait(false);
+                            () => SelriVex.WebService.WebServiceRequests.GetNewDeviceIdAsync(Context), 3, LOG_CHANNEL.SYNC);
                     requestTimer.Stop();
                     if (!response.successful) throw new SyncException(response.faultcode + ": " + response.faultstring, null);
                     string uuid = response.SelectSingle("ecmDeviceId/uuid").InnerText;
@@ -121,7 +121,8 @@ namespace Elnevik.Synchronisation
                     // duration also includes the refresh time.
                     await Context.GetValidTokenAsync(false);
                     ecmSyncLog.requestCount++;
-                    SelriVex.WebService.EcmServiceResponse response = await SelriVex.WebService.WebServiceRequests.GetUserInfo(Context);
+                    SelriVex.WebService.EcmServiceResponse response = await ErrorRecovery.TryWebService(
+                            () => SelriVex.WebService.WebServiceRequests.GetUserInfo(Context), 3, LOG_CHANNEL.SYNC);
                     requestTimer.Stop();
                     response.ThrowOnError();
 
@@ -246,7 +247,8 @@ namespace Elnevik.Synchronisation
                     wsTimer.Start();
                     ecmSyncLog.requestCount++;
                     await Context.GetValidTokenAsync(false);
-                    SelriVex.WebService.EcmServiceResponse response = await SelriVex.WebService.WebServiceRequests.GetCustomerConfig(Context);
+                    SelriVex.WebService.EcmServiceResponse response = await ErrorRecovery.TryWebService(
+                            () => SelriVex.WebService.WebServiceRequests.GetCustomerConfig(Context), 3, LOG_CHANNEL.SYNC);
                     wsTimer.Stop();
                     response.ThrowOnError();
                     Context.Config.COMPANY = response.GetField("company");

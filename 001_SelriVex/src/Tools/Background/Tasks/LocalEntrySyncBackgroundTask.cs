@@ -45,6 +45,8 @@ namespace SelriVex.Tools.Background.Tasks
                 }
 
 
+                // A task started with an empty list commits every entry.
+                bool everyEntry = CurrentRootEntry.Count == 0;
                 // Each pass commits the entries whose dependencies are resolved, so parents go
                 // through before the children that wait on them.
                 while (!cancellationToken.IsCancellationRequested)
@@ -61,9 +63,9 @@ namespace SelriVex.Tools.Background.Tasks
                         foreach (var entry in rootEntries)
                         {
                             var re = entry.QueryEntry();
-                            // An empty CurrentRootEntry means every entry is allowed; otherwise
-                            // only entries whose element is already in the list are committed.
-                            if (CurrentRootEntry.Count > 0 && !CurrentRootEntry.Any(a => a.ElementId == re.ElementId))
+                            // Otherwise only entries whose element is already in the list are
+                            // committed.
+                            if (!everyEntry && !CurrentRootEntry.Any(a => a.ElementId == re.ElementId))
                             {
                                 continue;
                             }
