@@ -4,7 +4,9 @@ using Elnevik.Tools;
 using SelriVex.Context;
 using SelriVex.Tools;
 using SelriVex.Tools.Background;
+using SelriVex.Tools.Commands;
 using SelriVex.Tools.Logger;
+using SelriVex.WebService;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;
@@ -122,6 +124,22 @@ namespace Elnevik
                 navigationPage.BarTextColor = Color.White;
             }
             DependencyService.Get<IDeviceHelper>()?.UpdateStatusBarColor(brand.ToHex());
+        }
+
+        /// <summary>
+        /// The platform hands a received push notification here: its command (NotificationParser)
+        /// is carried out on the dashboard of the current account. Without a dashboard (no account
+        /// set up) nothing happens.
+        /// </summary>
+        public static Task ReceiveNotification(WebServiceNotification notification)
+        {
+            return Device.InvokeOnMainThreadAsync(async () =>
+            {
+                if ((Current?.MainPage as NavigationPage)?.RootPage is Navigation.MainPage dashboard)
+                {
+                    await dashboard.RunCommandAsync(NotificationParser.Parse(notification));
+                }
+            });
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 // Stand-in for the Android head's start: sets up the platform services with the data folder
 // from the command line (or ENTERPRISE_DATA), starts the app and prints its first page.
 using System;
+using System.Threading.Tasks;
 using Xamarin.Forms;
 
 namespace Host
@@ -16,6 +17,7 @@ namespace Host
                 return 2;
             }
             var app = Start(dataFolder);
+            Notification.Wait(TimeSpan.FromSeconds(10));
             // There is no UI loop: the first page the app shows is reported and the host ends.
             Page page = app.MainPage is NavigationPage navigationPage ? navigationPage.CurrentPage : app.MainPage;
             Console.WriteLine("First page: " + page?.GetType().FullName);
@@ -23,16 +25,24 @@ namespace Host
         }
 
         /// <summary>
-        /// What the head does at its start: the platform services, the app, and what the Droid
-        /// renderers and the platform hand to the shared pages and views.
+        /// The delivery of the notification given at the last start (done when there was none).
+        /// </summary>
+        public static Task Notification { get; private set; } = Task.CompletedTask;
+
+        /// <summary>
+        /// What the head does at its start: the platform services, the push token, the app, what
+        /// the Droid renderers and the platform hand to the shared pages and views, and a pending
+        /// notification.
         /// </summary>
         public static Elnevik.App Start(string dataFolder)
         {
             HostServices.Init(dataFolder);
+            PushService.RegisterToken();
             var app = new Elnevik.App();
             WebViewRender.Register(app);
             CameraViewRenderer.Register(app);
             PageLifecycle.Register(app);
+            Notification = PushService.DeliverNotification();
             return app;
         }
     }

@@ -79,5 +79,24 @@ namespace Enterprise.Tests
                 Assert.Null(token.token);
             }
         }
+
+        [Fact]
+        public async Task AfterASyncTheDashboardOpensTheTermsAndTheWebLink()
+        {
+            var (server, app, ctx) = await Ui.StartConnected();
+            using (server)
+            {
+                Assert.True(await app.Sync());
+                var main = MainPage.Current;
+
+                main.ToolbarItems.Single(t => t.Text == Translator.Dic.TermsAndConditions).Command.Execute(null);
+                await Ui.WaitFor(() => app.CurrentPage() is AgbPage);
+                var web = app.CurrentPage().Find<WebView>().Single();
+                Assert.Equal("https://demo.example/terms.html", ((UrlWebViewSource)web.Source).Url);
+
+                main.ToolbarItems.Single(t => t.Text == Translator.Dic.OpenWebsite).Command.Execute(null);
+                Assert.Equal(ctx.Config.URL, Xamarin.Essentials.Browser.LastUri);
+            }
+        }
     }
 }

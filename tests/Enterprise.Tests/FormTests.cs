@@ -6,6 +6,7 @@ using Elnevik.Navigation;
 using Elnevik.UI;
 using Elnevik.UI.Dashboard;
 using Elnevik.UI.PopupDialogs;
+using Elnevik.UI.PopupDialogs.CreateDialog;
 using Elnevik.UI.UIValueFields;
 using SelriVex.Control;
 using SelriVex.Tools;
@@ -80,6 +81,23 @@ namespace Enterprise.Tests
 
                 await Ui.WaitFor(() => "done".Equals(form.FindField("STATUS").Value) && form.FindField("HOURS").Required);
                 Assert.Equal("done", form.Entry["STATUS"]);
+            }
+        }
+
+        [Fact]
+        public async Task CreateDialogEnablesOnlyTheOptionsTheMaskAllows()
+        {
+            var (server, app, ctx) = await Ui.StartConnected();
+            using (server)
+            {
+                Assert.True(await app.Sync());
+                var query = await app.OpenTile("Customers");
+
+                query.ToolbarItems.Single(t => t.Text == Translator.Dic.Create).Command.Execute(null);
+                await Ui.WaitFor(() => query.PopupPresenter.CurrentDialog is EmbCreateDialog);
+
+                var enabled = ((EmbCreateDialog)query.PopupPresenter.CurrentDialog).Find<SvgButton>().Where(b => b.IsEnabled).Select(b => b.Source);
+                Assert.Equal(new[] { "fa-plus" }, enabled);
             }
         }
 

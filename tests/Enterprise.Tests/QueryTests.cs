@@ -216,5 +216,46 @@ namespace Enterprise.Tests
                 Assert.Equal((server.Url, "demo"), (GlobalConfig.CurrentContext.Config.URL, GlobalConfig.CurrentContext.Config.LOGIN));
             }
         }
+
+        [Fact]
+        public async Task ScannedCreateEntryOpensANewFormAndPlainTextShowsWrongFormat()
+        {
+            var (server, app) = await StartSynced();
+            using (server)
+            {
+                Scan(Code(ACTION.CREATE_ENTRY, PARAMTYPE.INDEX_MASK_ID, "12"));
+                await Ui.WaitFor(() => app.CurrentPage() is IndexFormPage);
+                var form = (IndexFormPage)app.CurrentPage();
+                await form.Loaded;
+                Assert.Equal(11, form.IndexMask.remoteId);
+                Assert.True(string.IsNullOrEmpty(form.Entry.ElementId));
+
+                await form.Navigation.PopAsync();
+                Scan("no command");
+                var alert = (AlertDialog)await Dialog(MainPage.Current);
+                Assert.Contains(Translator.Dic.WrongFormat, alert.Find<Label>().Select(l => l.Text));
+            }
+        }
+
+        [Fact]
+        public async Task PushTokenIsRegisteredOnSyncAndAQueryNotificationOpensTheTilesQuery()
+        {
+            var folder = Accounts.NewDataFolder();
+            Environment.SetEnvironmentVariable(Host.PushService.TokenVariable, "push-1");
+            var (server, app, _) = await Ui.StartConnected(folder);
+            Environment.SetEnvironmentVariable(Host.PushService.TokenVariable, null);
+            using (server)
+            {
+                Assert.True(await app.Sync());
+                Assert.Equal("push-1", server.State.DevicesSnapshot().Single().PushToken);
+
+                Environment.SetEnvironmentVariable(Host.PushService.NotificationVariable, "action=query;dashboardItemId=1262");
+                try { app = Ui.StartApp(folder); }
+                finally { Environment.SetEnvironmentVariable(Host.PushService.NotificationVariable, null); }
+
+                await Ui.WaitFor(() => app.CurrentPage() is QueryPage);
+                Assert.Equal(Customers.Take(3), Rows(await Loaded((QueryPage)app.CurrentPage())));
+            }
+        }
     }
 }

@@ -131,7 +131,7 @@ namespace SelriVex.Context
         public bool SHOW_WEBCLIENT_ON_DASHBOARD { get { return Source["showWebLinkOnDashboard"].ToBool(); } set { Source["showWebLinkOnDashboard"] = value.ToString(); } }
         public string SUPPORTMAIL { set { Source["supportmail"] = value; } }
         public string LOGONAME { set { Source["logoname"] = value; } }
-        public string AGB_URL { get { return Source["settingsurlagb"]; } }
+        public string AGB_URL { get { return Source["settingsurlagb"]; } set { Source["settingsurlagb"] = value; } }
 
         public string SERVERNAME
         {

@@ -24,9 +24,9 @@ namespace Elnevik.Navigation
     /// <summary>
     /// The dashboard of an account, the app's root page once the account is set up: one tile per
     /// dashboard item of the last sync (DashboardPresenter), a hint while there is none, the global
-    /// filter, and in the toolbar the settings, the sync, the QR scanner (when the customer config
-    /// shows it) and the switch between online and offline view. The tiles are made once; after a
-    /// sync App.UpdateContext builds a new dashboard.
+    /// filter, and in the toolbar the settings, the sync, the QR scanner, the terms and the web link
+    /// (each when the customer config shows it) and the switch between online and offline view.
+    /// The tiles are made once; after a sync App.UpdateContext builds a new dashboard.
     /// </summary>
     public class MainPage : DaguContentPage, IDashboard
     {
@@ -62,6 +62,18 @@ namespace Elnevik.Navigation
                 var qrItem = new ToolbarItem { Order = ToolbarItemOrder.Primary, Command = new Command(async () => await ScanAsync(), ToolbarItemCanExecute) };
                 qrItem.SetDynamicResource(MenuItem.TextProperty, nameof(Translator.Dic.QRScanner));
                 ToolbarItems.Add(qrItem);
+            }
+            if (context.Config.SHOW_AGB_ON_DASHBOARD && !string.IsNullOrEmpty(context.Config.AGB_URL))
+            {
+                var agbItem = new ToolbarItem { Order = ToolbarItemOrder.Primary, Command = new Command(async () => await Navigation.PushAsync(new AgbPage(Context)), ToolbarItemCanExecute) };
+                agbItem.SetDynamicResource(MenuItem.TextProperty, nameof(Translator.Dic.TermsAndConditions));
+                ToolbarItems.Add(agbItem);
+            }
+            if (context.Config.SHOW_WEBCLIENT_ON_DASHBOARD)
+            {
+                var webItem = new ToolbarItem { Order = ToolbarItemOrder.Primary, Command = new Command(async () => await Xamarin.Essentials.Browser.OpenAsync(Context.Config.URL), ToolbarItemCanExecute) };
+                webItem.SetDynamicResource(MenuItem.TextProperty, nameof(Translator.Dic.OpenWebsite));
+                ToolbarItems.Add(webItem);
             }
             onlineItem = new ToolbarItem { Order = ToolbarItemOrder.Secondary, Command = new Command(ToggleOnlineMode, ToolbarItemCanExecute) };
             ToolbarItems.Add(onlineItem);
@@ -217,20 +229,38 @@ namespace Elnevik.Navigation
 
         /// <summary>
         /// Carries out the command of a scanned code: a legacy "PRINOZA#..." text (LegacyParser) or
-        /// a base64 PrinozaCommand.
+        /// a base64 PrinozaCommand. A text that is neither throws CommandParserException.
         /// </summary>
-        public Task RunCommandAsync(string code) => RunCommandAsync(LegacyParser.IsLegacyFormat(code) ? LegacyParser.Parse(Context, code) : PrinozaCommand.Deserialize(Convert.FromBase64String(code)));
+        public Task RunCommandAsync(string code)
+        {
+            PrinozaCommand command;
+            try
+            {
+                command = LegacyParser.IsLegacyFormat(code) ? LegacyParser.Parse(Context, code) : PrinozaCommand.Deserialize(Convert.FromBase64String(code));
+            }
+            catch (Exception e) when (!(e is CommandParserException))
+            {
+                throw new CommandParserException("The code is no command: " + e.Message);
+            }
+            return RunCommandAsync(command);
+        }
 
         /// <summary>
         /// Carries out a command (of a code, or NotificationParser's of a push notification):
         /// ADD_CONTEXT logs in with the new account and shows it (App.UpdateContext adds it to
         /// GlobalConfig); NAVIGATE_QUERY opens the query page of the dashboard item (with its
         /// filter) or query mask; NAVIGATE_ENTRY opens the entry, or the mask when the command
-        /// names no entry; NOOP ("dashboard") goes back to the dashboard.
+        /// names no entry; CREATE_ENTRY opens a new entry of the mask; NOOP ("dashboard") goes back
+        /// to the dashboard. A dashboard item or mask the account does not hold asks for a sync.
         /// </summary>
         public async Task RunCommandAsync(PrinozaCommand command)
         {
             long Id(PARAMTYPE type) => long.TryParse(command.GetParam(type), out long id) ? id : 0;
+            async Task<bool> Known(EcmClientMask found)
+            {
+                if (found == null) await PopupPresenter.ShowInfo(Translator.Dic.PleaseSync);
+                return found != null;
+            }
             EcmClientMask mask;
             switch (command.Action)
             {
@@ -244,14 +274,22 @@ namespace Elnevik.Navigation
                     break;
                 case ACTION.NAVIGATE_QUERY:
                     var item = EcmClientMaskDashboardItem.QueryByRemoteId(Context, Id(PARAMTYPE.DASHBOARD_ITEM_ID));
-                    mask = item?.Mask ?? EcmClientMask.QueryByRemoteId(Context, Id(PARAMTYPE.QUERY_MASK_ID)) ?? throw new ArgumentException("The query of the command is unknown; please sync.");
+                    mask = item?.Mask ?? EcmClientMask.QueryByRemoteId(Context, Id(PARAMTYPE.QUERY_MASK_ID));
+                    if (!await Known(mask)) break;
                     await Navigation.PushAsync(new QueryPage(Context, mask, item?.filterId > 0 ? item.Filter : null));
                     break;
                 case ACTION.NAVIGATE_ENTRY when command.GetParam(PARAMTYPE.ELEMENT_ID) == null && command.GetParam(PARAMTYPE.KEY_FIELD) == null:
-                    mask = EcmClientMask.QueryByRemoteId(Context, Id(PARAMTYPE.INDEX_MASK_ID)) ?? throw new ArgumentException("The mask of the command is unknown; please sync.");
+                    mask = EcmClientMask.QueryByRemoteId(Context, Id(PARAMTYPE.INDEX_MASK_ID));
+                    if (!await Known(mask)) break;
                     await Navigation.PushAsync(mask.type == EcmClientMask.TYPE_QUERY ? new QueryPage(Context, mask) : (Page)new IndexFormPage(Context, mask, null));
                     break;
+                case ACTION.CREATE_ENTRY:
+                    mask = EcmClientMask.QueryByRemoteId(Context, Id(PARAMTYPE.INDEX_MASK_ID));
+                    if (!await Known(mask)) break;
+                    await Navigation.PushAsync(mask.type == EcmClientMask.TYPE_QUERY ? await IndexFormPage.CreateEntryAsync(Context, mask) : new IndexFormPage(Context, mask, null));
+                    break;
                 case ACTION.NAVIGATE_ENTRY:
+                    if (!await Known(EcmClientMask.QueryByRemoteId(Context, Id(PARAMTYPE.INDEX_MASK_ID)))) break;
                     await Navigation.PushAsync(await IndexFormPage.FromCommandAsync(Context, command));
                     break;
                 case ACTION.NOOP:

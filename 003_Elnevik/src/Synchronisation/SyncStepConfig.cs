@@ -256,6 +256,7 @@ namespace Elnevik.Synchronisation
                     Context.Config.CORPORATECOLOR = response.GetField("corporateColor");
                     Context.Config.SHOW_COMPANYNAME = response.GetField("showCompanyName");
                     Context.Config.SUPPORTMAIL = response.GetField("supportMail");
+                    Context.Config.AGB_URL = response.GetField("agbUrl");
                     // If any of the three dashboard flags fails to convert, all three fall back
                     // together: the terms link is hidden, and the QR scanner and web link are
                     // shown.
