@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -19,7 +20,7 @@ using Xunit;
 
 namespace Enterprise.Tests
 {
-    /// <summary>Files of an entry after a sync: its image in the viewer, camera photos.</summary>
+    /// <summary>Files of an entry after a sync or from the online list: its image in the viewer, camera photos.</summary>
     [Collection("app")]
     public class ViewerTests
     {
@@ -95,6 +96,29 @@ namespace Enterprise.Tests
             Assert.Equal(ViewerStatus.READY, page.Viewer.Status);
             Assert.Equal(original.GetPixel(24, 16), page.Viewer.Source.Bitmap.GetPixel(24, 16));
             Assert.Equal(10f, page.Viewer.Viewport.Scale);
+        }
+
+        [Fact]
+        public async Task ImageOfAnEntryCreatedOnTheServerOpensFromTheOnlineList()
+        {
+            var (server, app, ctx, query) = await StartOnOrders();
+            using var stop = server;
+            string id = server.State.AddElement(2, new Dictionary<long, string> { [202] = "1", [203] = "Online photo", [204] = "open" });
+            lock (server.State.SyncRoot) server.State.Elements.Single(e => e.ElementId == id).Files.Add(new ServerFile { FileId = "F90", Name = "online-photo.png", Data = File.ReadAllBytes(Photo) });
+            await query.SearchOnlineAsync();
+            var entry = Enumerable.Range(0, 4).Select(i => query.Presenter.GetEntry(i)).First(e => e?.ElementId == id);
+            // As OpenEntryAsync does, but pushed once loaded: the host has no UI thread to queue the
+            // file items added after the server's reply, so they would race the push.
+            var form = new IndexFormPage(ctx, query.QueryMask.QueryDestinationMask, entry, parentQueryMask: query.QueryMask);
+            await form.Loaded;
+            await query.Navigation.PushAsync(form);
+            form.ToolbarItems.Single(t => t.Text == "online-photo.png").Command.Execute(null);
+            await Ui.WaitFor(() => app.CurrentPage() is FileViewerPage);
+            var page = (FileViewerPage)app.CurrentPage();
+            await page.LoadAsync();
+            Assert.Equal(ViewerStatus.READY, page.Viewer.Status);
+            Assert.Equal(File.ReadAllBytes(Photo), File.ReadAllBytes(page.File.AbsolutePath));
+            Assert.False(page.AllowEdit);
         }
 
         [Fact]

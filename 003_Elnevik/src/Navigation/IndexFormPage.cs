@@ -266,7 +266,7 @@ namespace Elnevik.Navigation
                 Presenter.SaveAllowedChanged += (s, allowed) => saveCommand.ChangeCanExecute();
                 await Presenter.BuildAsync();
                 saveCommand.ChangeCanExecute();
-                AddFileItems(entry);
+                await AddFileItemsAsync(entry);
             }
             catch (Exception ex)
             {
@@ -535,19 +535,46 @@ namespace Elnevik.Navigation
         #endregion
 
         /// <summary>
-        /// With the mask's document panel, each stored file of the entry gets a toolbar item that
-        /// opens it in the viewer.
+        /// With the mask's document panel, each file of the entry gets a toolbar item: images open
+        /// in the viewer, other files through the device. An online entry's files are asked from
+        /// the server and downloaded when opened; its viewer is read-only.
         /// </summary>
-        private void AddFileItems(Entry entry)
+        private async Task AddFileItemsAsync(Entry entry)
         {
             if (!IndexMask.HasViewer || string.IsNullOrEmpty(entry.ElementId)) return;
-            foreach (var file in EcmClientFileInfo.QueryBy(Context, "elementId", entry.ElementId).Where(EcmFileInfoImageViewerSource.IsSupported))
+            if (entry.OnlineData)
+            {
+                await entry.QueryFilesAsync();
+            }
+            foreach (var file in entry.OnlineData ? entry.Files ?? new List<EcmClientFileInfo>() : EcmClientFileInfo.QueryBy(Context, "elementId", entry.ElementId))
             {
                 ToolbarItems.Add(new ToolbarItem
                 {
                     Text = file.name,
                     Order = ToolbarItemOrder.Secondary,
-                    Command = new Command(async () => await Navigation.PushAsync(new FileViewerPage(Context, file) { AllowEdit = !IndexMask.onlineView }))
+                    Command = new Command(async () =>
+                    {
+                        try
+                        {
+                            if (entry.OnlineData && !file.IsDownloaded)
+                            {
+                                await file.DownloadFile();
+                            }
+                            if (EcmFileInfoImageViewerSource.IsSupported(file))
+                            {
+                                await Navigation.PushAsync(new FileViewerPage(Context, file) { AllowEdit = !IndexMask.onlineView && !entry.OnlineData });
+                            }
+                            else
+                            {
+                                DependencyService.Get<IDeviceHelper>().OpenFile(file.AbsolutePath);
+                            }
+                        }
+                        catch (Exception ex)
+                        {
+                            Log.Error(LOG_CHANNEL.UI, "Could not open file " + file.name, ex);
+                            await Navigation.ShowError(ex);
+                        }
+                    })
                 });
             }
         }
