@@ -218,7 +218,7 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public async Task ScannedCreateEntryOpensANewFormAndPlainTextShowsWrongFormat()
+        public async Task ScannedCreateEntryOpensANewFormPlainTextShowsWrongFormatAndAnUnknownTileAsksForASync()
         {
             var (server, app) = await StartSynced();
             using (server)
@@ -234,6 +234,12 @@ namespace Enterprise.Tests
                 Scan("no command");
                 var alert = (AlertDialog)await Dialog(MainPage.Current);
                 Assert.Contains(Translator.Dic.WrongFormat, alert.Find<Label>().Select(l => l.Text));
+
+                alert.DialogButton.Click(DialogButtonBar.BUTTON.POSITIVE);
+                await Ui.WaitFor(() => MainPage.Current.PopupPresenter.CurrentDialog == null);
+                Scan(Code(ACTION.NAVIGATE_QUERY, PARAMTYPE.DASHBOARD_ITEM_ID, "999"));
+                alert = (AlertDialog)await Dialog(MainPage.Current);
+                Assert.Contains(Translator.Dic.PleaseSync, alert.Find<Label>().Select(l => l.Text));
             }
         }
 
