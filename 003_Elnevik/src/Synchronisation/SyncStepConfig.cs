@@ -59,7 +59,7 @@ namespace Elnevik.Synchronisation
                     // Up to three attempts are made for the device id request, logged on the SYNC
                     // channel.
                     SelriVex.WebService.EcmServiceResponse response = await ErrorRecovery.TryWebService(
-                            () => SelriVex.WebService.WebServiceRequests.GetNewDeviceIdAsync(Context), 3, LOG_CHANNEL.SYNC);
+                            () => SelriVex.WebService.WebServiceRequests.GetNewDeviceIdAsync(Context), 3, LOG_CHANNEL.SYNC).ConfigureAwait(false);
                     requestTimer.Stop();
                     if (!response.successful) throw new SyncException(response.faultcode + ": " + response.faultstring, null);
                     string uuid = response.SelectSingle("ecmDeviceId/uuid").InnerText;
