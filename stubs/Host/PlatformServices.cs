@@ -1,6 +1,6 @@
 // Stand-in for the Xamarin.Forms platform of the Android head: the services Forms asks the
-// platform for, on a machine without a device or a screen. The "main thread" is whichever thread
-// calls; timers run on the thread pool.
+// platform for, on a machine without a device or a screen. Work for the main thread, timers and
+// animation ticks run on MainThread.
 using System;
 using System.IO;
 using System.Net.Http;
@@ -16,13 +16,13 @@ namespace Host
 {
     internal class PlatformServices : IPlatformServices
     {
-        public bool IsInvokeRequired => false;
+        public bool IsInvokeRequired => !MainThread.IsCurrent;
 
         public OSAppTheme RequestedTheme => OSAppTheme.Light;
 
         public string RuntimePlatform => Device.Android;
 
-        public void BeginInvokeOnMainThread(Action action) => action();
+        public void BeginInvokeOnMainThread(Action action) => MainThread.Post(action);
 
         public Ticker CreateTicker() => new PlatformTicker();
 
@@ -63,11 +63,10 @@ namespace Host
 
         public void StartTimer(TimeSpan interval, Func<bool> callback)
         {
-            Timer timer = null;
-            timer = new Timer(_ =>
+            Task.Delay(interval).ContinueWith(_ => MainThread.Post(() =>
             {
-                if (!callback()) timer.Dispose();
-            }, null, interval, interval);
+                if (callback()) StartTimer(interval, callback);
+            }));
         }
 
         public void QuitApplication()
@@ -91,7 +90,7 @@ namespace Host
 
             protected override void EnableTimer()
             {
-                timer = new Timer(_ => SendSignals(), null, 16, 16);
+                timer = new Timer(_ => MainThread.Post(() => SendSignals()), null, 16, 16);
             }
         }
     }

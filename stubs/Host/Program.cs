@@ -16,11 +16,15 @@ namespace Host
                 Console.Error.WriteLine("usage: Host <data folder>   (or set ENTERPRISE_DATA)");
                 return 2;
             }
-            var app = Start(dataFolder);
-            Notification.Wait(TimeSpan.FromSeconds(10));
-            // There is no UI loop: the first page the app shows is reported and the host ends.
-            Page page = app.MainPage is NavigationPage navigationPage ? navigationPage.CurrentPage : app.MainPage;
-            Console.WriteLine("First page: " + page?.GetType().FullName);
+            // As the head's activity, the app starts on the main thread and the notification arrives there.
+            MainThread.Run(async () =>
+            {
+                var app = Start(dataFolder);
+                await Task.WhenAny(Notification, Task.Delay(TimeSpan.FromSeconds(10)));
+                // There is no UI loop to keep: the page the app shows is reported and the host ends.
+                Page page = app.MainPage is NavigationPage navigationPage ? navigationPage.CurrentPage : app.MainPage;
+                Console.WriteLine("First page: " + page?.GetType().FullName);
+            }).GetAwaiter().GetResult();
             return 0;
         }
 
@@ -30,9 +34,9 @@ namespace Host
         public static Task Notification { get; private set; } = Task.CompletedTask;
 
         /// <summary>
-        /// What the head does at its start: the platform services, the push token, the app, what
-        /// the Droid renderers and the platform hand to the shared pages and views, and a pending
-        /// notification.
+        /// What the head does at its start, on the main thread: the platform services, the push
+        /// token, the app, what the Droid renderers and the platform hand to the shared pages and
+        /// views, and a pending notification.
         /// </summary>
         public static Elnevik.App Start(string dataFolder)
         {

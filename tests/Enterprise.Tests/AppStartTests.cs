@@ -16,7 +16,7 @@ namespace Enterprise.Tests
     public class AppStartTests
     {
         [Fact]
-        public async Task NewInstallShowsConnectionPageThatRefusesAnEmptyUrl()
+        public Task NewInstallShowsConnectionPageThatRefusesAnEmptyUrl() => Ui.OnMainThread(async () =>
         {
             var app = Ui.StartApp();
             var page = Assert.IsType<SettingsPageConnection>(app.CurrentPage());
@@ -26,10 +26,10 @@ namespace Enterprise.Tests
             var message = page.Find<Label>().Last(l => l.IsVisible && l.TextColor == Color.Red);
             Assert.Equal(Translator.Dic.URLIsEmpty, message.Text);
             Assert.IsType<SettingsPageConnection>(app.CurrentPage());
-        }
+        });
 
         [Fact]
-        public async Task SetUpAccountShowsDashboardWithOneTilePerItemInPositionOrder()
+        public Task SetUpAccountShowsDashboardWithOneTilePerItemInPositionOrder() => Ui.OnMainThread(async () =>
         {
             var folder = Accounts.NewDataFolder();
             var first = Ui.StartApp(folder);
@@ -44,10 +44,10 @@ namespace Enterprise.Tests
             await main.Loaded;
 
             Assert.Equal(new[] { "First", "Second" }, main.Find<DashboardTileView>().Select(t => t.Title));
-        }
+        });
 
         [Fact]
-        public async Task AlertReturnsTrueForPositiveAndFalseForNegativeButton()
+        public Task AlertReturnsTrueForPositiveAndFalseForNegativeButton() => Ui.OnMainThread(async () =>
         {
             var page = (DaguContentPage)Ui.StartApp().CurrentPage();
 
@@ -58,10 +58,10 @@ namespace Enterprise.Tests
 
             Assert.True(await yes);
             Assert.False(await no);
-        }
+        });
 
         [Fact]
-        public async Task PasswordDialogStoresNewPasswordAndInvalidatesToken()
+        public Task PasswordDialogStoresNewPasswordAndInvalidatesToken() => Ui.OnMainThread(async () =>
         {
             var (server, app, ctx) = await Ui.StartConnected();
             using (server)
@@ -78,10 +78,10 @@ namespace Enterprise.Tests
                 Assert.Equal("changed", ctx.Config.PASSWORD);
                 Assert.Null(token.token);
             }
-        }
+        });
 
         [Fact]
-        public async Task AfterASyncTheDashboardOpensTheTermsAndTheWebLink()
+        public Task AfterASyncTheDashboardOpensTheTermsAndTheWebLink() => Ui.OnMainThread(async () =>
         {
             var (server, app, ctx) = await Ui.StartConnected();
             using (server)
@@ -97,6 +97,6 @@ namespace Enterprise.Tests
                 main.ToolbarItems.Single(t => t.Text == Translator.Dic.OpenWebsite).Command.Execute(null);
                 Assert.Equal(ctx.Config.URL, Xamarin.Essentials.Browser.LastUri);
             }
-        }
+        });
     }
 }

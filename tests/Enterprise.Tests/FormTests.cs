@@ -45,7 +45,7 @@ namespace Enterprise.Tests
         private static SvgButton Button(Element view, string icon) => view.Find<SvgButton>().First(b => b.Source == icon);
 
         [Fact]
-        public async Task OpeningAnEntryShowsItsValuesAndRunsTheRulesOfLoading()
+        public Task OpeningAnEntryShowsItsValuesAndRunsTheRulesOfLoading() => Ui.OnMainThread(async () =>
         {
             var (server, app, ctx) = await Ui.StartConnected();
             using (server)
@@ -66,10 +66,10 @@ namespace Enterprise.Tests
                 var alert = Assert.IsType<AlertDialog>(inactive.PopupPresenter.CurrentDialog);
                 Assert.Contains(alert.Find<Label>(), l => l.Text?.StartsWith("This customer is inactive.") == true);
             }
-        }
+        });
 
         [Fact]
-        public async Task CheckingTheWatchedFieldAppliesTheRuleActions()
+        public Task CheckingTheWatchedFieldAppliesTheRuleActions() => Ui.OnMainThread(async () =>
         {
             var (server, app, ctx) = await Ui.StartConnected();
             using (server)
@@ -82,10 +82,10 @@ namespace Enterprise.Tests
                 await Ui.WaitFor(() => "done".Equals(form.FindField("STATUS").Value) && form.FindField("HOURS").Required);
                 Assert.Equal("done", form.Entry["STATUS"]);
             }
-        }
+        });
 
         [Fact]
-        public async Task CreateDialogEnablesOnlyTheOptionsTheMaskAllows()
+        public Task CreateDialogEnablesOnlyTheOptionsTheMaskAllows() => Ui.OnMainThread(async () =>
         {
             var (server, app, ctx) = await Ui.StartConnected();
             using (server)
@@ -99,10 +99,10 @@ namespace Enterprise.Tests
                 var enabled = ((EmbCreateDialog)query.PopupPresenter.CurrentDialog).Find<SvgButton>().Where(b => b.IsEnabled).Select(b => b.Source);
                 Assert.Equal(new[] { "fa-plus" }, enabled);
             }
-        }
+        });
 
         [Fact]
-        public async Task SavingWithoutRequiredNameIsRefusedAndStoresNothing()
+        public Task SavingWithoutRequiredNameIsRefusedAndStoresNothing() => Ui.OnMainThread(async () =>
         {
             var (server, app, ctx) = await Ui.StartConnected();
             using (server)
@@ -117,10 +117,10 @@ namespace Enterprise.Tests
                 Assert.Equal(4, EcmIndexDefinition.QueryByRemoteId(ctx, 1).ToStorageTable().Count());
                 Assert.Empty(EcmLocalEntry.QueryAll(ctx));
             }
-        }
+        });
 
         [Fact]
-        public async Task NewEntryIsStoredQueuedAndGetsTheServersNumberOnSync()
+        public Task NewEntryIsStoredQueuedAndGetsTheServersNumberOnSync() => Ui.OnMainThread(async () =>
         {
             var (server, app, ctx) = await Ui.StartConnected();
             using (server)
@@ -142,10 +142,10 @@ namespace Enterprise.Tests
                 Assert.Equal(5L, Convert.ToInt64(table.QueryById(stored.ElementId)["CUSTOMER_NO"]));
                 Assert.Empty(EcmLocalEntry.QueryAll(ctx));
             }
-        }
+        });
 
         [Fact]
-        public async Task ChoosingAnActiveCustomerInTheLookupFillsItsCity()
+        public Task ChoosingAnActiveCustomerInTheLookupFillsItsCity() => Ui.OnMainThread(async () =>
         {
             var (server, app, ctx) = await Ui.StartConnected();
             using (server)
@@ -165,10 +165,10 @@ namespace Enterprise.Tests
                 Assert.Equal("Munich", form.Entry["CUSTOMER_CITY"]);
                 Assert.Same(form, app.CurrentPage());
             }
-        }
+        });
 
         [Fact]
-        public async Task MultiValueDialogStoresTheJoinedValues()
+        public Task MultiValueDialogStoresTheJoinedValues() => Ui.OnMainThread(async () =>
         {
             var (server, app, ctx) = await Ui.StartConnected();
             using (server)
@@ -190,10 +190,10 @@ namespace Enterprise.Tests
                 var table = EcmIndexDefinition.QueryByRemoteId(ctx, 1).ToStorageTable();
                 Assert.Equal("Anna;Ben", table.QueryBy("NAME", "Zeta Tools").Single()["CONTACTS"]);
             }
-        }
+        });
 
         [Fact]
-        public async Task DateDialogReturnsThePickedDate()
+        public Task DateDialogReturnsThePickedDate() => Ui.OnMainThread(async () =>
         {
             var (server, app, ctx) = await Ui.StartConnected();
             using (server)
@@ -213,6 +213,6 @@ namespace Enterprise.Tests
                 Assert.Equal(picked, field.Value);
                 Assert.Equal(picked, form.Entry["DUE_DATE"]);
             }
-        }
+        });
     }
 }

@@ -73,7 +73,7 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public async Task CustomerTileListsTheServersEntriesInColumnOrderAndSortReversesThem()
+        public Task CustomerTileListsTheServersEntriesInColumnOrderAndSortReversesThem() => Ui.OnMainThread(async () =>
         {
             var (server, app) = await StartSynced();
             using (server)
@@ -86,10 +86,10 @@ namespace Enterprise.Tests
                 name.Find<SvgButton>().Single(b => b.Source == "fa-angle-down").SendClicked();
                 Assert.Equal(Customers.Reverse(), Rows(await Loaded(page)));
             }
-        }
+        });
 
         [Fact]
-        public async Task CustomFilterNarrowsTheListAndTheStandardFilterCanBeSwitchedOff()
+        public Task CustomFilterNarrowsTheListAndTheStandardFilterCanBeSwitchedOff() => Ui.OnMainThread(async () =>
         {
             var (server, app) = await StartSynced();
             using (server)
@@ -115,7 +115,7 @@ namespace Enterprise.Tests
                 await page.Navigation.PopAsync();
                 Assert.Equal(new[] { "1" }, Numbers(await OpenTile(app, "All orders")));
             }
-        }
+        });
 
         /// <summary>
         /// Opens the actions of order 1 and picks "Put on hold", which asks for a comment.
@@ -131,7 +131,7 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public async Task ElementActionChangesTheValueOnTheServerOnlyWithTheComment()
+        public Task ElementActionChangesTheValueOnTheServerOnlyWithTheComment() => Ui.OnMainThread(async () =>
         {
             var (server, app) = await StartSynced();
             using (server)
@@ -150,10 +150,10 @@ namespace Enterprise.Tests
                 await Ui.WaitFor(() => server.State.GetValue("2001", 204) == "on hold");
                 Assert.Equal("waiting for parts", server.State.ExecutedActionsSnapshot().Single().Comment);
             }
-        }
+        });
 
         [Fact]
-        public async Task GlobalFilterNarrowsTwoMasksAtOnce()
+        public Task GlobalFilterNarrowsTwoMasksAtOnce() => Ui.OnMainThread(async () =>
         {
             var (server, app) = await StartSynced();
             using (server)
@@ -172,7 +172,7 @@ namespace Enterprise.Tests
                 await Ui.WaitFor(() => Count("Customers") == 1 && Count("All orders") == 1);
                 Assert.Equal(Customers.Take(1), Rows(await OpenTile(app, "Customers")));
             }
-        }
+        });
 
         /// <summary>
         /// A command as a QR code carries it (base64): header, IV, payload encrypted with the app's key.
@@ -198,7 +198,7 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public async Task ScannedNavigateQueryOpensTheTilesQueryAndLoginCodeAddsAnAccount()
+        public Task ScannedNavigateQueryOpensTheTilesQueryAndLoginCodeAddsAnAccount() => Ui.OnMainThread(async () =>
         {
             var (server, app) = await StartSynced();
             using (server)
@@ -215,10 +215,10 @@ namespace Enterprise.Tests
                 Assert.Equal(2, GlobalConfig.ContextList.Count);
                 Assert.Equal((server.Url, "demo"), (GlobalConfig.CurrentContext.Config.URL, GlobalConfig.CurrentContext.Config.LOGIN));
             }
-        }
+        });
 
         [Fact]
-        public async Task ScannedCreateEntryOpensANewFormPlainTextShowsWrongFormatAndAnUnknownTileAsksForASync()
+        public Task ScannedCreateEntryOpensANewFormPlainTextShowsWrongFormatAndAnUnknownTileAsksForASync() => Ui.OnMainThread(async () =>
         {
             var (server, app) = await StartSynced();
             using (server)
@@ -241,10 +241,10 @@ namespace Enterprise.Tests
                 alert = (AlertDialog)await Dialog(MainPage.Current);
                 Assert.Contains(Translator.Dic.PleaseSync, alert.Find<Label>().Select(l => l.Text));
             }
-        }
+        });
 
         [Fact]
-        public async Task PushTokenIsRegisteredOnSyncAndAQueryNotificationOpensTheTilesQuery()
+        public Task PushTokenIsRegisteredOnSyncAndAQueryNotificationOpensTheTilesQuery() => Ui.OnMainThread(async () =>
         {
             var folder = Accounts.NewDataFolder();
             Environment.SetEnvironmentVariable(Host.PushService.TokenVariable, "push-1");
@@ -262,6 +262,6 @@ namespace Enterprise.Tests
                 await Ui.WaitFor(() => app.CurrentPage() is QueryPage);
                 Assert.Equal(Customers.Take(3), Rows(await Loaded((QueryPage)app.CurrentPage())));
             }
-        }
+        });
     }
 }

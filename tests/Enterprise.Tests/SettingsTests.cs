@@ -54,7 +54,7 @@ namespace Enterprise.Tests
         private static string Html(WebView view) => ((HtmlWebViewSource)view.Source)?.Html;
 
         [Fact]
-        public async Task FifthTapOnTheVersionTurnsDebugModeOnAndTenthOff()
+        public Task FifthTapOnTheVersionTurnsDebugModeOnAndTenthOff() => Ui.OnMainThread(async () =>
         {
             var (server, app, ctx) = await Ui.StartConnected();
             using (server)
@@ -75,10 +75,10 @@ namespace Enterprise.Tests
                 await Ui.WaitFor(() => version.Text == App.HR_VERSION);
                 Assert.False(GlobalConfig.DEBUG);
             }
-        }
+        });
 
         [Fact]
-        public async Task ResetRemovesEveryAccountAndReturnsToTheConnectionPage()
+        public Task ResetRemovesEveryAccountAndReturnsToTheConnectionPage() => Ui.OnMainThread(async () =>
         {
             var (server, app, ctx) = await Ui.StartConnected();
             using (server)
@@ -100,10 +100,10 @@ namespace Enterprise.Tests
                 Assert.All(databases, db => Assert.False(File.Exists(db)));
                 Assert.Equal("demo", GlobalConfig.LAST_LOGIN);
             }
-        }
+        });
 
         [Fact]
-        public async Task SyncLogShowsTheLogOfTheLastSync()
+        public Task SyncLogShowsTheLogOfTheLastSync() => Ui.OnMainThread(async () =>
         {
             var (server, app, ctx) = await Ui.StartConnected();
             using (server)
@@ -119,10 +119,10 @@ namespace Enterprise.Tests
                 Assert.Contains("Datasets: Customers", Html(view));
                 Assert.False(log.Find<Button>().Single().IsVisible);
             }
-        }
+        });
 
         [Fact]
-        public async Task DebugLogShowsALoggedLineAndIsClearedOnlyOnConfirm()
+        public Task DebugLogShowsALoggedLineAndIsClearedOnlyOnConfirm() => Ui.OnMainThread(async () =>
         {
             var (server, app, ctx) = await Ui.StartConnected();
             using (server)
@@ -150,10 +150,10 @@ namespace Enterprise.Tests
                 await Ui.WaitFor(() => !view.IsVisible || !Html(view).Contains(line));
                 Assert.DoesNotContain(line, await ((PrinozaLog)Log.Current).MakeText());
             }
-        }
+        });
 
         [Fact]
-        public async Task RichEditorOpensWithTheFieldValueAndSavingWritesItsHtmlToTheEntry()
+        public Task RichEditorOpensWithTheFieldValueAndSavingWritesItsHtmlToTheEntry() => Ui.OnMainThread(async () =>
         {
             var (server, app, ctx) = await Ui.StartConnected();
             using (server)
@@ -167,7 +167,7 @@ namespace Enterprise.Tests
                 await form.Loaded;
 
                 form.FindField("NOTES").Find<SvgButton>().Single(b => b.IsVisible && b.Source == "fa-edit").SendClicked();
-                await Ui.WaitFor(() => app.CurrentPage() is RichEditorPage);
+                await Ui.WaitFor(() => app.CurrentPage() is RichEditorPage page && page.Find<HtmlEditor>().Any());
                 var editor = (RichEditorPage)app.CurrentPage();
                 var html = editor.Find<HtmlEditor>().Single();
                 await Ui.WaitFor(() => html.GetHtml().Result == "O'Neill & Sons: \"key account\"");
@@ -178,6 +178,6 @@ namespace Enterprise.Tests
 
                 Assert.Equal("<b>O'Neill</b> & Sons: \"key account\"", form.Entry["NOTES"]);
             }
-        }
+        });
     }
 }

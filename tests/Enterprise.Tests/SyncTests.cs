@@ -25,7 +25,7 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public async Task WrongPasswordShowsBadCredentialsAndRepeatedFailuresLockTheUser()
+        public Task WrongPasswordShowsBadCredentialsAndRepeatedFailuresLockTheUser() => Ui.OnMainThread(async () =>
         {
             using var server = new EcmServer(EcmServer.DefaultDataFolder);
             server.Start();
@@ -44,10 +44,10 @@ namespace Enterprise.Tests
             await Ui.WaitFor(() => page.Find<Button>().Single().IsEnabled);
             Assert.Contains("is locked", ConnectionMessage(page));
             Assert.IsType<SettingsPageConnection>(page.Navigation.NavigationStack.Last());
-        }
+        });
 
         [Fact]
-        public async Task FirstSyncStoresEverythingAndSecondFetchesOnlyTheChange()
+        public Task FirstSyncStoresEverythingAndSecondFetchesOnlyTheChange() => Ui.OnMainThread(async () =>
         {
             var (server, app, ctx) = await Ui.StartConnected();
             using (server)
@@ -72,10 +72,10 @@ namespace Enterprise.Tests
                 Assert.Equal("Hamburg", customers.QueryById("1001")["CITY"]);
                 Assert.DoesNotContain(server.State.RequestsSnapshot().Skip(before), r => r.Op == "GetFileData");
             }
-        }
+        });
 
         [Fact]
-        public async Task EntrySavedOfflineWithFileIsUploadedOnSync()
+        public Task EntrySavedOfflineWithFileIsUploadedOnSync() => Ui.OnMainThread(async () =>
         {
             var (server, app, ctx) = await Ui.StartConnected();
             using (server)
@@ -100,10 +100,10 @@ namespace Enterprise.Tests
                 Assert.Equal(server.State.GetValue(stored.ElementId, 101), local["CUSTOMER_NO"].ToString());
                 Assert.Equal(new byte[] { 1, 2, 3 }, server.State.UploadsSnapshot().Single().Data);
             }
-        }
+        });
 
         [Fact]
-        public async Task NewAndEditedEntriesQueuedOfflineBothReachTheServerInOneSync()
+        public Task NewAndEditedEntriesQueuedOfflineBothReachTheServerInOneSync() => Ui.OnMainThread(async () =>
         {
             var (server, app, ctx) = await Ui.StartConnected();
             using (server)
@@ -126,10 +126,10 @@ namespace Enterprise.Tests
                 Assert.Equal("Hamburg", server.State.GetValue("1001", 103));
                 Assert.Contains(server.State.ElementsOf(1), e => e.Values.ContainsValue("Queued Ltd"));
             }
-        }
+        });
 
         [Fact]
-        public async Task SyncedAccountWithAGlobalFilterChoiceStartsAgainOnTheDashboard()
+        public Task SyncedAccountWithAGlobalFilterChoiceStartsAgainOnTheDashboard() => Ui.OnMainThread(async () =>
         {
             var folder = Accounts.NewDataFolder();
             var (server, app, ctx) = await Ui.StartConnected(folder);
@@ -149,10 +149,10 @@ namespace Enterprise.Tests
                 Assert.Equal(0, host.ExitCode);
                 Assert.Contains("First page: " + typeof(MainPage).FullName, output);
             }
-        }
+        });
 
         [Fact]
-        public async Task SyncWithATokenTheServerNoLongerKnowsLogsInAgainWithoutErrors()
+        public Task SyncWithATokenTheServerNoLongerKnowsLogsInAgainWithoutErrors() => Ui.OnMainThread(async () =>
         {
             var (server, app, ctx) = await Ui.StartConnected();
             using (server)
@@ -162,10 +162,10 @@ namespace Enterprise.Tests
 
                 Assert.True(await app.Sync());
             }
-        }
+        });
 
         [Fact]
-        public async Task SyncInOfflineModeShowsTheOfflineMessage()
+        public Task SyncInOfflineModeShowsTheOfflineMessage() => Ui.OnMainThread(async () =>
         {
             var (server, app, ctx) = await Ui.StartConnected();
             using (server)
@@ -179,6 +179,6 @@ namespace Enterprise.Tests
                 alert.DialogButton.Click(DialogButtonBar.BUTTON.POSITIVE);
                 Assert.False(await sync);
             }
-        }
+        });
     }
 }

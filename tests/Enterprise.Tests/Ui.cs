@@ -26,6 +26,11 @@ namespace Enterprise.Tests
             return Host.Program.Start(dataFolder ?? Accounts.NewDataFolder());
         }
 
+        /// <summary>
+        /// Runs a test's body on the host's main thread, where the user's taps arrive.
+        /// </summary>
+        public static Task OnMainThread(Func<Task> body) => Host.MainThread.Run(body);
+
         public static Page CurrentPage(this App app) => ((NavigationPage)app.MainPage).CurrentPage;
 
         public static IEnumerable<T> Find<T>(this Element root) where T : Element

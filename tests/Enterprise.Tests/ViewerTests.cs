@@ -87,7 +87,7 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public async Task SyncedImageOfAnEntryOpensInTheViewer()
+        public Task SyncedImageOfAnEntryOpensInTheViewer() => Ui.OnMainThread(async () =>
         {
             var (server, app, ctx, query) = await StartOnOrders();
             using var stop = server;
@@ -96,10 +96,10 @@ namespace Enterprise.Tests
             Assert.Equal(ViewerStatus.READY, page.Viewer.Status);
             Assert.Equal(original.GetPixel(24, 16), page.Viewer.Source.Bitmap.GetPixel(24, 16));
             Assert.Equal(10f, page.Viewer.Viewport.Scale);
-        }
+        });
 
         [Fact]
-        public async Task ImageOfAnEntryCreatedOnTheServerOpensFromTheOnlineList()
+        public Task ImageOfAnEntryCreatedOnTheServerOpensFromTheOnlineList() => Ui.OnMainThread(async () =>
         {
             var (server, app, ctx, query) = await StartOnOrders();
             using var stop = server;
@@ -119,10 +119,10 @@ namespace Enterprise.Tests
             Assert.Equal(ViewerStatus.READY, page.Viewer.Status);
             Assert.Equal(File.ReadAllBytes(Photo), File.ReadAllBytes(page.File.AbsolutePath));
             Assert.False(page.AllowEdit);
-        }
+        });
 
         [Fact]
-        public async Task SavedRectangleAndLabelChangeTheFileAndAreUploaded()
+        public Task SavedRectangleAndLabelChangeTheFileAndAreUploaded() => Ui.OnMainThread(async () =>
         {
             var (server, app, ctx, query) = await StartOnOrders();
             using var stop = server;
@@ -140,10 +140,10 @@ namespace Enterprise.Tests
             Assert.Equal(File.ReadAllBytes(page.File.AbsolutePath), server.State.UploadsSnapshot().Single().Data);
             Assert.True(await app.Sync());
             Assert.Equal(File.ReadAllBytes(page.File.AbsolutePath), Assert.Single(server.State.FindElement("2001").Files).Data);
-        }
+        });
 
         [Fact]
-        public async Task UndoRemovesTheLastShapeAndNothingLeftLeavesTheFile()
+        public Task UndoRemovesTheLastShapeAndNothingLeftLeavesTheFile() => Ui.OnMainThread(async () =>
         {
             var (server, app, ctx, query) = await StartOnOrders();
             using var stop = server;
@@ -156,10 +156,10 @@ namespace Enterprise.Tests
             Assert.True(await page.SaveAsync());
             Assert.Equal(File.ReadAllBytes(Photo), File.ReadAllBytes(page.File.AbsolutePath));
             Assert.False(EcmClientFileInfo.QueryAll(ctx).Single(f => f.elementId == "2001").NeedsCommit);
-        }
+        });
 
         [Fact]
-        public async Task CapturedImagesStayApartWhenOneIsDeleted()
+        public Task CapturedImagesStayApartWhenOneIsDeleted() => Ui.OnMainThread(async () =>
         {
             var (server, app, ctx, query) = await StartOnOrders();
             using var stop = server;
@@ -180,10 +180,10 @@ namespace Enterprise.Tests
             camera.ToolbarItems.Single().Command.Execute(null);
             await Ui.WaitFor(() => form.Presenter.Files.Count == 2);
             Assert.Equal(new[] { second, third }, form.Presenter.Files);
-        }
+        });
 
         [Fact]
-        public async Task NewEntryCreatedInCameraModeCarriesTheCapturedImage()
+        public Task NewEntryCreatedInCameraModeCarriesTheCapturedImage() => Ui.OnMainThread(async () =>
         {
             var (server, app, ctx, query) = await StartOnOrders();
             using var stop = server;
@@ -199,6 +199,6 @@ namespace Enterprise.Tests
             Assert.True(await app.Sync());
             var order = server.State.ElementsOf(2).Single(e => e.Values.ContainsValue("Site photo"));
             Assert.Equal(photo, order.Files.Single().Data);
-        }
+        });
     }
 }
