@@ -139,10 +139,11 @@ namespace SelriVex.Control
                         {
                             return false;
                         }
-                        // Parts are written in ascending order, so the file for index partCount -
-                        // 1 existing means the loop got at least that far. GetPartFileName adds
+                        // Parts are written in ascending order, so the file for the last requested
+                        // index (partCount when there are several parts, else partCount - 1)
+                        // existing means the loop got that far. GetPartFileName adds
                         // one and pads to three digits, so index 4 becomes "name_005.ext".
-                        return File.Exists(GetPartFileName(partCount - 1));//Check if the last part of the blueprint exists: this tells if the complete blueprint is downloaded
+                        return File.Exists(GetPartFileName(partCount > 1 ? partCount : partCount - 1));//Check if the last part of the blueprint exists: this tells if the complete blueprint is downloaded
                     }
                     else
                     //Else check if the file is downloaded
