@@ -102,7 +102,7 @@ namespace SelriVex.Control {
 			if ( resultA.Count() > 1 )
 				Logger.Log.Warn( Logger.LOG_CHANNEL.CORE, "EcmIndexDefinition remoteId[" + remoteId + "] (" + name + ") has multiple AUTOINCREMENTs! Using field: " + resultA.First().name );
 			EcmFieldDefinition resultB = resultA.FirstOrDefault();
-			if ( resultB == null )
+			if ( resultB == null && System.Diagnostics.Debugger.IsAttached )
 				System.Diagnostics.Debugger.Break();
 			return resultB;
 		}
