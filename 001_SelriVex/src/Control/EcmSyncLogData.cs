@@ -1,3 +1,4 @@
+using System.Net;
 using SelriVex.Context;
 using static SelriVex.WebService.WebServiceRequests;
 
@@ -66,22 +67,22 @@ namespace SelriVex.Control
 
         /// <summary>
         /// Builds one bordered block per operation, green border on success and red on failure;
-        /// values are concatenated without HTML encoding, so operationName and errorMessage are
-        /// inserted as markup.
+        /// operationName and errorMessage are HTML-encoded before they are concatenated, so they
+        /// appear as text.
         /// </summary>
         public string GenerateHTML()
         {
             string result = @"<div class=""infocontainer"" ";
             result += success ? @"style=""border: 3px solid #73AD21"" >" : @"style=""border: 3px solid #ED2939"" >";
             result += "<br>";
-            result += "Operation: " + operationName + "<br>";
+            result += "Operation: " + WebUtility.HtmlEncode(operationName) + "<br>";
             result += "Duration: " + duration.ToString() + " ms <br>";
             result += "Service-Duration: " + serviceDuration.ToString() + " ms <br>";
             // The error line is omitted when errorMessage is null or empty, so successful
             // operations show no empty Error row.
             if (!string.IsNullOrEmpty(errorMessage))
             {
-                result += "Error: " + errorMessage + " <br>";
+                result += "Error: " + WebUtility.HtmlEncode(errorMessage) + " <br>";
             }
             result += "Element: " + elementCount.ToString() + "<br>";
 
