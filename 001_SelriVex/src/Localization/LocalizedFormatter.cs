@@ -89,13 +89,14 @@ namespace SelriVex.Localization
 		}
 
 		/// <summary>
-		/// Input longer than the format is cut to the format's length before parsing. For example,
+		/// Input longer than the format that does not parse whole is cut to the format's length. For example,
 		/// "12:30:45" becomes "12:30" under "HH:mm", so trailing content is ignored. Parsing uses
 		/// the current culture, not Culture.
 		/// </summary>
 		private static bool TryParseExact(string parse, string format, out DateTime result)
 		{
-			if (parse != null && parse.Length > format.Length)
+			if (parse != null && parse.Length > format.Length
+				&& !DateTime.TryParseExact(parse, format, CultureInfo.CurrentCulture, DateTimeStyles.AssumeLocal, out result))
 				parse = parse.Substring(0, format.Length);
 			return DateTime.TryParseExact(parse, format, CultureInfo.CurrentCulture, DateTimeStyles.AssumeLocal,
 				out result);
