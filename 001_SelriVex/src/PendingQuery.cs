@@ -146,8 +146,7 @@ namespace SelriVex {
 
             
             Log.Trace("CacheData: " + iterator + " CacheCount: " + Cache.Count);
-            if (Cache.Count >= iterator + 20 || 
-                (iterator > 0 && Cache.Count <= 0)) {
+            if (Cache.ContainsKey(iterator)) {
                 Log.Trace("CacheData return");
                 Semaphore.Release();
                 return;
