@@ -252,7 +252,7 @@ namespace SelriVex.Rules
 
 					if (rest > 0)
 						erg += rerg.Substring(sindex, rest);
-					else
+					else if (rerg.Length >= blockSize)
 						erg += rerg.Substring(sindex, blockSize);
 
 					if (levelForward)
@@ -493,9 +493,13 @@ namespace SelriVex.Rules
 						if (mode == "second" || mode == "sec" || mode == "s") return diff.TotalSeconds.ToString();
 						if (mode == "millisecond" || mode == "milli" || mode == "ms") return diff.TotalMilliseconds.ToString();
 						if (mode == "time") return diff.ToString(@"hh\:mm");
-						// Duration adds 24 hours when the first date is later and shows hours as
+						// Duration adds 24 hours when the first time is still later and shows hours as
 						// at least two digits. The minutes are what is left after the whole hours.
-						if (mode == "duration") return ((int)(diff.TotalHours + (d1 > d2 ? 24 : 0))).ToString("D2") + ":" + ((int)diff.TotalMinutes - ((int)diff.TotalHours * 60)).ToString("D2");
+						if (mode == "duration")
+						{
+							TimeSpan dur = diff < TimeSpan.Zero ? diff.Add(new TimeSpan(1, 0, 0, 0)) : diff;
+							return ((int)dur.TotalHours).ToString("D2") + ":" + dur.Minutes.ToString("D2");
+						}
 					}
 					return "00:00";
 				} });
