@@ -85,13 +85,15 @@ namespace SelriVex.Storage
 
         /// <summary>
         /// Zero or negative values omit the clause. SQLite only accepts OFFSET after LIMIT, so an
-        /// offset with count 0 yields "OFFSET n" without "LIMIT".
+        /// offset with count 0 is preceded by "LIMIT -1", which means no limit.
         /// </summary>
         public static string LimitOffsetSQL(string query, long offset = 0, int count = 0)
         {
             // Limit
             if (count > 0)
                 query += " LIMIT " + count;
+            else if (offset > 0)
+                query += " LIMIT -1";
             // Offset
             if (offset > 0)
                 query += " OFFSET " + offset;
@@ -209,12 +211,12 @@ namespace SelriVex.Storage
         }
 
         /// <summary>
-        /// Case-insensitive equality maps to plain "="; any unrecognised compare type becomes LIKE.
+        /// Case-insensitive equality maps to "=" under NOCASE collation; any unrecognised compare type becomes LIKE.
         /// </summary>
         static string SqlOperator(string compareType)
         {
             if (compareType == "EQUAL") return "=";
-            if (compareType == "EQUALSIGNORECASE") return "=";
+            if (compareType == "EQUALSIGNORECASE") return "COLLATE NOCASE =";
             if (compareType == "NOTEQUAL") return "<>";
             if (compareType == "GREATERTHAN") return ">";
             if (compareType == "LESSTHAN") return "<";
@@ -380,9 +382,9 @@ namespace SelriVex.Storage
                 if (values.ContainsKey(field.Name))
                 {
                     sql += (addSeparator ? "" : ", ");
-                    // The field type is not passed here, unlike on insert, so a DATE value keeps
-                    // its time of day.
-                    sql += EscapeColumn(field.Name)+ " = " + EscapeValue(values[field.Name]);
+                    // The field type is passed along, as on insert, so that DATE values lose
+                    // their time part.
+                    sql += EscapeColumn(field.Name)+ " = " + EscapeValue(values[field.Name], field.FieldType);
                     addSeparator = false;
                 }
             }
