@@ -103,6 +103,10 @@ namespace SelriVex.Synchronisation
                     if (awaitables.Count >= 5)
                     {
                         var task = await Task.WhenAny(awaitables);
+                        if (task.IsFaulted)
+                        {
+                            continue;
+                        }
                         awaitables.Remove(task);
                         CompletedTasks++;
                         ProgressChanged?.Invoke();
