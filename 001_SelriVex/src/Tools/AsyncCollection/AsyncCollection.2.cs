@@ -52,7 +52,7 @@ namespace SelriVex.Tools.AsyncCollection
                     // Taken before AddRange: 10 existing items give the new batch start index 10.
                     var index = _list.Count;
                     _list.AddRange(batch);
-                    CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, batch.ToList(), index));
+                    CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, _list.GetRange(index, _list.Count - index), index));
                 }
             }
         }
