@@ -67,8 +67,17 @@ namespace SelriVex.Tools.Background
                             break;
                         }
 
-                        task.Run(token);
-                        task.Dispose();
+                        try
+                        {
+                            task.Run(token);
+                        }
+                        catch (Exception)
+                        {
+                        }
+                        finally
+                        {
+                            task.Dispose();
+                        }
                         resetEvent.Reset();
                     } while (!token.IsCancellationRequested);
                 }
