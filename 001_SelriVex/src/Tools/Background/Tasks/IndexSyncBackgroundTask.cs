@@ -30,6 +30,7 @@ namespace SelriVex.Tools.Background.Tasks
 
             var overflowWarning = false;
             var count = 0;
+            var insertFailed = false;
             var totalCount = -1;
             int left;
             try
@@ -78,12 +79,13 @@ namespace SelriVex.Tools.Background.Tasks
                                 Warn($"Entry [{remoteElement.elementId}] contains {remoteElement.Files.Count} files!");
                             }
 
+                            var existingFiles = EcmControl<EcmClientFileInfoDao, EcmClientFileInfo>.QueryBy(this.Context, "elementId", remoteElement.elementId);
+                            var existingFilesDeleted = false;
+
                             foreach (var file in remoteElement.Files)
                             {
                                 file.definitionId = IndexDefinition.remoteId;
                                 file.elementId = remoteElement.elementId;
-
-                                var existingFiles = EcmControl<EcmClientFileInfoDao, EcmClientFileInfo>.QueryBy(this.Context, "elementId", remoteElement.elementId);
 
                                 if (file.changed || file.IsDownloaded)
                                 {
@@ -91,9 +93,13 @@ namespace SelriVex.Tools.Background.Tasks
                                     {
                                         continue;
                                     }
-                                    foreach (var existingFile in existingFiles)
+                                    if (!existingFilesDeleted)
                                     {
-                                        existingFile.Delete(true);
+                                        foreach (var existingFile in existingFiles)
+                                        {
+                                            existingFile.Delete(true);
+                                        }
+                                        existingFilesDeleted = true;
                                     }
                                     
                                     file.Insert();
@@ -120,6 +126,7 @@ namespace SelriVex.Tools.Background.Tasks
                         catch (Exception e)
                         {
                             Error("Could not insert entry into database.", e);
+                            insertFailed = true;
                             IndexDefinition.NeedSync = true;
                             IndexDefinition.Update();
                         }
@@ -128,7 +135,7 @@ namespace SelriVex.Tools.Background.Tasks
                     }
                 } while (left > 0 && count < totalCount*2);
 
-                IndexDefinition.NeedSync = false;
+                IndexDefinition.NeedSync = insertFailed;
                 IndexDefinition.Update();
 
                 Context.Database.Commit();
