@@ -113,6 +113,11 @@ namespace SelriVex.Tools.Logger
                                 }
                                 cut_start++;
                             }
+                            if (first)
+                            {
+                                cut_start = 0;
+                                first = false;
+                            }
                         }
 
                         // Each 256-byte block is decoded on its own, so a multi-byte UTF-8
