@@ -47,8 +47,12 @@ namespace SelriVex.WebService
 			{
 				// Server components with no digits are skipped and never fail the check.
 				if (int.TryParse(GetNumbers(Vs[i]), out int nr))
+				{
 					if (nr < parts[i])
 						return false;
+					if (nr > parts[i])
+						return true;
+				}
 			}
 			return true;
 		}
