@@ -187,6 +187,7 @@ namespace SelriVex.WebService
 													error_message = "HTTP Status Code " + hres.StatusCode;
 												}
 											} catch (Exception ex) {
+												response = new EcmServiceResponse(this.Context, ex);
 												error_message = ex.Message;
 											}
 										});
