@@ -278,7 +278,7 @@ namespace Elnevik.Droid.Tools
             string localPath = GetPathToImage(mainActivity, uri);
 
             // LastWriteDate ermitteln, wenn File local ist
-            DateTime lastWriteDate = System.IO.File.GetLastWriteTime(localPath);
+            DateTime lastWriteDate = localPath != null ? System.IO.File.GetLastWriteTime(localPath) : default(DateTime);
 
             // Extension feststellen
             string? extension = null;
@@ -316,8 +316,7 @@ namespace Elnevik.Droid.Tools
 
                     if (rotation != (int)Orientation.Normal)
                     {
-                        var bitmap = Android.Graphics.BitmapFactory.DecodeByteArray(fileContent, 0, fileContent.Length);
-
+                        using (var bitmap = Android.Graphics.BitmapFactory.DecodeByteArray(fileContent, 0, fileContent.Length))
                         using (var Mat = new Android.Graphics.Matrix())
                         {
                             if (rotation == (int)Orientation.Rotate90)
