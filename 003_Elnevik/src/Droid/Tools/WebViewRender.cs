@@ -38,13 +38,19 @@ namespace Elnevik.Droid.Tools
                         {
                             try
                             {
+                                if (Control == null)
+                                    reset.Set();
                                 Control?.EvaluateJavascript(js, new JavascriptCallback(r =>
                                 {
                                     response = r;
                                     reset.Set();
                                 }));
                             }
-                            catch (Exception) { }
+                            catch (Exception ex)
+                            {
+                                SelriVex.Tools.Logger.Log.Warn(SelriVex.Tools.Logger.LOG_CHANNEL.CORE, "HtmlEditor: " + ex.Message);
+                                reset.Set();
+                            }
                         });
 
                         // The wait runs on a pool thread so the caller's thread, possibly the UI
