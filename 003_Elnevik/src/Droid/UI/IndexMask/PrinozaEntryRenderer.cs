@@ -39,7 +39,8 @@ namespace Elnevik.Droid.UI.IndexMask
 
             }
 
-            UpdateProperty();
+            if (e.NewElement != null)
+                UpdateProperty();
         }
 
         protected override void Dispose(bool disposing)
