@@ -136,6 +136,8 @@ namespace Elnevik.UI.PopupMenu
                     asyncCollectionTask = Items.QueryItemsAsync(asyncCollectionToken.Token);
                     // A collection that is already complete shows no spinner.
                     _activityIndicator.IsRunning = _activityIndicator.IsVisible = !Items.Done;
+                    _messageLabel.IsVisible = Items.Done && Items.Count == 0;
+                    _menuStack.IsVisible = !_messageLabel.IsVisible;
                 }
                 // Shows whatever the collection already holds. A null Items leaves the menu empty.
                 UpdateItems();
