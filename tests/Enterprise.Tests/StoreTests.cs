@@ -68,6 +68,9 @@ namespace Enterprise.Tests
             beta.ApplyChanges();
             table.Update(beta, false);
             Assert.Equal("Gamma", table.QueryBy("NAME", "Gamma").Single()["NAME"]);
+            var ignoreCase = new EcmClientFilterGroup(ctx);
+            ignoreCase.Filters.Add(new EcmClientFilter(ctx) { fieldId = 102, compareType = "EQUALSIGNORECASE", value1 = "gamma" });
+            Assert.Equal("2", table.QueryAll(ignoreCase).Single().ElementId);
 
             table.Delete("1");
             Assert.Equal(1, table.Count());
@@ -122,6 +125,9 @@ namespace Enterprise.Tests
             var text = PlaceholderSolver.Solve("##NAME## (=USERPARAM('region'))", DataType.STRING, new BasePlaceholderContext(entry));
 
             Assert.Equal("Miller (North)", text);
+            // A duration past midnight wraps: 20:00 to 01:30 lasts 5.5 hours.
+            Assert.Equal("05:30", PlaceholderSolver.Solve("=TIME_DIFF(31.07.2019 20:00,31.07.2019 01:30,duration)", DataType.STRING, new BasePlaceholderContext(entry)));
+            Assert.Equal("", PlaceholderSolver.Solve("=BLOCKFORMAT(,3)", DataType.STRING, new BasePlaceholderContext(entry)));
         }
 
         [Fact]
