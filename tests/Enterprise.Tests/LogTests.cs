@@ -41,6 +41,13 @@ namespace Enterprise.Tests
                 Assert.Contains("errortext container", html);
                 Assert.Contains("<td>Number</td><td>A-7</td>", html);
                 Assert.True(html.IndexOf("insert failed") < html.IndexOf("sync started"));
+
+                // A log past 2 MiB is cut back to its newest part when it is opened again.
+                var file = Path.Combine(dir, "log.txt");
+                File.AppendAllText(file, string.Concat(Enumerable.Repeat(File.ReadAllText(file), 3 * 1024 * 1024 / File.ReadAllText(file).Length)));
+                new PrinozaLog(new TempFolder(dir));
+                Assert.InRange(new FileInfo(file).Length, 1, 2 * 1024 * 1024);
+                Assert.Contains(LogReader.ReadTags(File.ReadAllText(file)), t => t.Message == "insert failed");
             }
             finally
             {
