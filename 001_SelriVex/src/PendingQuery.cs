@@ -74,7 +74,7 @@ namespace SelriVex {
 
         public bool AutoInvalidate { get; set; } = true;
 
-        private Dictionary<long,Entry> hx=new Dictionary<long, Entry>();
+        private Dictionary<long,Entry> cache=new Dictionary<long, Entry>();
         public PendingQuery(IPendingQuerySource source) {
             QuerySource = source;
         }
@@ -99,7 +99,7 @@ namespace SelriVex {
             finally { IsLoading = false; }
         }
 
-        public Dictionary<long, Entry> Cache { get => hx; }
+        public Dictionary<long, Entry> Cache { get => cache; }
 
         /// <summary>
         /// Gibt den indizierten Datensatz ab.

@@ -155,8 +155,7 @@ namespace SelriVex.Context
                         if (end < 0)
                             end = URL.Length;
 
-                        var result = URL.Substring(begin, end - begin);
-                        return result;
+                        return URL.Substring(begin, end - begin);
                     }
                     catch (Exception)
                     {

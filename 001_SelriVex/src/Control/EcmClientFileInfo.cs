@@ -225,8 +225,6 @@ namespace SelriVex.Control
                 // state reflects the result of the attempt.
                 Insert();
 
-                var dbService = Context.FileHelper;
-
                 if (IsDownloaded)
                 {
                     progress?.Invoke(1);

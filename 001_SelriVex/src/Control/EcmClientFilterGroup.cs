@@ -443,17 +443,17 @@ namespace SelriVex.Control
             };
 
             // Weil unde und oders nicht mixebel sind
-            Dictionary<int, List<EcmEmbeddedClientMaskConstraint>> lol = new Dictionary<int, List<EcmEmbeddedClientMaskConstraint>>();
+            Dictionary<int, List<EcmEmbeddedClientMaskConstraint>> constraintsGroups = new Dictionary<int, List<EcmEmbeddedClientMaskConstraint>>();
 
             foreach (EcmEmbeddedClientMaskConstraint constraint in ecmEmbeddedClientMaskConstraints)
             {
-                if (!lol.ContainsKey(constraint.filterGroup))
+                if (!constraintsGroups.ContainsKey(constraint.filterGroup))
                 {
-                    lol.Add(constraint.filterGroup, new List<EcmEmbeddedClientMaskConstraint>());
+                    constraintsGroups.Add(constraint.filterGroup, new List<EcmEmbeddedClientMaskConstraint>());
                 }
-                lol[constraint.filterGroup].Add(constraint);
+                constraintsGroups[constraint.filterGroup].Add(constraint);
             }
-            foreach (var filter in lol)
+            foreach (var filter in constraintsGroups)
             {
                 EcmClientFilterGroup group = new EcmClientFilterGroup(context)
                 {
@@ -791,9 +791,7 @@ namespace SelriVex.Control
             string childgroupsLog = filterFlat.ToString();
             // The operator between own filters and child groups is inserted only when both parts
             // are non-empty.
-            string allGroupsLog = currentLayerLog + ((!string.IsNullOrEmpty(currentLayerLog) && !string.IsNullOrEmpty(childgroupsLog)) ? type : "") + childgroupsLog;
-
-            return allGroupsLog;
+            return currentLayerLog + ((!string.IsNullOrEmpty(currentLayerLog) && !string.IsNullOrEmpty(childgroupsLog)) ? type : "") + childgroupsLog;
         }
     }
 }

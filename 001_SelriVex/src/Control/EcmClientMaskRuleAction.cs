@@ -262,16 +262,16 @@ namespace SelriVex.Control {
 
             // Placeholders are resolved on each call, so the offline and online queries both see
             // the current placeholder values. Results are capped at 50 rows.
-            async Task<List<Entry>> qno(bool queryOnline) {
+            async Task<List<Entry>> querier(bool queryOnline) {
                 return await this.SourceTable.Query((placeholderContext == null) ? filterGroup : PlaceholderSolver.SolveDeep(filterGroup, placeholderContext),
                                                     (List<EcmFieldDefinition>)null, queryOnline, 0, 50, applyOfflineFitlers);
             }
 
             // Offline first; the online query runs only when offline finds nothing. An offline
             // hit, even a partial one, is returned without asking the server.
-            var results = await qno(false);
+            var results = await querier(false);
 
-            return results.Any() ? results : await qno(true);
+            return results.Any() ? results : await querier(true);
         }
 
         /// <summary>

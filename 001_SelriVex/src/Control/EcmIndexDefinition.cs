@@ -96,15 +96,15 @@ namespace SelriVex.Control {
 			// Re-reads the definition by remoteId, so the AUTOINCREMENT lookup uses the stored
 			// row's local Id.
 			EcmIndexDefinition indexDef = QueryBy(Context, "remoteId", remoteId).FirstOrDefault();
-			IEnumerable<EcmFieldDefinition> resultA = EcmControl<EcmFieldDefinitionDao, EcmFieldDefinition>.QueryBy(Context, new[] { "EcmIndexDefinitionId", "type" }, indexDef.Id, "AUTOINCREMENT");
+			IEnumerable<EcmFieldDefinition> autoIncrementFields = EcmControl<EcmFieldDefinitionDao, EcmFieldDefinition>.QueryBy(Context, new[] { "EcmIndexDefinitionId", "type" }, indexDef.Id, "AUTOINCREMENT");
 			// Only the first AUTOINCREMENT field is used when several exist; the rest are ignored
 			// after the warning.
-			if ( resultA.Count() > 1 )
-				Logger.Log.Warn( Logger.LOG_CHANNEL.CORE, "EcmIndexDefinition remoteId[" + remoteId + "] (" + name + ") has multiple AUTOINCREMENTs! Using field: " + resultA.First().name );
-			EcmFieldDefinition resultB = resultA.FirstOrDefault();
-			if ( resultB == null && System.Diagnostics.Debugger.IsAttached )
+			if ( autoIncrementFields.Count() > 1 )
+				Logger.Log.Warn( Logger.LOG_CHANNEL.CORE, "EcmIndexDefinition remoteId[" + remoteId + "] (" + name + ") has multiple AUTOINCREMENTs! Using field: " + autoIncrementFields.First().name );
+			EcmFieldDefinition autoIncrementField = autoIncrementFields.FirstOrDefault();
+			if ( autoIncrementField == null && System.Diagnostics.Debugger.IsAttached )
 				System.Diagnostics.Debugger.Break();
-			return resultB;
+			return autoIncrementField;
 		}
 
 		public List<EcmFieldDefinition> FindForeignOf( EcmIndexDefinition foreignIndexDefinition ) {
@@ -340,10 +340,10 @@ namespace SelriVex.Control {
 		}
 
 		public async Task<long> CountOffline( EcmClientFilterGroup filterGroup, List<EcmFieldDefinition> groupFields, CancellationToken? token = null ) {
-			long query = 0;
+			long count = 0;
 			// The storage count runs on a thread-pool thread so the caller is not blocked.
-			await Task.Run(() => query = ToStorageTable().Count(filterGroup, groupFields));
-			return query;
+			await Task.Run(() => count = ToStorageTable().Count(filterGroup, groupFields));
+			return count;
 		}
 
 		public async Task<long> CountOnline( EcmClientFilterGroup filterGroup, List<EcmFieldDefinition> groupFields, bool applyOfflineFitlers, CancellationToken? token = null ) {
@@ -413,19 +413,16 @@ namespace SelriVex.Control {
 		public static IEnumerable<EcmIndexDefinition> GetAllNotInSyncOfflineDefinitions( EcmContext context ) {
 			// Candidates are definitions never synced (lastSync null) or marked with syncError.
 			// Only those with allowSync are returned.
-			IEnumerable<EcmIndexDefinition> resultA = QueryByIsNull( context, "lastSync" );
-			IEnumerable<EcmIndexDefinition> resultB = QueryBy( context, "syncError", "1" );
+			IEnumerable<EcmIndexDefinition> neverSynced = QueryByIsNull( context, "lastSync" );
+			IEnumerable<EcmIndexDefinition> withSyncError = QueryBy( context, "syncError", "1" );
 
-			return resultA.Concat(resultB)
+			return neverSynced.Concat(withSyncError)
 				.Distinct() // Prevents duplicate if both conditions apply to the same entries.
 				.Where(d => d.allowSync)
 				.ToList();
 		}
 
 		public async Task<List<Entry>> QueryOnline( EcmClientFilterGroup filterGroup, List<EcmFieldDefinition> fields, long offset, int count, bool grouping, bool applyOfflineFitlers, EcmClientSort orderBy = null, CancellationToken? token = null ) {
-			// Read but not used below.
-			bool onlyUsedFields = Context.Config.ONLY_USED_FIELDS;
-
 			await Context.GetValidTokenAsync();
 			// With fields null, all fields of the index are requested. When grouping, the same
 			// field set is also sent as the grouping ids.

@@ -99,7 +99,7 @@ namespace SelriVex.Rules
         /// Reads the last write time from disk on every access, in local time. It is null when no
         /// file is attached.
         /// </summary>
-        DateTime? IPlaceholderContext.FileDate => File != null ? (DateTime?) System.IO.File.GetLastWriteTime(File.AbsolutePath) : null;
+        DateTime? IPlaceholderContext.FileDate => File != null ? System.IO.File.GetLastWriteTime(File.AbsolutePath) : null;
 
         /// <summary>
         /// Reports 0 when no file is attached.

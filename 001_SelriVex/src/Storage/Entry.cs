@@ -609,7 +609,7 @@ namespace SelriVex.Storage
 				}
 				else if (storageField.FieldType == DataType.DATETIME)
 				{
-					return ((object)date).Format(Context);
+					return date.Format(Context);
 				}
 			}
 			else if (storageField.FieldType == DataType.BOOLEAN)

@@ -11,8 +11,7 @@ namespace SelriVex.Tools.Commands
                 var action = notification.Data["action"];
                 if (action.Equals("dashboard", System.StringComparison.InvariantCultureIgnoreCase))
                 {
-                    var cmd = new PrinozaCommand();
-                    return cmd;
+                    return new PrinozaCommand();
                 }
 
                 if (action.Equals("query", System.StringComparison.InvariantCultureIgnoreCase))

@@ -333,8 +333,6 @@ namespace SelriVex.Tools.EntryBuilder
 
             public async Task FillDefaults(IFieldDataProvider data, IPlaceholderContext placeholderContext, bool force = false)
             {
-                var fills = new List<Task>();
-
             foreach (var field in IndexMask.MaskFields)
                 {
                     try

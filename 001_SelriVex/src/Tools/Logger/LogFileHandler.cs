@@ -70,15 +70,15 @@ namespace SelriVex.Tools.Logger
         /// <summary>
         /// 3 * 512 * 1024 = 1,572,864 bytes, i.e. 1.5 MiB kept after a trim.
         /// </summary>
-        const long TRIM_102Q = 3 * 512 * 1024;
+        const long TRIM_KEEP_LENGTH = 3 * 512 * 1024;
 
-        public void TrimFile(long length = TRIM_102Q)
+        public void TrimFile(long length = TRIM_KEEP_LENGTH)
         {
             if (LogFile == null)
                 return;
             try
             {
-                // Trim last TRIM_102Q.
+                // Trim last TRIM_KEEP_LENGTH.
                 StringBuilder sb = new StringBuilder();
 
                 using (FileStream fs = File.OpenRead(LogFile.FullName))

@@ -95,8 +95,7 @@ namespace TranslatorLibrary.Translator
 			// path.
 			var regex = @"##[\w\.-]*##";
 			var evaluator = new TemplateEvaluator(values);
-			string outputDeclaration = Regex.Replace(self, regex, evaluator.Evaluate);
-			return outputDeclaration;
+			return Regex.Replace(self, regex, evaluator.Evaluate);
 		}
 
 		public static string DebugMessage(this EcmServiceResponse self)
