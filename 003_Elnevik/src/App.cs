@@ -28,8 +28,7 @@ namespace Elnevik
         private const string DefaultResolutionLevel = "1024/512";
 
         /// <summary>
-        /// Imprint and data protection pages of the app's vendor (placeholders: the first commit
-        /// has no addresses).
+        /// Imprint and data protection pages of the app's vendor (placeholder addresses).
         /// </summary>
         public const string URL_IMPRINT = "https://www.example.com/imprint";
         public const string URL_DATAPROTECTION = "https://www.example.com/privacy";
@@ -154,7 +153,7 @@ namespace Elnevik
         {
             GlobalConfig.SelectContext(context);
             DicHelper.Init(context);
-            Page root = IsSetUp(context) ? (Page)new Navigation.MainPage(context) : new SettingsPageConnection(context);
+            Page root = IsSetUp(context) ? new Navigation.MainPage(context) : new SettingsPageConnection(context);
             MainPage = new NavigationPage(root);
             UpdateColors(context);
         }

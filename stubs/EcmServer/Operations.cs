@@ -1,5 +1,5 @@
-// Stand-in for the ECM server: the operations the client sends (op names and fields as in
-// shared/notes/protocol-and-sync.md §a.3 and §b), each computed from the ServerState.
+// Stand-in for the ECM server: the operations the client sends, each computed from the
+// ServerState.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
