@@ -281,7 +281,7 @@ namespace Elnevik.Navigation
                 case ACTION.NAVIGATE_ENTRY when command.GetParam(PARAMTYPE.ELEMENT_ID) == null && command.GetParam(PARAMTYPE.KEY_FIELD) == null:
                     mask = EcmClientMask.QueryByRemoteId(Context, Id(PARAMTYPE.INDEX_MASK_ID));
                     if (!await Known(mask)) break;
-                    await Navigation.PushAsync(mask.type == EcmClientMask.TYPE_QUERY ? new QueryPage(Context, mask) : (Page)new IndexFormPage(Context, mask, null));
+                    await Navigation.PushAsync(mask.type == EcmClientMask.TYPE_QUERY ? new QueryPage(Context, mask) : new IndexFormPage(Context, mask, null));
                     break;
                 case ACTION.CREATE_ENTRY:
                     mask = EcmClientMask.QueryByRemoteId(Context, Id(PARAMTYPE.INDEX_MASK_ID));

@@ -36,7 +36,7 @@ namespace Elnevik.Navigation
                     // a null check.
                     OnEntrySelected.Invoke(result);
                     Device.BeginInvokeOnMainThread(() => {
-                        var t = Navigation.PopAsync();
+                        _ = Navigation.PopAsync();
                     });
                 })
             };
@@ -52,7 +52,7 @@ namespace Elnevik.Navigation
                     srcHtml = await MainHtmlEditor.GetHtml(); 
                 });
 
-                SignInButton.IsVisible = SignOutButton.IsVisible = GlobalConfig.DEBUG;
+                InputButton.IsVisible = OutputButton.IsVisible = GlobalConfig.DEBUG;
 
                 ToolbarItems.Add(saveItem);
 

@@ -74,23 +74,23 @@ namespace Elnevik.Navigation
             // Each context adds one "company - user" line, so a user with several contexts on the
             // same company shows once in the reset prompt. A context without a login (not set up
             // yet) has no user to name (USERNAME throws for it) and adds no line.
-            string products = string.Empty;
+            string accounts = string.Empty;
             foreach(XamarinContext c in GlobalConfig.ContextList)
             {
                 if (string.IsNullOrEmpty(c.Config.LOGIN))
                     continue;
-                string comp =  c.Config.COMPANY + " - " + c.Config.USERNAME;
+                string account =  c.Config.COMPANY + " - " + c.Config.USERNAME;
 
-                if (!products.Contains(comp))
+                if (!accounts.Contains(account))
                 {
-                    products += "\n" + comp;
+                    accounts += "\n" + account;
                 }
             }
 
             // ShowAlertDialog is passed Cancel before Reset, so a false result stands for the
             // Reset button; any other result, including a dismissed dialog, returns before
             // anything is changed.
-            if (await PopupPresenter.ShowAlertDialog(Translator.Dic.Reset, Translator.Dic.ResetAllData + "\n" + products, DialogButtonBar.TYPE.YES_NO, "fa-skull", null, Translator.Dic.Cancel, Translator.Dic.Reset) != false)
+            if (await PopupPresenter.ShowAlertDialog(Translator.Dic.Reset, Translator.Dic.ResetAllData + "\n" + accounts, DialogButtonBar.TYPE.YES_NO, "fa-skull", null, Translator.Dic.Cancel, Translator.Dic.Reset) != false)
                 return;
 
             // Store last settings for reload.

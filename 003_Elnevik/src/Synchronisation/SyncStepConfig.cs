@@ -284,8 +284,6 @@ namespace Elnevik.Synchronisation
                     {
                         try
                         {
-                            System.Diagnostics.Stopwatch loTimer = new System.Diagnostics.Stopwatch();
-                            loTimer.Start();
                             string filePath = System.IO.Path.Combine(Context.FileHelper.DocumentFilePath, logoName);
                             // The logo name comes from the server, and Path.Combine returns the
                             // second argument alone when it is rooted. The resolved path must
@@ -307,7 +305,6 @@ namespace Elnevik.Synchronisation
                                     bw.Write(Convert.FromBase64String(logoData));
                                 }
                             }
-                            loTimer.Stop();
                         }
                         catch (System.IO.IOException ie)
                         {

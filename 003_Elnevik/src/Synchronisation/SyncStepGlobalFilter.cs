@@ -79,7 +79,7 @@ namespace Elnevik.Synchronisation
                         // Progress goes from 0 to 1 as nodes are inserted. For example, the 3rd of
                         // 4 nodes gives 0.75. An empty list skips the loop, so there is no
                         // division by zero.
-                        Progress = (float)counter_index / (float)nodeList.Count;
+                        Progress = (float)counter_index / nodeList.Count;
                         // Flags the index definitions used by the filter's value fields so that a
                         // later step (SyncStepData) syncs them; the flag is stored with Update.
                         MarkNeedSync(globalFilterInSync.EcmFieldValueOneField?.IndexDefinition);

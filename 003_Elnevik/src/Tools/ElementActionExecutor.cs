@@ -49,8 +49,7 @@ namespace Elnevik.Tools
                 comment = await DaguExtensions.UIE(async () => await _navigation.ShowPopupDialog<string>(new CommentDialog()).ConfigureAwait(false)).ConfigureAwait(false);
                 if (comment == null) return EcmClientAction.ResultState.NotAvailable;
             }
-            EcmClientAction.ResultState result = await action.ExecuteAsync(elementId, comment).ConfigureAwait(false);
-            return result;
+            return await action.ExecuteAsync(elementId, comment).ConfigureAwait(false);
         }
         /// <summary>
         /// Dispatches a field action by its Type; an unknown type does nothing.
@@ -96,11 +95,11 @@ namespace Elnevik.Tools
                         await navigation.PushAsync(editorPage).ConfigureAwait(false);
                         // The handler is attached after the push has completed; a null result
                         // leaves the field unchanged.
-                        editorPage.OnEntrySelected += (onEntrySelectedEvent) =>
+                        editorPage.OnEntrySelected += (html) =>
                         {
-                            if (onEntrySelectedEvent != null)
+                            if (html != null)
                             {
-                                maskFieldController.SetFieldValue(onEntrySelectedEvent);
+                                maskFieldController.SetFieldValue(html);
                             }
                         };
                     }
@@ -188,7 +187,7 @@ namespace Elnevik.Tools
                 }
                 catch (Exception ex)
                 {
-                    // All failures are only logged under the GPS channel, whatever the action
+                    // All failures are only logged under the MISC channel, whatever the action
                     // type.
                     Log.Error(LOG_CHANNEL.MISC, Translator.Dic.ActionCanNotPerformed + $" (type: {action.Type}, value:{stringValue} error:" + ex.Message + ")");
                 }

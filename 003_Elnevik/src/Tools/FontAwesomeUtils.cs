@@ -2130,7 +2130,7 @@ namespace Elnevik.Tools
         /// </summary>
         internal static string SvgResourcePrefix
         {
-            get { return "Elnevik." + (Device.RuntimePlatform == "Android" ? "Droid" : Device.RuntimePlatform) + ".Svg."; }
+            get { return "Elnevik." + (Device.RuntimePlatform == Device.Android ? "Droid" : Device.RuntimePlatform) + ".Svg."; }
         }
 
         /// <summary>
@@ -2170,7 +2170,7 @@ namespace Elnevik.Tools
                 // if that exact resource exists.
                 name = faicon.Substring(3)+ ".svg";
             }
-            var f = BASE + name;
+            var resourceName = BASE + name;
             // The list is filled once, on the first call that gets past the null and alias checks,
             // and is never refreshed afterwards. It holds only the names under the prefix computed
             // on that call. RuntimePlatform does not change while the app runs, so later calls
@@ -2182,8 +2182,7 @@ namespace Elnevik.Tools
                 // files must be embedded resources of that same assembly; resources in other
                 // assemblies are never listed.
                 var assembly = Assembly.GetExecutingAssembly();
-                var res = assembly.GetManifestResourceNames();
-                foreach (var item in res)
+                foreach (var item in assembly.GetManifestResourceNames())
                 {
                     // This filter ignores case, but the Contains check below compares ordinally. A
                     // resource whose casing differs from the built name is kept in the list here
@@ -2197,7 +2196,7 @@ namespace Elnevik.Tools
             // List.Contains compares strings ordinally with the default comparer and scans the
             // whole list. A name must match the full resource name exactly, prefix and casing
             // included.
-            if (resources.Contains(f) == false)
+            if (resources.Contains(resourceName) == false)
             {
                 // An unknown name returns the fallback without logging, unlike ToUnicode.
                 // "question.svg" itself is not checked against the embedded resources.

@@ -11,11 +11,11 @@ namespace Elnevik.Tools
         /// </summary>
         public static string Asset(string filename)
         {
-            if (Device.RuntimePlatform == "iOS")
+            if (Device.RuntimePlatform == Device.iOS)
             {
                 return filename;
             }
-            else if (Device.RuntimePlatform == "Android")
+            else if (Device.RuntimePlatform == Device.Android)
             {
                 // Example: "icon-home.png" becomes "icon_home.png".
                 return filename.Replace('-', '_');

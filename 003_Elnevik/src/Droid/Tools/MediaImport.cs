@@ -197,12 +197,11 @@ namespace Elnevik.Droid.Tools
                 string result = string.Empty;
                 cursor = mainactivity.ContentResolver.Query(contentURI, null, null, null, null);
                 cursor.MoveToFirst();
-                int document_id = cursor.GetColumnIndex(MediaStore.MediaColumns.Data);
-                if (document_id != -1)
+                int dataColumn = cursor.GetColumnIndex(MediaStore.MediaColumns.Data);
+                if (dataColumn != -1)
                 {
                     mainactivity.ContentResolver.GetType(contentURI);
-                    int idColumn = cursor.GetColumnIndex(MediaStore.MediaColumns.Id);
-                    result = cursor.GetString(document_id);
+                    result = cursor.GetString(dataColumn);
                 }
                 else
                 {
@@ -339,14 +338,13 @@ namespace Elnevik.Droid.Tools
                                 ByteBuffer bf = ByteBuffer.Allocate(rotateBitmap.RowBytes * rotateBitmap.Height);
 
                                 rotateBitmap.CopyPixelsToBuffer(bf);
-                                var tmppc = Android.Graphics.Bitmap.CompressFormat.Png;
 
                                 using (var memStream = new MemoryStream())
                                 {
                                     // Re-encoded as PNG, where the quality argument of 0 has no
                                     // effect. Content can thus be PNG while Name and Extension
                                     // still name the original format.
-                                    rotateBitmap.Compress(tmppc, 0, memStream);
+                                    rotateBitmap.Compress(Android.Graphics.Bitmap.CompressFormat.Png, 0, memStream);
                                     fileContent = memStream.ToArray();
                                 }
                             }

@@ -174,7 +174,7 @@ namespace Elnevik.Navigation.DebugPages
 			await PopupPresenter.ShowAlertDialog("Result", "Date: " + dt, 
 				DialogButtonBar.TYPE.OK, "fa-question");
 		}
-		private async void SvgButton_Clicked(object sender, EventArgs args)
+		private async void MenuButton_Clicked(object sender, EventArgs args)
 		{
 			List<Elnevik.UI.PopupMenu.MenuEntry> entries = new List<Elnevik.UI.PopupMenu.MenuEntry>();
 			entries.Add(new Elnevik.UI.PopupMenu.MenuEntry()

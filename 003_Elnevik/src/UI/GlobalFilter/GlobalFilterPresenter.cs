@@ -75,8 +75,7 @@ namespace Elnevik.UI.GlobalFilter
         /// </summary>
         private async void Init()
         {
-            var filter = await GlobalFilterManager.GetAllFilters(Context);
-            Filter = filter;
+            Filter = await GlobalFilterManager.GetAllFilters(Context);
 
             // Subscribed before the state is assigned below, so the first assignment already
             // refills the choice lists.
@@ -104,8 +103,7 @@ namespace Elnevik.UI.GlobalFilter
         /// </summary>
         private async Task UpdateFieldChoices()
         {
-            var currentState = CurrentState;
-            switch (currentState)
+            switch (CurrentState)
             {
                 case GFMSingleFilterChoosen single:
                     Field1Choices.Clear();

@@ -16,7 +16,7 @@ namespace Elnevik.UI.HtmlEditor
         WebViewer wb;
         EcmContext context;
 
-        public HtmlEditor(ContentView cv, EcmContext context = null)
+        public HtmlEditor(ContentView toolbarHost, EcmContext context = null)
         {
             
             this.context = context;
@@ -28,12 +28,11 @@ namespace Elnevik.UI.HtmlEditor
             // OneWayToSource: a script runner assigned on the view flows out to the view model,
             // never the other way.
             wb.SetBinding(WebViewer.EvaluateJavascriptProperty, new Binding { Path = nameof(wm.EvaluateJavascript), Mode = BindingMode.OneWayToSource });
-            var content = cv;
             var buttons = new StackLayout() { Orientation = StackOrientation.Horizontal, Spacing = 2 };
 
             SvgButton AddButton(string key,string fa)
             {
-                var b1 = new SvgButton()
+                var button = new SvgButton()
                 {
                     Source = "fa-" + fa,
                     WidthRequest = 50,
@@ -45,8 +44,8 @@ namespace Elnevik.UI.HtmlEditor
                 };
                 // The key is spliced into a single-quoted script call, so only the fixed keys
                 // below are passed.
-                b1.Clicked += async (e, b) => await wb.EvaluateJavascript("komut('" + key + "');").ConfigureAwait(false);
-                return b1;
+                button.Clicked += async (e, b) => await wb.EvaluateJavascript("komut('" + key + "');").ConfigureAwait(false);
+                return button;
             }
 
 
@@ -63,7 +62,7 @@ namespace Elnevik.UI.HtmlEditor
 
             // This replaces whatever the host view showed. The editor itself holds only the web
             // page.
-            content.Content = buttons;
+            toolbarHost.Content = buttons;
             Content = wb;
         }
 

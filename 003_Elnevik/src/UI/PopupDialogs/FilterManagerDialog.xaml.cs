@@ -82,9 +82,9 @@ namespace Elnevik.UI.PopupDialogs
 
             // A null parameter counts as forced, so a tap without a filter changes nothing; forced
             // filters can never be toggled here.
-            var push = v?.Forced ?? true;
+            var forced = v?.Forced ?? true;
 
-            if (!push)
+            if (!forced)
             {
                 v.Active = !v.Active;
                 v.Update();

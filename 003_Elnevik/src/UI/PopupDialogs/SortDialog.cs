@@ -101,12 +101,12 @@ namespace Elnevik.UI.PopupDialogs {
             Choose((long)((TappedEventArgs) e).Parameter, true);
         }
 
-        private void SvgButton1_Clicked (object sender, EventArgs args) {
+        private void SortAscendingButton_Clicked (object sender, EventArgs args) {
             // Tag holds the bound Id, so this unboxing cast works only while Id stays a long.
             Choose ((long)((SvgButton) sender).Tag, true);
         }
 
-        private void SvgButton2_Clicked(object sender, EventArgs args) {
+        private void SortDescendingButton_Clicked(object sender, EventArgs args) {
             Choose((long)((SvgButton)sender).Tag, false);
         }
     }

@@ -149,7 +149,7 @@ namespace Elnevik.UI.SKViewer
         /// there after holding still for a while (longTap true). Returns true when the touch is
         /// consumed; otherwise the finger pans or, in paint mode, paints.
         /// </summary>
-        protected virtual bool OnTouchUIAsync(SKPoint screenSpacePoint, bool longTap)
+        protected virtual bool OnTouchUI(SKPoint screenSpacePoint, bool longTap)
         {
             return false;
         }
@@ -486,7 +486,7 @@ namespace Elnevik.UI.SKViewer
 
             if (fingers.Count == 0)
             {
-                if (OnTouchUIAsync(point, false) || OnTraceUI(point))
+                if (OnTouchUI(point, false) || OnTraceUI(point))
                 {
                     finger.Role = FingerRole.UI;
                 }
@@ -574,7 +574,7 @@ namespace Elnevik.UI.SKViewer
                 case FingerRole.Pan:
                     if (!cancelled && !finger.Moved && finger.Held.ElapsedMilliseconds >= LongTapMilliseconds)
                     {
-                        OnTouchUIAsync(point, true);
+                        OnTouchUI(point, true);
                     }
                     break;
                 case FingerRole.Pinch:

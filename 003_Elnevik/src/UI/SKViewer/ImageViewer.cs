@@ -290,7 +290,7 @@ namespace Elnevik.UI.SKViewer
             paintLayer.Options.Fill = true;
         }
 
-        protected override bool OnTouchUIAsync(SKPoint screenSpacePoint, bool longTap) {
+        protected override bool OnTouchUI(SKPoint screenSpacePoint, bool longTap) {
             // The edit button exists only while editing is allowed; on a read-only image a tap
             // there is an ordinary touch.
             if (AllowEdit && editButton.Contains(screenSpacePoint))

@@ -94,7 +94,7 @@ namespace Elnevik.UI.UIValueFields
                     parsed = Formatter.TryParseDateTime(text, out result) || Formatter.TryParseDate(text, out result);
                     break;
             }
-            return parsed ? (object)result : text;
+            return parsed ? result : text;
         }
 
         protected override string FormatValue(object value)

@@ -206,7 +206,7 @@ namespace Elnevik.UIControl.Presenters
             Page maskPage = mask.type == EcmClientMask.TYPE_QUERY
                 ? new QueryPage(Context, mask, Item.filterId > 0 ? Item.Filter : null)
                 // an index mask opens with a new entry
-                : (Page)new IndexFormPage(Context, mask, null);
+                : new IndexFormPage(Context, mask, null);
             await navigation.PushAsync(maskPage);
         }
 

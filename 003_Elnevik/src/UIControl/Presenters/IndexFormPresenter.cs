@@ -325,7 +325,7 @@ namespace Elnevik.UIControl.Presenters
                     }
                     else if (Entry.EqualNullValue(DataHolder[ecmField.name], ecmField.DataType))
                     {
-                        await builder.FillForeignFields(Entry, PlaceholderContext, presenter.MaskField, (Entry)null, true);
+                        await builder.FillForeignFields(Entry, PlaceholderContext, presenter.MaskField, null, true);
                     }
                     else
                     {

@@ -17,39 +17,39 @@ namespace Elnevik.Droid.UI.Camera {
          // The native camera view and all event wiring are set up only once, for the element
          // present at that time. Handlers on the native view read Element when fired.
          if(Control == null && e.NewElement != null) {
-            var camera4_1view = new Droid.UI.Camera.Camera4_1.CameraView4_1(Context);
-            SetNativeControl(camera4_1view);
+            var cameraView = new Droid.UI.Camera.Camera4_1.CameraView4_1(Context);
+            SetNativeControl(cameraView);
 
             // This pushes the camera selection before any event is wired.
             UpdateProperty(null);
-            camera4_1view.ImageAvaible += (s, i) => {
+            cameraView.ImageAvaible += (s, i) => {
                Element.GetReadyimage(i);
             };
-            camera4_1view.PreviewSizeAvaible += (object o, Android.Util.Size s) => {
+            cameraView.PreviewSizeAvaible += (object o, Android.Util.Size s) => {
                Element.InvokePreviewSizeAvaible(new Xamarin.Forms.Size(s.Width, s.Height));
             };
-            camera4_1view.OrientationChanged += (s, o) => {
+            cameraView.OrientationChanged += (s, o) => {
                Element.InvokeOrientationChanged(o);
             };
             Element.FlashModeChanged += (s, m) => {
-               camera4_1view.SetFlashMode(m);
+               cameraView.SetFlashMode(m);
             };
             Element.TorchModeChanged += (s, m) => {
-               camera4_1view.SetTorchMode(m);
+               cameraView.SetTorchMode(m);
             };
 
-            camera4_1view.FlashButtonAvaible += (s, u) => {
+            cameraView.FlashButtonAvaible += (s, u) => {
                Element.InvokeFlashModeAvailble();
             };
-            camera4_1view.TorchButtonAvaible += (s, u) => {
+            cameraView.TorchButtonAvaible += (s, u) => {
                Element.InvokeTorchModeAvailble();
             };
             Element.FreeAllRessources += (s, u) => {
-               camera4_1view.FreeAllRessources();
+               cameraView.FreeAllRessources();
             };
 
-            Element.ViewAppaering += (a, b) => camera4_1view.OnAppaering();
-            Element.ViewDissapaering += (a, b) => camera4_1view.OnDissappaering();
+            Element.ViewAppaering += (a, b) => cameraView.OnAppaering();
+            Element.ViewDissapaering += (a, b) => cameraView.OnDissappaering();
          }
 
          // PhotoDelegate is moved from the old element to the new one, so photo requests reach the

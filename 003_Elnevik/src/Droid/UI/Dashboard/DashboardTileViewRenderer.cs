@@ -71,10 +71,10 @@ namespace Elnevik.Droid.UI.Dashboard {
          }
 
          if(propertyName == null ||propertyName == Elnevik.UI.Dashboard.DashboardTileView.TextColorProperty.PropertyName) {
-            Control.TextColor = UIColor(Element.TextColor);
+            Control.TextColor = ToAndroidColor(Element.TextColor);
          }
          if(propertyName == null || propertyName == Elnevik.UI.Dashboard.DashboardTileView.IconColorProperty.PropertyName) {
-            Control.IconColor = UIColor(Element.IconColor);
+            Control.IconColor = ToAndroidColor(Element.IconColor);
          }
       }
 
@@ -82,7 +82,7 @@ namespace Elnevik.Droid.UI.Dashboard {
       /// Forms channels are doubles from 0 to 1 and are scaled to 0–255 and rounded, e.g. 0.5 * 255
       /// = 127.5, which rounds to 128.
       /// </summary>
-      private Android.Graphics.Color UIColor(Xamarin.Forms.Color color) {
+      private Android.Graphics.Color ToAndroidColor(Xamarin.Forms.Color color) {
          return Android.Graphics.Color.Argb(
             (byte)Math.Round(color.A * 255.0),
             (byte)Math.Round(color.R * 255.0),

@@ -52,7 +52,7 @@ namespace Elnevik.UIControl.Presenters.IndexForm
             {
                 // Waits up to three minutes; without Precision the second argument is 30 seconds,
                 // with it null.
-                locationInfo = await App.LocationService.GetLocationInfo(TimeSpan.FromMinutes(3), (Precision) ? null : (TimeSpan?)TimeSpan.FromSeconds(30), token);
+                locationInfo = await App.LocationService.GetLocationInfo(TimeSpan.FromMinutes(3), (Precision) ? null : TimeSpan.FromSeconds(30), token);
             }
             catch (Exception e)
             {
