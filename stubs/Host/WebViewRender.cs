@@ -1,4 +1,4 @@
-// Stand-in for the Android head's WebViewRender (003_Elnevik/src/Droid/Tools/WebViewRender.cs):
+// Stand-in for the Android head's WebViewRender (Elnevik/src/Droid/Tools/WebViewRender.cs):
 // the Droid renderer gives every WebViewer it renders an EvaluateJavascript delegate that runs
 // the script in the device's WebView. This machine has no WebView and no renderers, so the
 // delegate is handed over when a WebViewer joins the app's pages, and it answers the calls that

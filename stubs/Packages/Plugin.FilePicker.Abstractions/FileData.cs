@@ -1,5 +1,5 @@
 // Stand-in for the package Xamarin.Plugin.FilePicker (Plugin.FilePicker.Abstractions.FileData),
-// which no registry here serves. 003_Elnevik only names the type (IDeviceHelper.ConvertHeicToJpg)
+// which no registry here serves. Elnevik only names the type (IDeviceHelper.ConvertHeicToJpg)
 // and never creates or reads one, so it has no members.
 namespace Plugin.FilePicker.Abstractions
 {

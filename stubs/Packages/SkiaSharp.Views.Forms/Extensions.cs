@@ -1,5 +1,5 @@
 // Stand-in for the package SkiaSharp.Views.Forms (its Extensions class), which no registry here
-// serves. Only the conversions that 003_Elnevik calls.
+// serves. Only the conversions that Elnevik calls.
 using Xamarin.Forms;
 
 namespace SkiaSharp.Views.Forms

@@ -1,5 +1,5 @@
 // Stand-in for the package SkiaSharp.Views.Forms (SKCanvasView), which no registry here serves.
-// Only the members that 003_Elnevik uses; it draws into a raster SKSurface of SkiaSharp itself.
+// Only the members that Elnevik uses; it draws into a raster SKSurface of SkiaSharp itself.
 using System;
 using Xamarin.Forms;
 

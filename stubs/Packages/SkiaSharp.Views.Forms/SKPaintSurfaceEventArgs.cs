@@ -1,5 +1,5 @@
 // Stand-in for the package SkiaSharp.Views.Forms (SKPaintSurfaceEventArgs), which no registry here
-// serves. Only the members that 003_Elnevik uses.
+// serves. Only the members that Elnevik uses.
 using System;
 
 namespace SkiaSharp.Views.Forms

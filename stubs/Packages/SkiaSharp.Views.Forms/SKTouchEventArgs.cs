@@ -1,5 +1,5 @@
 // Stand-in for the package SkiaSharp.Views.Forms (SKTouchEventArgs), which no registry here serves.
-// Only the members that 003_Elnevik uses.
+// Only the members that Elnevik uses.
 using System;
 
 namespace SkiaSharp.Views.Forms

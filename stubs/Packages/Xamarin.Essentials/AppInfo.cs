@@ -1,6 +1,6 @@
 // Stand-in for the package Xamarin.Essentials (AppInfo): NuGet's Xamarin.Essentials has no
 // implementation for this platform (every device call throws), so this plain one replaces it.
-// Only the members that 003_Elnevik uses.
+// Only the members that Elnevik uses.
 namespace Xamarin.Essentials
 {
     /// <summary>

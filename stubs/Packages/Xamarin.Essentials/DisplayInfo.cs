@@ -1,6 +1,6 @@
 // Stand-in for the package Xamarin.Essentials (DisplayInfo): NuGet's Xamarin.Essentials has no
 // implementation for this platform, so this plain one replaces it. Only the members that
-// 003_Elnevik uses.
+// Elnevik uses.
 namespace Xamarin.Essentials
 {
     /// <summary>

@@ -1,6 +1,6 @@
 // Stand-in for the package Xamarin.Essentials (EmailMessage): NuGet's Xamarin.Essentials has no
 // implementation for this platform, so this plain one replaces it. Only the members that
-// 003_Elnevik uses.
+// Elnevik uses.
 using System.Collections.Generic;
 
 namespace Xamarin.Essentials

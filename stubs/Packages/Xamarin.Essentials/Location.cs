@@ -1,6 +1,6 @@
 // Stand-in for the package Xamarin.Essentials (Location): NuGet's Xamarin.Essentials has no
 // implementation for this platform, so this plain one replaces it. Only the members that
-// 003_Elnevik uses, and the two getters a test reads from Map.LastLocation.
+// Elnevik uses, and the two getters a test reads from Map.LastLocation.
 namespace Xamarin.Essentials
 {
     /// <summary>

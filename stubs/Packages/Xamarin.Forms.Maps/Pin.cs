@@ -1,4 +1,4 @@
-// Stand-in for the package Xamarin.Forms.Maps (Pin), which no registry here serves. 003_Elnevik
+// Stand-in for the package Xamarin.Forms.Maps (Pin), which no registry here serves. Elnevik
 // only subclasses it (WorldMapPin) and passes lists of it around, so it has no members of its own.
 namespace Xamarin.Forms.Maps
 {

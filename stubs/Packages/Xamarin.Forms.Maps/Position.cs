@@ -1,5 +1,5 @@
 // Stand-in for the package Xamarin.Forms.Maps (Position), which no registry here serves. Only the
-// members that 003_Elnevik uses.
+// members that Elnevik uses.
 using System;
 
 namespace Xamarin.Forms.Maps
