@@ -80,7 +80,6 @@ namespace SelriVex.Tools.Background.Tasks
                             }
 
                             var existingFiles = EcmControl<EcmClientFileInfoDao, EcmClientFileInfo>.QueryBy(this.Context, "elementId", remoteElement.elementId);
-                            var existingFilesDeleted = false;
 
                             foreach (var file in remoteElement.Files)
                             {
@@ -93,14 +92,11 @@ namespace SelriVex.Tools.Background.Tasks
                                     {
                                         continue;
                                     }
-                                    if (!existingFilesDeleted)
+                                    foreach (var existingFile in existingFiles)
                                     {
-                                        foreach (var existingFile in existingFiles)
-                                        {
-                                            existingFile.Delete(true);
-                                        }
-                                        existingFilesDeleted = true;
+                                        existingFile.Delete(true);
                                     }
+                                    existingFiles.Clear();
                                     
                                     file.Insert();
 
