@@ -44,7 +44,8 @@ namespace Enterprise.Tests
 
                 // A log past 2 MiB is cut back to its newest part when it is opened again.
                 var file = Path.Combine(dir, "log.txt");
-                File.AppendAllText(file, string.Concat(Enumerable.Repeat(File.ReadAllText(file), 3 * 1024 * 1024 / File.ReadAllText(file).Length)));
+                var entries = File.ReadAllText(file);
+                File.AppendAllText(file, string.Concat(Enumerable.Repeat(entries, 3 * 1024 * 1024 / entries.Length)));
                 new PrinozaLog(new TempFolder(dir));
                 Assert.InRange(new FileInfo(file).Length, 1, 2 * 1024 * 1024);
                 Assert.Contains(LogReader.ReadTags(File.ReadAllText(file)), t => t.Message == "insert failed");
