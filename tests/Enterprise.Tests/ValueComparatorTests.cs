@@ -14,11 +14,15 @@ namespace Enterprise.Tests
             Assert.True(ValueComparator.Compare("Invoice 2024.pdf", "inv%.PDF", "LIKE", DataType.STRING));
             Assert.False(ValueComparator.Compare("abc", "a.c", "LIKE", DataType.STRING));
             Assert.True(ValueComparator.Compare("abc", "x%z", "NOTLIKE", DataType.STRING));
+            Assert.True(ValueComparator.Compare("C++ Primer", "c++%", "LIKE", DataType.STRING));
 
             // IN: the first value is looked for in the second, '.' in it is literal.
             Assert.True(ValueComparator.Compare("b", "a,b,c", "IN", DataType.STRING));
             Assert.False(ValueComparator.Compare("x.y", "xzy", "IN", DataType.STRING));
             Assert.True(ValueComparator.Compare("d", "a,b,c", "NOTIN", DataType.STRING));
+            // only whole items count
+            Assert.False(ValueComparator.Compare("b", "abc,d", "IN", DataType.STRING));
+            Assert.True(ValueComparator.Compare("C++", "Java, C++", "IN", DataType.STRING));
         }
 
         [Fact]

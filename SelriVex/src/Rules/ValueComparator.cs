@@ -533,9 +533,8 @@ namespace SelriVex.Rules
 					case "ILIKE":
 					case "NOTLIKE":
 					case "NOTILIKE":
-						s2 = s2.Replace(".", "\\.");
-						s2 = s2.Replace("*", "\\*");
-						s2 = s2.Replace("?", ".");
+						s2 = Regex.Escape(s2);
+						s2 = s2.Replace("\\?", ".");
 						s2 = s2.Replace("%", ".*");
 						if (!s2.StartsWith(".*"))
 							s2 = ".*" + s2;
@@ -553,19 +552,12 @@ namespace SelriVex.Rules
 						}
 						return false;
 
-					// Here the roles swap: s1, escaped and wrapped in ".*", is the pattern and s2 is
-					// the text searched. So IN is true when s1 occurs anywhere in s2; for example,
-					// s1 "b" is IN "a,b,c".
+					// Here the roles swap: s1, escaped, is the pattern and s2 is the comma-separated
+					// list searched. So IN is true when s1 is one whole item of s2, ignoring case and
+					// the spaces around items; for example, s1 "b" is IN "a, b,c" but not IN "abc".
 					case "IN":
 					case "NOTIN":
-						s1 = s1.Replace(".", "\\.");
-						s1 = s1.Replace("*", "\\*");
-						s1 = s1.Replace("?", ".");
-						s1 = s1.Replace("%", ".*");
-						if (!s1.StartsWith(".*"))
-							s1 = ".*" + s1;
-						if (!s1.EndsWith(".*"))
-							s1 = s1 + ".*";
+						s1 = "(^|,)\\s*" + Regex.Escape(s1) + "\\s*(,|$)";
 						bool result;
 						if (compareType == "IN")
 							result = Regex.IsMatch(s2, s1, RegexOptions.IgnoreCase);
