@@ -184,7 +184,7 @@ namespace SelriVex.Tools
                 var sortedEnum = ((System.Collections.IList)self).Cast<Object>().ToList().OrderBy(x => Format(x, format));
 
                 foreach(Object x in sortedEnum)
-                    builder.Append($"{i++}: '{x.Format(format)}' ({x.GetType().Name})\n");
+                    builder.Append($"{i++}: '{x.Format(format)}' ({x?.GetType().Name ?? "-"})\n");
 
                 builder.Append("}");
                 return builder.ToString();
@@ -432,7 +432,7 @@ namespace SelriVex.Tools
                 );
             // Removes the thread pool registration once the task has completed.
             tcs.Task.ContinueWith(
-                _ => threadPoolRegistration.Unregister(handle), scheduler: TaskScheduler.Default
+                _ => threadPoolRegistration.Unregister(null), scheduler: TaskScheduler.Default
                 );
 
             return tcs.Task;
