@@ -105,12 +105,19 @@ namespace Enterprise.Tests
             {
                 new VCardSolver.N_name_m("NAME", 1),
                 new VCardSolver.ADR_city_m("CITY", 1, VCardSolver.VLocalisationType.WORK),
+                new VCardSolver.GENDER_m("NO"),
+                new VCardSolver.GEO_latitude_m("NAME", 1),
+                new VCardSolver.GEO_longitude_m("CITY", 1),
             }, entry);
 
             Assert.Contains("BEGIN:VCARD", card);
             Assert.Contains("Miller", card);
             Assert.Contains("TYPE=WORK", card);
             Assert.Contains("Berlin", card);
+            // a field that is not text leaves the value empty
+            Assert.Contains("GENDER:\n", card);
+            // GEO in the 3.0 form, latitude first
+            Assert.Contains("GEO:Miller;Berlin", card);
         }
 
         [Fact]

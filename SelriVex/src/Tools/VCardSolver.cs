@@ -240,7 +240,7 @@ namespace SelriVex.Tools
 
                     // Matching ignores case. For example, "Weiblich" and "W" both become "F". Text
                     // that is in no list is written unchanged, with its original case.
-                    var sanitized = content.ToLower();
+                    var sanitized = content?.ToLower();
                     var result = content;
                     if (MaleList.Contains(sanitized)) result = "M";
                     else if (FemaleList.Contains(sanitized)) result = "F";
@@ -357,9 +357,9 @@ namespace SelriVex.Tools
 
             public string representation {
                 get {
-                    // Writes latitude before longitude as a geo: URI, as in "GEO:geo:48.1,11.5".
-                    // The values are inserted as stored, with no number parsing.
-                    return $"GEO:geo:{Latitude},{Longitude}";
+                    // Writes latitude before longitude separated by a semicolon, as vCard 3.0 asks:
+                    // "GEO:48.1;11.5". The values are inserted as stored, with no number parsing.
+                    return $"GEO:{Latitude};{Longitude}";
                 }
             }
         }
