@@ -135,6 +135,7 @@ namespace Enterprise.Tests
             // A duration past midnight wraps: 20:00 to 01:30 lasts 5.5 hours.
             Assert.Equal("05:30", PlaceholderSolver.Solve("=TIME_DIFF(31.07.2019 20:00,31.07.2019 01:30,duration)", DataType.STRING, new BasePlaceholderContext(entry)));
             Assert.Equal("", PlaceholderSolver.Solve("=BLOCKFORMAT(,3)", DataType.STRING, new BasePlaceholderContext(entry)));
+            Assert.Equal("a,b", PlaceholderSolver.Solve("=REPLACE('a;b', ';', ',')", DataType.STRING, new BasePlaceholderContext(entry)));
         }
 
         [Fact]

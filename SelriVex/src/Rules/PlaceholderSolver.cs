@@ -246,9 +246,9 @@ namespace SelriVex.Rules
             {
                 if (fParam[i] == '\'')
                 {
-                    // A quote right at the start of a parameter marks the parameter as quoted;
-                    // later unescaped quotes toggle inString, which allows a comma to split.
-                    if (last_i == i)
+                    // A quote at the start of a parameter, after any spaces, marks the parameter as
+                    // quoted; later unescaped quotes toggle inString, which allows a comma to split.
+                    if (string.IsNullOrWhiteSpace(fParam.Substring(last_i, i - last_i)))
                     {
                         quoted = true;
                         inString = false;
