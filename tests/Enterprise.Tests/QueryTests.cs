@@ -85,6 +85,12 @@ namespace Enterprise.Tests
                 var name = Cells<StackLayout>(await Dialog(page)).Single(c => c.Find<Label>().First().Text == "Name");
                 name.Find<SvgButton>().Single(b => b.Source == "fa-angle-down").SendClicked();
                 Assert.Equal(Customers.Reverse(), Rows(await Loaded(page)));
+
+                // a load that ends before the main thread has shown the spinner leaves it hidden
+                page.QueryView.Loading = true;
+                page.QueryView.Loading = false;
+                await Task.Yield();
+                Assert.False(page.QueryView.Find<ActivityIndicator>().Single().IsVisible);
             }
         });
 

@@ -191,13 +191,15 @@ namespace Elnevik.UI.QueryMask
         }
 
 
+        private bool loading;
+
         /// <summary>
-        /// The getter reads the indicator itself, which changes only once the queued main-thread
+        /// The getter reads the value last set; the indicator follows once the queued main-thread
         /// update has run.
         /// </summary>
         public bool Loading
         {
-            get => LoadingIndicator.IsVisible;
+            get => loading;
             set
             {
                 if (value == Loading)
@@ -205,6 +207,7 @@ namespace Elnevik.UI.QueryMask
                     return;
                 }
 
+                loading = value;
                 Device.BeginInvokeOnMainThread(new Action(() =>
                 {
                     LoadingIndicator.IsVisible = value;
