@@ -257,19 +257,19 @@ namespace SelriVex.Control
                 }
             }
 
-            // The key uses the filter group's string form, so two lookups hit the same entry only
-            // when their filters print identically. The placeholder-solved filter is not part of
-            // the key.
+            // The key uses the placeholder-solved filter group's string form, so two lookups hit
+            // the same entry only when the filters they query print identically.
             async Task<List<Entry>> querier(bool queryOnline)
             {
-                (long, string, bool, bool) key = (Id, filterGroup?.ToString() ?? "", queryOnline, false);
+                EcmClientFilterGroup solvedGroup = placeholderContext == null ? filterGroup : PlaceholderSolver.SolveDeep(filterGroup, placeholderContext);
+                (long, string, bool, bool) key = (Id, solvedGroup?.ToString() ?? "", queryOnline, false);
                 if (cache.ContainsKey(key))
                 {
                     return cache[key];
                 }
 
                 List<Entry> list = await IndexDefinition.Query(
-                    placeholderContext == null ? filterGroup : PlaceholderSolver.SolveDeep(filterGroup, placeholderContext),
+                    solvedGroup,
                     (List<EcmFieldDefinition>)null,
                     queryOnline, 0, 0, false);
 
