@@ -259,9 +259,9 @@ namespace SelriVex.Control
 
             // The key uses the placeholder-solved filter group's string form, so two lookups hit
             // the same entry only when the filters they query print identically.
+            EcmClientFilterGroup solvedGroup = placeholderContext == null ? filterGroup : PlaceholderSolver.SolveDeep(filterGroup, placeholderContext);
             async Task<List<Entry>> querier(bool queryOnline)
             {
-                EcmClientFilterGroup solvedGroup = placeholderContext == null ? filterGroup : PlaceholderSolver.SolveDeep(filterGroup, placeholderContext);
                 (long, string, bool, bool) key = (Id, solvedGroup?.ToString() ?? "", queryOnline, false);
                 if (cache.ContainsKey(key))
                 {
